@@ -92,9 +92,9 @@ namespace DarkAndLight
 
                 LstDemons[i].carte_g.Selected += new EventHandler<PlayerIndexEventArgs>(cardMenuEntrySelected);
 
-                // The call and hide handlers are attached only under the ANGEL theme. Under any
+                // The call and hide handlers are attached only under the Dark theme. Under any
                 // other theme, A and X on a card have no summon handler from this screen.
-                if (PlatformerGame.jeu.Theme == CardTheme.ANGEL)
+                if (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark)
                 {
                     LstDemons[i].carte_g.SelectedA += new EventHandler<PlayerIndexEventArgs>(cardMenuEntrySelectedA);
                     LstDemons[i].carte_g.SelectedX += new EventHandler<PlayerIndexEventArgs>(cardCallSelectedHide);

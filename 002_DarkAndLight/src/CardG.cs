@@ -611,8 +611,8 @@ namespace DarkAndLight
             }
             else
             {
-                // Cards whose team type is JOUEUR get a grey frame. All other teams get black.
-                if (this.carte.joueur.equipe.Type == TypeEquipe.JOUEUR)
+                // Cards of the human team get a grey frame. All other teams get black.
+                if (this.carte.joueur.equipe.isHuman)
                     spriteBatch.Draw(CardG.MaskGris, new Rectangle((int)position.X, (int)position.Y, widthVar, heightVar), Color.White);
                 else
                     spriteBatch.Draw(CardG.MaskBlack, new Rectangle((int)position.X, (int)position.Y, widthVar, heightVar), Color.White);
@@ -676,7 +676,7 @@ namespace DarkAndLight
             // It is enlarged by scale/2 on each side, so with scale 10 it is 290x122 at (X-5,
             // Y-5).
             if (isSelected)
-                spriteBatch.Draw(PlatformerGame.jeu.Theme == TypeTheme.DARKANLIGHT ? MaskRed : MaskBlue, new Rectangle((int)position.X - CardG.scale / 2, (int)position.Y - CardG.scale / 2, widthVar + CardG.scale, heightVar + CardG.scale), Color.White);
+                spriteBatch.Draw(PlatformerGame.jeu.Theme == ThemeDeJeu.Dark ? MaskRed : MaskBlue, new Rectangle((int)position.X - CardG.scale / 2, (int)position.Y - CardG.scale / 2, widthVar + CardG.scale, heightVar + CardG.scale), Color.White);
             else
                 spriteBatch.Draw(CardG.MaskBlack, new Rectangle((int)position.X - CardG.scale / 2, (int)position.Y - CardG.scale / 2, widthVar + CardG.scale, heightVar + CardG.scale), Color.White);
             int top = 5;
@@ -745,7 +745,7 @@ namespace DarkAndLight
                 this.Image = noImage;
             }
             if (isSelected)
-                spriteBatch.Draw(PlatformerGame.jeu.Theme == TypeTheme.DARKANLIGHT ? MaskRed : MaskBlue, new Rectangle((int)position.X - CardG.scale / 2, (int)position.Y - CardG.scale / 2, widthVar + CardG.scale, heightVar + CardG.scale), Color.White);
+                spriteBatch.Draw(PlatformerGame.jeu.Theme == ThemeDeJeu.Dark ? MaskRed : MaskBlue, new Rectangle((int)position.X - CardG.scale / 2, (int)position.Y - CardG.scale / 2, widthVar + CardG.scale, heightVar + CardG.scale), Color.White);
             else
                 spriteBatch.Draw(CardG.MaskBlack, new Rectangle((int)position.X - CardG.scale / 2, (int)position.Y - CardG.scale / 2, widthVar + CardG.scale, heightVar + CardG.scale), Color.White);
             int top = 5;

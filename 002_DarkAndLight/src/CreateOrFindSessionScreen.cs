@@ -43,13 +43,13 @@ namespace DarkAndLight
             Vector2 entryPosition = new Vector2(GameParameters.MenuEntryPosition.X, GameParameters.MenuEntryPosition.Y);
 
             MenuEntry createSessionMenuEntry;
-            if (PlatformerGame.jeu.Theme == PlatformerGame.GameTheme.DARK)
+            if (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark)
                 createSessionMenuEntry = new MenuEntry("Create Dark Session", entryPosition);
             else
                 createSessionMenuEntry = new MenuEntry("Create Light Session", entryPosition);
             entryPosition.Y += lineSpacing;
             MenuEntry findSessionsMenuEntry;
-            if (PlatformerGame.jeu.Theme == PlatformerGame.GameTheme.DARK)
+            if (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark)
                 findSessionsMenuEntry = new MenuEntry("Find Light Sessions", entryPosition);
             else
                 findSessionsMenuEntry = new MenuEntry("Find Dark Sessions", entryPosition);
@@ -112,7 +112,7 @@ namespace DarkAndLight
                 // Slot 0 carries the host's side, 0 for Dark and 1 for Light. The search below
                 // asks for the opposite value, so both mappings must change together or no session
                 // will match.
-                networkProperties[0] = (PlatformerGame.jeu.Theme == PlatformerGame.GameTheme.DARK) ? 0 : 1;
+                networkProperties[0] = (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark) ? 0 : 1;
 
           
                 IAsyncResult result =
@@ -175,7 +175,7 @@ namespace DarkAndLight
 
                 // Inverted on purpose: a Dark player searches for value 1 (Light hosts) and a
                 // Light player for 0, matching the values written when a session is created.
-                networkProperties[0] = (PlatformerGame.jeu.Theme == PlatformerGame.GameTheme.DARK) ? 1 : 0;
+                networkProperties[0] = (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark) ? 1 : 0;
 
                 IAsyncResult result = NetworkSession.BeginFind(sessionType, gamers, networkProperties, null, null);
 

@@ -22,11 +22,10 @@ namespace DarkAndLight
 
         /// <summary>
         /// When widescreen only is set, full-screen modes below 16:10 are removed. Windowed modes
-        /// are kept.
+        /// are kept. MonoGame ranks no device list, so nothing calls it there: the window is not full screen.
         /// </summary>
-        protected override void RankDevices(List<GraphicsDeviceInformation> foundDevices)
+        protected void RankDevices(List<GraphicsDeviceInformation> foundDevices)
         {
-            base.RankDevices(foundDevices);
 
             if (IsWideScreenOnly)
             {

@@ -881,10 +881,10 @@ namespace DarkAndLight
                     if (!Utilities.estPresentDansListe(c.carte.Nom, etape.jeu.gameData.deckHumain2))
                     {
                         // A dark card is refused under the Light theme, and a light card under the
-                        // Obscurity theme.
-                        if ((c.carte.DoL == (int)DarkOrLigth.Obscurity && PlatformerGame.jeu.Theme == ThemeDeJeu.Light) || (c.carte.DoL == (int)DarkOrLigth.Light && PlatformerGame.jeu.Theme == ThemeDeJeu.Obscurity))
+                        // Dark theme.
+                        if ((c.carte.DoL == 0 && PlatformerGame.jeu.Theme == ThemeDeJeu.Light) || (c.carte.DoL == 1 && PlatformerGame.jeu.Theme == ThemeDeJeu.Dark))
                         {
-                            MessageBoxScreenExt m = new MessageBoxScreenExt(c.carte.Name+" is a "+(c.carte.DoL == (int)DarkOrLigth.Obscurity ? "dark creature" : "ligth creature"), false, "Ok", "");
+                            MessageBoxScreenExt m = new MessageBoxScreenExt(c.carte.Name+" is a "+(c.carte.DoL == 0 ? "dark creature" : "ligth creature"), false, "Ok", "");
                             GameScreen.ScreenManager.AddScreen(m, ControllingPlayer);
                         }
                         else
@@ -966,9 +966,9 @@ namespace DarkAndLight
                 {
                     if (!Utilities.estPresentDansListe(c.carte.Nom, etape.jeu.gameData.deckHumain))
                     {
-                        if ((c.carte.DoL == (int)DarkOrLigth.Obscurity && PlatformerGame.jeu.Theme == ThemeDeJeu.Light) || (c.carte.DoL == (int)DarkOrLigth.Light && PlatformerGame.jeu.Theme == ThemeDeJeu.Obscurity))
+                        if ((c.carte.DoL == 0 && PlatformerGame.jeu.Theme == ThemeDeJeu.Light) || (c.carte.DoL == 1 && PlatformerGame.jeu.Theme == ThemeDeJeu.Dark))
                             {
-                            MessageBoxScreenExt m = new MessageBoxScreenExt(c.carte.Name + " is a " + (c.carte.DoL == (int)DarkOrLigth.Obscurity ? "dark creature" : "ligth creature"), false, "Ok", "");
+                            MessageBoxScreenExt m = new MessageBoxScreenExt(c.carte.Name + " is a " + (c.carte.DoL == 0 ? "dark creature" : "ligth creature"), false, "Ok", "");
                             GameScreen.ScreenManager.AddScreen(m, ControllingPlayer);
                         }
                         else

@@ -39,6 +39,7 @@ namespace DarkAndLight
 
         public const int espace1 = 35;
         public const int espace2 = 10;
+        public const int WidthFullHD = 1920, HeightFullHD = 1080;
 
         public static float MainHX, MiddleScreenY, AlliesNHY, MainNHX;
         public static float EcartV, EcartH;

@@ -302,9 +302,9 @@ public class GameplayScreen : MenuScreen
                         case -1:
                             if (Jeu.OneTimeTutorial)
                             {
-                                string strGame = "You get mana each turn depending on your type of player :\n* warrior (+" + GameData.AugmentationMana[(int)TypePerso.Warrior] + ")\n" + 
-                                    "* magician (+" + GameData.AugmentationMana[(int)TypePerso.Magician] + ")\n" +
-                                    "* human (+" + GameData.AugmentationMana[(int)TypePerso.Human] + ")\nYou can summon 3 types of things :\n* Allied fighter\n* Spell\n* Object";
+                                string strGame = "You get mana each turn depending on your type of player :\n* warrior (+" + GameData.AugmentationMana[(int)Type_De_Joueur.Warrior] + ")\n" + 
+                                    "* magician (+" + GameData.AugmentationMana[(int)Type_De_Joueur.Mage] + ")\n" +
+                                    "* human (+" + GameData.AugmentationMana[(int)Type_De_Joueur.Human] + ")\nYou can summon 3 types of things :\n* Allied fighter\n* Spell\n* Object";
                                 MessageBoxScreen msgBox = new MessageBoxScreen(strGame, false);
                                 msgBox.Accepted += new EventHandler<PlayerIndexEventArgs>(ConfirmTutorialMessageBoxAccepted);
                                 msgBox.Cancelled += new EventHandler<PlayerIndexEventArgs>(ConfirmTutorialMessageBoxAccepted);

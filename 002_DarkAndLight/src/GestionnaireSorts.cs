@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using CG = PlatformerGame;
+using CG = DarkAndLight.PlatformerGame;
 using MyDataTypes;
 using XELibrary;
 
 using Vector2 = Microsoft.Xna.Framework.Vector2;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 using SpriteBatch = Microsoft.Xna.Framework.Graphics.SpriteBatch;
 using Microsoft.Xna.Framework;
 using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;

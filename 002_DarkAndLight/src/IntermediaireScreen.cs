@@ -35,7 +35,7 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(this.ScreenManager.Game.Services, "Content");
+            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
 
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Small);
 

@@ -306,7 +306,7 @@ namespace DarkAndLight
                      // other player applies the effects, so nothing is deducted locally.
                      if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
                      {
-                         if ((carteInvocation.joueur.equipe.Type == TypeEquipe.DARK))
+                         if ((carteInvocation.joueur.equipe.Type == Type_Equipe.Dark))
                          {
                              PlatformerGame.jeu.boucleDeJeu.gameplayScreen.SendNetworkNotification(27, ("Dark" + "|" + carteInvocation.Nom + "|" + bAppelHide));
                          }
@@ -350,7 +350,7 @@ namespace DarkAndLight
                  }
                if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
                {
-                   if ((carteInvocation.joueur.equipe.Type == TypeEquipe.DARK))
+                   if ((carteInvocation.joueur.equipe.Type == Type_Equipe.Dark))
                    {
                        PlatformerGame.jeu.boucleDeJeu.gameplayScreen.SendNetworkNotification(28, ("Dark" + "|" + carteInvocation.Nom + "|" + bAppelHide));
                    }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using XELibrary;
 using System.Xml.Serialization;
-using System.Media;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Net;
@@ -1067,7 +1066,7 @@ namespace DarkAndLight
             if (param1 is Objet)
             {
                 Objet objetParam1 = (Objet)param1;
-                if (objetParam1.TypeSort == TypeDeSort.Offensif)
+                if (objetParam1.TypeSort == TypeDeSort.OffensifPermanent)
                     return true;
                 else
                     return false;

@@ -7,10 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Input;
 using XELibrary;
-using MyDataTypes.Diagnostics;
-using MyDataTypes.Geometries;
-using MyDataTypes.Mathematics;
-using MyDataTypes.DataStructures;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
@@ -279,7 +275,7 @@ namespace DarkAndLight
             {
                 if (carteVar is Ange)
                 {
-                    foreach (var c in PlatformerGame.jeu.gameData.cartesAnges)
+                    foreach (Ange c in PlatformerGame.jeu.gameData.cartesAnges)
                     {
                         if (c.Nom == carteVar.Nom)
                         {
@@ -290,7 +286,7 @@ namespace DarkAndLight
                 }
                 else
                 {
-                    foreach (var c in PlatformerGame.jeu.gameData.cartesDemons)
+                    foreach (Demon c in PlatformerGame.jeu.gameData.cartesDemons)
                     {
                         if (c.Nom == carteVar.Nom)
                         {
@@ -765,7 +761,7 @@ namespace DarkAndLight
 						{
 							if (carteVivanteVar is Ange)
 							{
-								foreach (var c in PlatformerGame.jeu.gameData.cartesAnges)
+								foreach (Ange c in PlatformerGame.jeu.gameData.cartesAnges)
 								{
 									if (c.Nom == carteVivanteVar.Nom)
 									{
@@ -776,7 +772,7 @@ namespace DarkAndLight
 							}
 							else
 							{
-								foreach (var c in PlatformerGame.jeu.gameData.cartesDemons)
+								foreach (Demon c in PlatformerGame.jeu.gameData.cartesDemons)
 								{
 									if (c.Nom == carteVivanteVar.Nom)
 									{

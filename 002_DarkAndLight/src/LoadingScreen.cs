@@ -150,7 +150,7 @@ namespace DarkAndLight
                 Vector2 textPosition = (viewportSize - textSize) / 2;
 
                 // Fades with the screen's transition.
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
                 // Animate the loading message.
                 loadAnimationTimer += gameTime.ElapsedGameTime;

@@ -38,7 +38,7 @@ namespace DarkAndLight
 			Vector2 vectBoxsize = font.MeasureString(message);
 
 			spriteBatch.Draw(textureb, new Rectangle((int)(vectBoxPosition.X - intOffset), (int)(vectBoxPosition.Y - intOffset2), (int)(vectBoxsize.X + 2 * intOffset), (int)(vectBoxsize.Y + 2 * intOffset2)), Color.DarkGray);
-			if (PlatformerGame.jeu.Theme == PlatformerGame.Theme_Sort.Dark)
+			if (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark)
 			{
 				spriteBatch.DrawString(font, message, vectBoxPosition, Color.Red);
 			} else {
@@ -58,7 +58,7 @@ namespace DarkAndLight
 			Vector2 vectBoxsize = font.MeasureString(message);
 
 			spriteBatch.Draw(textureb, new Rectangle((int)posVar.X - intOffset, (int)posVar.Y - intOffset2, (int)(vectBoxsize.X + 2 * intOffset), (int)(vectBoxsize.Y + 2 * intOffset2)), Color.DarkGray);
-			if (PlatformerGame.jeu.Theme == PlatformerGame.Theme_Sort.Dark) {
+			if (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark) {
 				spriteBatch.DrawString(font, message, posVar, Color.Red);
 			} else {
 				spriteBatch.DrawString(font, message, posVar, Color.Blue);
@@ -109,7 +109,7 @@ namespace DarkAndLight
 
 			Vector2 vectBoxPosText = new Vector2 (vectBoxPosition.X +sizeTextureVar,vectBoxPosition.Y);
 
-			if (PlatformerGame.jeu.Theme == PlatformerGame.Theme_Sort.Dark) {
+			if (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark) {
 				spriteBatch.DrawString (font, message, vectBoxPosText, Color.Red);
 			}
 			else {

@@ -511,7 +511,7 @@ namespace DarkAndLight
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
             Rectangle titleSafeArea = new Rectangle(0, (int)(viewport.Height - screenHeight ) / 2, screenWitdh, screenHeight);
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             spriteBatch.Begin();
             spriteBatch.Draw(gradientTexture, titleSafeArea, color);

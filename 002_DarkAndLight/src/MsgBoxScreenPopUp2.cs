@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 
 using XELibrary;
 
-using MyExtensions;
 using Microsoft.Xna.Framework.Net;
 
 

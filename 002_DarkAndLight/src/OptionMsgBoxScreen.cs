@@ -242,7 +242,7 @@ namespace DarkAndLight
                                              screenHeight);
 
 
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             spriteBatch.Begin();
 

@@ -119,7 +119,7 @@ namespace DarkAndLight
         /// </summary>
         private void OnActivateEtapePileOuFace()
         {
-            if (jeu.gameParameters.typeDeJeu == TypeDeJeu.quickplay || jeu.gameParameters.typeDeJeu == TypeDeJeu.match)
+            if (jeu.gameParameters.typeDeJeu == TypeDeJeu.simple || jeu.gameParameters.typeDeJeu == TypeDeJeu.match)
             {
                 jeu.CreerEquipeEtJoueurSimple();
             }
@@ -546,7 +546,7 @@ namespace DarkAndLight
                         // Quickplay and network games show the result right away; other modes add
                         // to the dark or light win count and the games played before the
                         // intermediate screen.
-                        if (jeu.gameParameters.typeDeJeu == TypeDeJeu.quickplay || jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
+                        if (jeu.gameParameters.typeDeJeu == TypeDeJeu.simple || jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
                         {
                             jeu.ChangerEtape((MenuScreen)screen, Type_Etape.Affichage_Resultat);
                         }
@@ -612,7 +612,7 @@ namespace DarkAndLight
                     if (!Rules.Rules11(nombreDeTour))
                     {
                         jeu.gestionnaireSorts.ClearSort();
-                        if (jeu.gameParameters.typeDeJeu == TypeDeJeu.quickplay)
+                        if (jeu.gameParameters.typeDeJeu == TypeDeJeu.simple)
                         {
                             jeu.equipeLight.equipeGagne = false;
                             jeu.equipeDark.equipeGagne = false;
@@ -660,7 +660,7 @@ namespace DarkAndLight
                     {
                         jeu.gestionnaireSorts.ClearSort();
                         if (PlatformerGame.jeu.EnLigne || PlatformerGame.jeu.isCompagne) PlatformerGame.jeu.jSerialized.NombreDePartieAbandonner += 1;
-                        if (jeu.gameParameters.typeDeJeu == TypeDeJeu.quickplay || jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
+                        if (jeu.gameParameters.typeDeJeu == TypeDeJeu.simple || jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
                         {
                             jeu.ChangerEtape((MenuScreen)screen, Type_Etape.Affichage_Resultat);
                         }

@@ -183,32 +183,32 @@ namespace DarkAndLight
                 PlayerIndex playerIndex;
                 if (input.IsNewButtonPress(Buttons.A, null, out playerIndex))
                 {
-                    XELibrary.GameParameters.humanPlayerIndex1 = playerIndex;
+                    GameParameters.humanPlayerIndex1 = playerIndex;
                     // Only the first signed-in gamer matching the pressing controller is used; if
                     // reading the gamer picture fails, the anonymous texture is used instead.
                     foreach (SignedInGamer signedInGamer in SignedInGamer.SignedInGamers)
                     {
-                        if (signedInGamer.PlayerIndex == XELibrary.GameParameters.humanPlayerIndex1)
+                        if (signedInGamer.PlayerIndex == GameParameters.humanPlayerIndex1)
                         {
-                            XELibrary.GameParameters.humanPlayerIndex1Name = signedInGamer.Gamertag;
+                            GameParameters.humanPlayerIndex1Name = signedInGamer.Gamertag;
                             try
                             {
                                 Stream stream = signedInGamer.GetProfile().GetGamerPicture();
-                                XELibrary.GameParameters.humanPlayerIndex1Image = Texture2D.FromStream(ScreenManager.GraphicsDevice, stream);
+                                GameParameters.humanPlayerIndex1Image = Texture2D.FromStream(ScreenManager.GraphicsDevice, stream);
                             }
                             catch (Exception)
                             {
-                                XELibrary.GameParameters.humanPlayerIndex1Image = anonymousGamerTexture;
+                                GameParameters.humanPlayerIndex1Image = anonymousGamerTexture;
                             }
                             break;
                         }
                     }
                     // Covers no matching signed-in gamer, so the name and image are always set
                     // before the next screen.
-                    if (XELibrary.GameParameters.humanPlayerIndex1Name == null)
+                    if (GameParameters.humanPlayerIndex1Name == null)
                     {
-                        XELibrary.GameParameters.humanPlayerIndex1Name = "Noone";
-                        XELibrary.GameParameters.humanPlayerIndex1Image = anonymousGamerTexture;
+                        GameParameters.humanPlayerIndex1Name = "Noone";
+                        GameParameters.humanPlayerIndex1Image = anonymousGamerTexture;
                     }
 
                     if (selectedLeft)

@@ -52,7 +52,6 @@ namespace DarkAndLight
 
         CustomGraphicsDeviceManager graphics;
 
-        FPS fps;
         public static Effect effetNothing, effetBlur;
         public static RenderTarget2D mainRenderTarget;
         public static Rectangle mainRenderRegion;
@@ -211,7 +210,7 @@ namespace DarkAndLight
                 }
                 catch (Exception)
                 {
-                    if (jeu.Theme == Theme.Dark)
+                    if (jeu.Theme == ThemeDeJeu.Dark)
                         GameParameters.humanPlayerIndex1Image = AvatarDarkImageSecour;
                     else
                         GameParameters.humanPlayerIndex1Image = AvatarLightImageSecour;

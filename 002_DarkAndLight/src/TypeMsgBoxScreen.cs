@@ -86,7 +86,7 @@ namespace DarkAndLight
         {
             if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
             {
-                if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+                if (joueurBonus.equipe.Type == Type_Equipe.Dark)
                 {
                     PlatformerGame.jeu.boucleDeJeu.gameplayScreen.SendNetworkNotification(Network.BonusSetType,"Dark|"+strVar);
                 }
@@ -164,7 +164,7 @@ namespace DarkAndLight
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
             Rectangle rc = new Rectangle((viewport.Width - screenWitdh) / 2, (viewport.Height - screenHeight) / 2, screenWitdh, screenHeight);
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Draw the background rectangle.
             spriteBatch.Begin();

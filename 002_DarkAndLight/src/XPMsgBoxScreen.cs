@@ -140,7 +140,7 @@ namespace DarkAndLight
         {
             if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
             {
-                if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+                if (joueurBonus.equipe.Type == Type_Equipe.Dark)
                 {
                     PlatformerGame.jeu.boucleDeJeu.gameplayScreen.SendNetworkNotification(Network.BonusDestroyCard, "Dark|" + selectedCarte.Nom);
                 }
@@ -152,7 +152,7 @@ namespace DarkAndLight
             else
             {
                 Equipe equipeAdverse;
-                if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+                if (joueurBonus.equipe.Type == Type_Equipe.Dark)
                 {
                     equipeAdverse = PlatformerGame.jeu.equipeLight;
                 }
@@ -173,7 +173,7 @@ namespace DarkAndLight
         {
             if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
             {
-                if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+                if (joueurBonus.equipe.Type == Type_Equipe.Dark)
                 {
                     PlatformerGame.jeu.boucleDeJeu.gameplayScreen.SendNetworkNotification(Network.BonusInvokeCard, "Dark|" + selectedCarte.Nom);
                 }
@@ -197,7 +197,7 @@ namespace DarkAndLight
         {
             if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
             {
-                if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+                if (joueurBonus.equipe.Type == Type_Equipe.Dark)
                 {
                     PlatformerGame.jeu.boucleDeJeu.gameplayScreen.SendNetworkNotification(Network.BonusCallCard, "Dark|" + selectedCarte.Nom);
                 }
@@ -240,7 +240,7 @@ namespace DarkAndLight
         void DestroyMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             Equipe equipeAdverse;
-            if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+            if (joueurBonus.equipe.Type == Type_Equipe.Dark)
             {
                 equipeAdverse = PlatformerGame.jeu.equipeLight;
             }
@@ -315,7 +315,7 @@ namespace DarkAndLight
         void KnowMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             Equipe equipeAdverse;
-            if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+            if (joueurBonus.equipe.Type == Type_Equipe.Dark)
             {
                 equipeAdverse = PlatformerGame.jeu.equipeLight;
             }
@@ -349,7 +349,7 @@ namespace DarkAndLight
         {
             if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
             {
-                if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+                if (joueurBonus.equipe.Type == Type_Equipe.Dark)
                 {
                     PlatformerGame.jeu.boucleDeJeu.gameplayScreen.SendNetworkNotification(Network.BonusIncreaseMana, "Dark");
                 }
@@ -373,7 +373,7 @@ namespace DarkAndLight
         {
             if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
             {
-                if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+                if (joueurBonus.equipe.Type == Type_Equipe.Dark)
                 {
                     PlatformerGame.jeu.boucleDeJeu.gameplayScreen.SendNetworkNotification(Network.BonusDecreaseMana, "Dark");
                 }
@@ -385,7 +385,7 @@ namespace DarkAndLight
             else
             {
                 Equipe equipeAdverse;
-                if (joueurBonus.equipe.Type == Type_De_Equipe.Dark)
+                if (joueurBonus.equipe.Type == Type_Equipe.Dark)
                 {
                     equipeAdverse = PlatformerGame.jeu.equipeLight;
                 }
@@ -439,7 +439,7 @@ namespace DarkAndLight
             // Background box is centred in the viewport; alpha follows the transition so the box
             // fades in and out with the menu.
             Rectangle rc = new Rectangle((viewport.Width - screenWitdh) / 2, (viewport.Height - screenHeight) / 2, screenWitdh, screenHeight);
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Draw the background rectangle.
             spriteBatch.Begin();

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Storage;
 
-using GameTimer = XELibrary.GameTimer;
 
 using MyDataTypes;
 

@@ -1,0 +1,9 @@
+namespace XELibrary
+{
+    /// <summary>
+    /// Service key of the screen manager (see ScreenManager).
+    /// </summary>
+    public interface IScreenManagerHandler
+    {
+    }
+}

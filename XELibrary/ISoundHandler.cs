@@ -1,0 +1,9 @@
+namespace XELibrary
+{
+    /// <summary>
+    /// Service key of the game sound (see Sound).
+    /// </summary>
+    public interface ISoundHandler
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace XELibrary
+{
+    /// <summary>
+    /// Transition state of a screen.
+    /// </summary>
+    public enum ScreenState
+    {
+        TransitionOn,
+        Active,
+        TransitionOff,
+        Hidden,
+    }
+}
