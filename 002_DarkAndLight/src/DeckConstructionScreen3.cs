@@ -323,7 +323,7 @@ namespace DarkAndLight
 
             }
 
-            // A, X and Y act only while a card is under the cursor. On a special entry, B triggers
+            // A, X and Y act only while a card is under the cursor. On a special entry, A triggers
             // its Selected handler instead.
             if (menuEntries[ligne * 5 + colonne] is CardG)
             {
@@ -344,7 +344,7 @@ namespace DarkAndLight
                 }
             }
             else
-               if (input.IsNewButtonPress(Buttons.B, ControllingPlayer, out playerIndex))
+               if (input.IsNewButtonPress(Buttons.A, ControllingPlayer, out playerIndex))
                 {
                     menuEntries[ligne * 5 + colonne].OnSelectEntry(playerIndex);
                 }
