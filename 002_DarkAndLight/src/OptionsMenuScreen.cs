@@ -144,6 +144,8 @@ namespace DarkAndLight
                 Image4 = content.Load<Texture2D>("Textures\\Joueurs\\AvatarLight4");
                 Image5 = content.Load<Texture2D>("Textures\\Joueurs\\AvatarLight5");
             }
+            // A fighter already chosen keeps its portrait when the screen opens again.
+            Image = new Texture2D[] { Image, Image1, Image2, Image3, Image4, Image5 }[(int)currentAvatar];
            
         }
 
