@@ -1,4 +1,11 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Serialization;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using XELibrary;
 using Xunit;
 
 namespace DarkAndLight.Tests
@@ -8,6 +15,66 @@ namespace DarkAndLight.Tests
     /// </summary>
     public class MenuJobsTests
     {
+        /// <summary>
+        /// Joueur and the allies screens keep in a static field the ContentManager of the first game
+        /// of the process, which cannot load once that game is gone: each test's game starts
+        /// without them, as in a new process.
+        /// </summary>
+        public MenuJobsTests()
+        {
+            foreach (Type type in new[] { typeof(Joueur), typeof(AlliesScreenDark), typeof(AlliesScreenLight) })
+                type.GetField("content", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>
+        /// A private field of a game object, to assert on what the screen shows.
+        /// </summary>
+        static T Champ<T>(object objet, string nom)
+        {
+            for (Type t = objet.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(nom, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (f != null)
+                    return (T)f.GetValue(objet);
+            }
+            throw new MissingFieldException(objet.GetType().Name, nom);
+        }
+
+        static string Texte(FenetreDefil fenetre)
+        {
+            return Champ<string>(fenetre, "message");
+        }
+
+        /// <summary>
+        /// Moves down the main menu (or any menu) and selects, then lets the transitions run.
+        /// </summary>
+        static void Choisir(TestGame game, int bas)
+        {
+            for (int i = 0; i < bas; i++)
+                game.Press(Keys.Down);
+            game.Press(Keys.A);
+            game.Frames(20);
+        }
+
+        static void Retour(TestGame game, Keys touche = Keys.Escape)
+        {
+            game.Press(touche);
+            game.Frames(20);
+            Assert.NotNull(game.Top<MainMenuScreen>());
+        }
+
+        static string Sauvegarde(TestGame game)
+        {
+            return Path.Combine(game.SaveDir, "AstralWar", "AstralWarGamers.sav");
+        }
+
+        static JoueurSerialized Lire(TestGame game)
+        {
+            using (Stream stream = File.OpenRead(Sauvegarde(game)))
+                return ((JoueurSerialized[])new XmlSerializer(typeof(JoueurSerialized[])).Deserialize(stream))
+                    .Single(j => j != null && j.Nom == TestGame.Gamertag);
+        }
+
         [Fact]
         public void StartChoosesTheSideAndTheSignedInGamer()
         {
@@ -23,6 +90,285 @@ namespace DarkAndLight.Tests
                 Assert.Equal(ThemeDeJeu.Light, PlatformerGame.jeu.Theme);
                 Assert.Equal(TestGame.Gamertag, GameParameters.humanPlayerIndex1Name);
                 Assert.Same(MainMenuScreen.fondEcranLight, MainMenuScreen.fondEcran);
+            }
+        }
+
+        [Fact]
+        public void MainMenuEntriesOpenTheirScreensAndExitClosesTheGame()
+        {
+            using (TestGame game = TestGame.AtMainMenu(true))
+            {
+                Assert.Same(MainMenuScreen.fondEcranDark, MainMenuScreen.fondEcran);
+
+                Choisir(game, 0);
+                Assert.NotNull(game.Top<GameTypeChoiceScreen>());
+                Retour(game);
+
+                // The tutorial's two opening boxes, then Back and its confirmation.
+                Choisir(game, 1);
+                Assert.True(PlatformerGame.jeu.isTutorial);
+                Assert.Contains(game.Screens, s => s is GameplayScreen);
+                try
+                {
+                    game.Press(Keys.A);
+                    game.Press(Keys.A);
+                    game.Frames(20);
+                    Assert.NotNull(game.Top<GameplayScreen>());
+                    game.Press(Keys.Back);
+                    game.Frames(20);
+                    Retour(game, Keys.A);
+                }
+                finally
+                {
+                    Jeu.OneTimeTutorial = true;
+                }
+                Assert.DoesNotContain(game.Screens, s => s is GameplayScreen);
+
+                Choisir(game, 1);
+                Assert.NotNull(game.Top<DeckConstructionScreen>());
+                Retour(game);
+                Choisir(game, 1);
+                Assert.NotNull(game.Top<BonusScreen>());
+                Retour(game);
+                Choisir(game, 1);
+                Assert.NotNull(game.Top<StatsMenuScreen>());
+                Retour(game);
+                Choisir(game, 1);
+                Assert.NotNull(game.Top<OptionsMenuScreen>());
+                Retour(game, Keys.Back);
+
+                Choisir(game, 1);
+                Assert.True((bool)typeof(Microsoft.Xna.Framework.Game)
+                    .GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game));
+            }
+        }
+
+        [Fact]
+        public void OptionsChangeTheMatchTheCardLanguageTheSoundSelfHarmAndTheFighter()
+        {
+            using (TestGame game = TestGame.AtMainMenu(false))
+            {
+                Sound son = (Sound)game.Services.GetService(typeof(ISoundHandler));
+                try
+                {
+                    // The cards in English first, in the deck construction grid.
+                    Choisir(game, 2);
+                    CardG chevalier = Champ<System.Collections.Generic.List<MenuEntry>>(game.Top<DeckConstructionScreen>(), "menuEntries")
+                        .OfType<CardG>().Single(c => c.carte.Nom == "Chevalier #1");
+                    Assert.Equal("Knight #1", Texte(Champ<FenetreDefil>(chevalier, "fenDefil4")));
+                    Retour(game);
+
+                    Choisir(game, 3);
+                    OptionsMenuScreen options = game.Top<OptionsMenuScreen>();
+                    Assert.NotNull(options);
+                    Choisir(game, 0);
+                    Assert.Equal(5, PlatformerGame.jeu.gameParameters.nombreDePartieMatch);
+                    Choisir(game, 0);
+                    Assert.Equal(3, PlatformerGame.jeu.gameParameters.nombreDePartieMatch);
+
+                    Choisir(game, 1);
+                    Assert.Equal(Langue.fr, Jeu.langue);
+
+                    Choisir(game, 1);
+                    Assert.False(OptionsMenuScreen.jouerSon);
+                    Assert.False(Champ<bool>(son, "enLecture"));
+                    Choisir(game, 0);
+                    Assert.True(Champ<bool>(son, "enLecture"));
+
+                    Choisir(game, 1);
+                    Assert.True(OptionsMenuScreen.allowLife);
+                    Choisir(game, 0);
+                    Assert.False(OptionsMenuScreen.allowLife);
+
+                    Assert.Same(GameParameters.humanPlayerIndex1Image, Champ<object>(options, "Image"));
+                    Choisir(game, 1);
+                    Assert.Equal(1, PlatformerGame.jeu.gameParameters.avatar);
+                    Assert.Same(Champ<object>(options, "Image1"), Champ<object>(options, "Image"));
+                    Retour(game);
+                    Choisir(game, 0);
+                    Assert.Same(Champ<object>(options, "Image1"), Champ<object>(options, "Image"));
+                    for (int i = 0; i < 5; i++)
+                        Choisir(game, 0);
+                    Assert.Equal(0, PlatformerGame.jeu.gameParameters.avatar);
+                    Retour(game);
+
+                    // The same card in French: its name in the grid, its text in the card view.
+                    game.Press(Keys.Up);
+                    game.Press(Keys.Up);
+                    game.Press(Keys.Up);
+                    Choisir(game, 0);
+                    Assert.NotNull(game.Top<DeckConstructionScreen>());
+                    Assert.Equal("Chevalier #1", Texte(Champ<FenetreDefil>(chevalier, "fenDefil4")));
+                    game.Press(Keys.C);
+                    game.Frames(20);
+                    AfficheCarteBoxScreen vue = game.Top<AfficheCarteBoxScreen>();
+                    Assert.NotNull(vue);
+                    CardG carte = Champ<CardG>(vue, "theCard");
+                    Assert.Equal(Champ<string>(carte.carte, "description") + "\n" + Champ<string>(carte.carte, "effet"),
+                                 Texte(Champ<FenetreDefil>(carte, "fenDefil2")));
+                }
+                finally
+                {
+                    Jeu.langue = Langue.en;
+                    OptionsMenuScreen.currentLanguage = TypeLanguage.En;
+                    OptionsMenuScreen.jouerSon = true;
+                    OptionsMenuScreen.allowLife = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void StatisticsShowTheSavedCountersOfTheGamer()
+        {
+            string dossier = Path.Combine(Path.GetTempPath(), "dal-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dossier, "AstralWar"));
+            JoueurSerialized[] joueurs = new JoueurSerialized[200];
+            joueurs[0] = new JoueurSerialized("Other", 0, 1, 0, 0, 0, 0, 9, 0, 0, 0);
+            joueurs[1] = new JoueurSerialized(TestGame.Gamertag, 0, 3, 4, 1, 0, 2, 7, 1, 5, 6);
+            using (Stream stream = File.Create(Path.Combine(dossier, "AstralWar", "AstralWarGamers.sav")))
+                new XmlSerializer(typeof(JoueurSerialized[])).Serialize(stream, joueurs);
+
+            using (TestGame game = TestGame.AtMainMenu(false, dossier))
+            {
+                Choisir(game, 4);
+                StatsMenuScreen stats = game.Top<StatsMenuScreen>();
+                Assert.NotNull(stats);
+                Assert.Equal(TestGame.Gamertag + " (***)\n  Game played : 7\n    Victory offline : 4\n    Victory online : 1\n" +
+                             "    Surrender : 2\n  Player choice : \n    Warrior : 5\n    Mage : 6\n    Human : 1",
+                             Champ<string>(Champ<MessageBoxDarken>(stats, "msgBoxDarken"), "message"));
+                Retour(game);
+            }
+        }
+
+        [Fact]
+        public void IllustrationsShowAPictureWithItsScrollingText()
+        {
+            using (TestGame game = TestGame.AtMainMenu(false))
+            {
+                Choisir(game, 3);
+                Assert.NotNull(game.Top<BonusScreen>());
+                Choisir(game, 0);
+                AfficheBonusBoxScreen boite = game.Top<AfficheBonusBoxScreen>();
+                Assert.NotNull(boite);
+                bonusMenu bonus = Champ<bonusMenu>(boite, "theBonusMenu");
+                Assert.Equal("Dawn", bonus.leBonus.name);
+                Assert.NotNull(bonus.Image);
+                FenetreDefil texte = Champ<FenetreDefil>(boite, "fenDefilTutorial");
+                Assert.Equal(bonus.leBonus.explication_EN, Texte(texte));
+
+                game.Press(Keys.PageDown);
+                game.Press(Keys.PageDown);
+                Assert.Equal(2, Champ<int>(texte, "numLigne"));
+                game.Press(Keys.PageUp);
+                Assert.Equal(1, Champ<int>(texte, "numLigne"));
+
+                game.Press(Keys.A);
+                Assert.False(Champ<bool>(boite, "bAffiche"));
+                game.Press(Keys.A);
+                Assert.True(Champ<bool>(boite, "bAffiche"));
+
+                game.Press(Keys.Escape);
+                game.Frames(20);
+                Assert.NotNull(game.Top<BonusScreen>());
+                Retour(game);
+            }
+        }
+
+        /// <summary>
+        /// From the play menu (already open) to the battle: an entry of that menu, then the coin
+        /// toss and its box.
+        /// </summary>
+        static void Bataille(TestGame game, int entree)
+        {
+            Choisir(game, entree);
+            if (game.Top<CampagneScreen>() != null)
+                Choisir(game, 0);
+            DarkOrLightScreen piece = game.Top<DarkOrLightScreen>();
+            Assert.NotNull(piece);
+            game.Until(() => Champ<bool>(piece, "FinAnimation"));
+            game.Press(Keys.A);
+            game.Frames(20);
+            game.Press(Keys.A);
+            game.Until(() => game.Top<GameplayScreen>() != null);
+        }
+
+        [Fact]
+        public void SavedProgressIsCreatedWrittenAfterACampaignGameAndReadAtTheNextStart()
+        {
+            string dossier;
+            using (TestGame game = TestGame.AtMainMenu(false))
+            {
+                dossier = game.SaveDir;
+                Assert.Equal(0, Lire(game).NombreTotalDePartieJouer);
+
+                // A campaign game against the first foe, given up: Back, then Yes.
+                Choisir(game, 0);
+                Bataille(game, 0);
+                game.Press(Keys.Back);
+                game.Frames(20);
+                game.Press(Keys.A);
+                game.Until(() => game.Top<WinningScreen>() != null);
+                JoueurSerialized lu = Lire(game);
+                Assert.Equal(1, lu.NombreDePartieAbandonner);
+                Assert.Equal(1, lu.NombreTotalDePartieJouer);
+                Retour(game, Keys.A);
+            }
+
+            // As in a new process: nothing is known before the save is read.
+            GameData.joueurSerialized = new JoueurSerialized[200];
+            using (TestGame game = TestGame.AtMainMenu(true, dossier))
+            {
+                Assert.Equal(1, PlatformerGame.jeu.jSerialized.NombreDePartieAbandonner);
+                Assert.Same(PlatformerGame.jeu.jSerialized, GameData.joueurSerialized.First(j => j != null && j.Nom == TestGame.Gamertag));
+            }
+        }
+
+        [Fact]
+        public void TrialStaysUntilTheGuideNoLongerAnswersTrial()
+        {
+            using (TestGame game = TestGame.AtMainMenu(false))
+            {
+                Assert.True(Guide.IsTrialMode);
+                Assert.True(PlatformerGame.isTrialModeNew);
+                try
+                {
+                    Guide.SimulateTrialMode = false;
+                    game.Frames(1);
+                    Assert.False(PlatformerGame.isTrialModeNew);
+                }
+                finally
+                {
+                    Guide.SimulateTrialMode = true;
+                }
+            }
+        }
+
+        [Fact]
+        public void SigningOutAbandonsTheBattleAndStartsAgainAtTheFirstScreen()
+        {
+            using (TestGame game = TestGame.AtMainMenu(false))
+            {
+                Choisir(game, 0);
+                Bataille(game, 4);
+                Jeu ancien = PlatformerGame.jeu;
+                GestionnaireSorts sorts = ancien.gestionnaireSorts;
+                Assert.Equal(Type_Etape.BoucleDeJeu, ancien.Etape_Courant);
+
+                SignedInGamer.SignOut(Microsoft.Xna.Framework.PlayerIndex.One);
+                game.Frames(1);
+                Assert.Equal(Type_Etape.Affichage_Resultat, ancien.Etape_Courant);
+                Assert.NotSame(ancien, PlatformerGame.jeu);
+                Assert.DoesNotContain(sorts, game.Components);
+                game.Frames(20);
+                Assert.IsType<PileOuFaceScreen>(Assert.Single(game.Screens));
+
+                game.Frames(150, 0.05);
+                game.Press(Keys.Left);
+                game.Press(Keys.A);
+                game.Frames(5);
+                Assert.NotNull(game.Top<MainMenuScreen>());
+                Assert.Equal(TestGame.Gamertag, GameParameters.humanPlayerIndex1Name);
+                Assert.Equal(ThemeDeJeu.Dark, PlatformerGame.jeu.Theme);
             }
         }
     }
