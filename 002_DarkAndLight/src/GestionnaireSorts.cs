@@ -582,6 +582,7 @@ namespace DarkAndLight
                     //Sort Sepangui
                     case 4://Actif
                     case 5://Passif
+                    case 8:
                         {//Abduction
                             EventAtqArgs2 e = new EventAtqArgs2((Carte_Vivant)carteParametre, jParametre1);
                             Sort.ToutesLesSorts[nbrSortActive].Invoke(joueurActivateur, e);
@@ -609,7 +610,6 @@ namespace DarkAndLight
                             break;
                         }
                     //Sort Novmir
-                    case 8://Actif sur une pioche
                     case 9://Actif à la fin de chaque tour
                     case 10://Coup dur
                     //sort Rayrakdokk
