@@ -2664,7 +2664,7 @@ public class GameplayScreen : MenuScreen
 
                 ((CardG)menuEntries[i]).SelectedA -= new EventHandler<PlayerIndexEventArgs>(cardInHandHSelected);
                 ((CardG)menuEntries[i]).SelectedX -= new EventHandler<PlayerIndexEventArgs>(cardInHandHSelectedHide);
-                ((CardG)menuEntries[i]).SelectedY -= new EventHandler<PlayerIndexEventArgs>(cardDiscardAction);
+                ((CardG)menuEntries[i]).SelectedB -= new EventHandler<PlayerIndexEventArgs>(cardDiscardAction);
 
                 if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
                 {
