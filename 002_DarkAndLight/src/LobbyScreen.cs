@@ -280,10 +280,8 @@ namespace DarkAndLight
 
                 JoueurNet adver;
 
-                // The remote team is created with the same Type_Equipe as the local one. It
-                // overwrites the matching equipeLight or equipeDark field that was just set for
-                // the local team.
-                if (PlatformerGame.jeu.Theme == ThemeDeJeu.Light)
+                // The remote team takes the other side.
+                if (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark)
                 {
                     Equipe equipeNonHumaine = new Equipe(PlatformerGame.jeu, Type_Equipe.Light);
                     adver = new JoueurNet(nom, Type_De_Joueur.Human, equipeNonHumaine, adversaire);
