@@ -102,8 +102,8 @@ namespace DarkAndLight
                             lG.ReceiveData(PlatformerGame.jeu.packetReader, out gamer0);
 
                             // Only the first packet from the remote gamer is read as a deck
-                            // string. bApresEmission is cleared at once, so later packets in this
-                            // loop are consumed without being parsed.
+                            // string; the loop stops there, so the host's start signal that may
+                            // follow is left for the next Update.
                             if (!gamer0.IsLocal)
                             {
                                 bApresEmission = false;
@@ -133,7 +133,7 @@ namespace DarkAndLight
                                 }
 
                                 bDeckReceived = true;
-
+                                break;
                             }
                         }
                     }
