@@ -33,6 +33,7 @@ namespace DarkAndLight
         {
             this.gamerConnected = gamerVar;
 
+            this.Nom = Nom;
             enemyNetwork.name = Nom;
         }
 
