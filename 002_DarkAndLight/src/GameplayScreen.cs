@@ -2387,6 +2387,9 @@ public class GameplayScreen : MenuScreen
     {
         // On abandonne notre perso humaint
         etape.jeu.EquipeHumain().JoueurActif().aAbandonner = true;
+        // In a network game the surrender goes with the next packet and the game ends on its echo.
+        if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
+            return;
         etape.jeu.EquipeAbandonne(etape.jeu.EquipeHumain());
         etape.RaiseChangerPhase(Type_Phase.Abandonner);
     }
