@@ -1307,12 +1307,8 @@ public class GameplayScreen : MenuScreen
                                 }
                                 if (bResign)
                                 {
-                                    // A packet from the remote gamer means the opponent resigned.
-                                    // A local sender means this player resigned.
-                                    if (!sender.IsLocal)
-                                        etape.jeu.EquipeAbandonne(etape.jeu.EquipeNonHumain());
-                                    else
-                                        etape.jeu.EquipeAbandonne(etape.jeu.EquipeHumain());
+                                    // The echo of this player's own surrender.
+                                    etape.jeu.EquipeAbandonne(etape.jeu.EquipeHumain());
                                     etape.RaiseChangerPhase(Type_Phase.Abandonner);
                                 }
                             }
