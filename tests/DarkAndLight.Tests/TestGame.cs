@@ -39,6 +39,19 @@ namespace DarkAndLight.Tests
         }
 
         /// <summary>
+        /// Starts the game with another gamertag (the opponent's game in the network tests).
+        /// </summary>
+        public static TestGame Start(string saveDir, string gamertag)
+        {
+            saveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "dal-tests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("DARKANDLIGHT_SAVE_DIR", saveDir);
+            Environment.SetEnvironmentVariable("DARKANDLIGHT_GAMERTAG", gamertag);
+            TestGame game = new TestGame(saveDir);
+            game.RunOneFrame();
+            return game;
+        }
+
+        /// <summary>
         /// Starts the game and chooses a side on the first screen: the main menu is then on top.
         /// </summary>
         public static TestGame AtMainMenu(bool dark, string saveDir = null)
