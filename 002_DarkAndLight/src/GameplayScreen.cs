@@ -1307,12 +1307,8 @@ public class GameplayScreen : MenuScreen
                                 }
                                 if (bResign)
                                 {
-                                    // A packet from the remote gamer means the opponent resigned.
-                                    // A local sender means this player resigned.
-                                    if (!sender.IsLocal)
-                                        etape.jeu.EquipeAbandonne(etape.jeu.EquipeNonHumain());
-                                    else
-                                        etape.jeu.EquipeAbandonne(etape.jeu.EquipeHumain());
+                                    // The echo of this player's own surrender.
+                                    etape.jeu.EquipeAbandonne(etape.jeu.EquipeHumain());
                                     etape.RaiseChangerPhase(Type_Phase.Abandonner);
                                 }
                             }
@@ -2387,6 +2383,9 @@ public class GameplayScreen : MenuScreen
     {
         // On abandonne notre perso humaint
         etape.jeu.EquipeHumain().JoueurActif().aAbandonner = true;
+        // In a network game the surrender goes with the next packet and the game ends on its echo.
+        if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
+            return;
         etape.jeu.EquipeAbandonne(etape.jeu.EquipeHumain());
         etape.RaiseChangerPhase(Type_Phase.Abandonner);
     }

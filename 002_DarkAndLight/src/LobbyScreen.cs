@@ -102,8 +102,8 @@ namespace DarkAndLight
                             lG.ReceiveData(PlatformerGame.jeu.packetReader, out gamer0);
 
                             // Only the first packet from the remote gamer is read as a deck
-                            // string. bApresEmission is cleared at once, so later packets in this
-                            // loop are consumed without being parsed.
+                            // string; the loop stops there, so the host's start signal that may
+                            // follow is left for the next Update.
                             if (!gamer0.IsLocal)
                             {
                                 bApresEmission = false;
@@ -133,7 +133,7 @@ namespace DarkAndLight
                                 }
 
                                 bDeckReceived = true;
-
+                                break;
                             }
                         }
                     }
@@ -280,10 +280,8 @@ namespace DarkAndLight
 
                 JoueurNet adver;
 
-                // The remote team is created with the same Type_Equipe as the local one. It
-                // overwrites the matching equipeLight or equipeDark field that was just set for
-                // the local team.
-                if (PlatformerGame.jeu.Theme == ThemeDeJeu.Light)
+                // The remote team takes the other side.
+                if (PlatformerGame.jeu.Theme == ThemeDeJeu.Dark)
                 {
                     Equipe equipeNonHumaine = new Equipe(PlatformerGame.jeu, Type_Equipe.Light);
                     adver = new JoueurNet(nom, Type_De_Joueur.Human, equipeNonHumaine, adversaire);
