@@ -189,8 +189,7 @@ namespace DarkAndLight
         public Equipe EquipeNonActif;
         public GameplayScreen gameplayScreen;
         /// <summary>
-        /// Static, so its parity carries across games; a game that ends after an odd number of
-        /// half-turns leaves the next game counting its turns half a cycle out of step.
+        /// Static; reset with nombreDeTour at the start of each battle.
         /// </summary>
         private static bool bPhaseCount = true;
 
@@ -233,6 +232,7 @@ namespace DarkAndLight
                 EquipeNonActif = jeu.EquipeHumain();
             }
             nombreDeTour = 1;
+            bPhaseCount = true;
             Sort sortStart = new Sort(30, "Start");
             sortStart.joueur = EquipeActif.JoueurActif();
             jeu.gestionnaireSorts.AddSort(sortStart);
