@@ -623,6 +623,7 @@ namespace DarkAndLight
                             jeu.gameParameters.nombreDePartieJouer += 1;
                             jeu.ChangerEtape((MenuScreen)screen, Type_Etape.Intermediaire);
                         }
+                        break;
                     }
                     // The active and inactive teams swap only after the turn limit check, so the
                     // next Avant_Pioche phase runs for the other team.
