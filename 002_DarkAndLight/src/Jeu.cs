@@ -770,6 +770,7 @@ namespace DarkAndLight
                     {
                         //mettre les cartes de ennemi sur terrain 
                         mana = joueur.PointMana;
+                        cartesAlliees.Clear();
                         int pv = joueur.Point_De_Vie;
                         int degat = PlatformerGame.jeu.EquipeHumain().JoueurActif().Point_Attaque_Physique + 1;
                         List<Carte> cartes;
