@@ -17,23 +17,6 @@ namespace DarkAndLight.Tests
     {
         #region Helpers
 
-        /// <summary>
-        /// The game at the main menu, with what a game started earlier in this process left in
-        /// statics cleared: the saved profiles, and the players' content manager (made once, on the
-        /// earlier game's services).
-        /// </summary>
-        static TestGame Demarrer(bool sombre)
-        {
-            TestGame game = TestGame.Start();
-            GameData.joueurSerialized = new JoueurSerialized[200];
-            typeof(Joueur).GetField("content", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            game.Frames(150, 0.05);
-            game.Press(sombre ? Keys.Left : Keys.Right);
-            game.Press(Keys.Enter);
-            game.Frames(5);
-            return game;
-        }
-
         static BoucleDeJeu Boucle
         {
             get { return PlatformerGame.jeu.boucleDeJeu; }
@@ -207,7 +190,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void CampaignGatesTheFoesThenAWinRaisesTheLevelAndIsSaved()
         {
-            using (TestGame game = Demarrer(false))
+            using (TestGame game = TestGame.AtMainMenu(false))
             {
                 game.Press(Keys.Enter);
                 game.Press(Keys.Enter);
@@ -251,7 +234,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void PlayMenuOpensEachModeAndTheNetworkSignIn()
         {
-            using (TestGame game = Demarrer(true))
+            using (TestGame game = TestGame.AtMainMenu(true))
             {
                 foreach (int reseau in new[] { 2, 3 })
                 {
@@ -275,7 +258,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void CampaignMatchGoesOnUntilOneSideHasWonTwoOfThree()
         {
-            using (TestGame game = Demarrer(true))
+            using (TestGame game = TestGame.AtMainMenu(true))
             {
                 Jouer(game, 1);
                 ChoisirEnnemi(game, 0);
@@ -317,7 +300,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void TrainingAgainstTheApprenticeIsPlayedToTheComputersWin()
         {
-            using (TestGame game = Demarrer(true))
+            using (TestGame game = TestGame.AtMainMenu(true))
             {
                 PlatformerGame.jeu.jSerialized.NiveauAtteintMax = 2;
                 Jouer(game, 4);
@@ -346,7 +329,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void TutorialLeadsThroughEveryBubbleAndReturnsToTheMainMenu()
         {
-            using (TestGame game = Demarrer(false))
+            using (TestGame game = TestGame.AtMainMenu(false))
             {
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
@@ -419,7 +402,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void EachBattleCountsItsTurnsFromOneAndTheTurnLimitEndsItInADraw()
         {
-            using (TestGame game = Demarrer(false))
+            using (TestGame game = TestGame.AtMainMenu(false))
             {
                 // A training battle given up after the computer's first half-turn.
                 Jouer(game, 4);
@@ -457,7 +440,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void NobodyWinsWhenBothPlayersHaveFallenAtTheEndOfATurn()
         {
-            using (TestGame game = Demarrer(true))
+            using (TestGame game = TestGame.AtMainMenu(true))
             {
                 Jouer(game, 4);
                 PileOuFaceIAPremier(game);
@@ -473,7 +456,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void ComputerPaysOnceForEachCardItPutsDown()
         {
-            using (TestGame game = Demarrer(false))
+            using (TestGame game = TestGame.AtMainMenu(false))
             {
                 Jouer(game, 4);
                 // Mana for its own level-0 hand cards and some of the demon pool, with some left.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using MyDataTypes;
@@ -20,15 +19,10 @@ namespace DarkAndLight.Tests
     {
         /// <summary>
         /// Starts the game on the Light side at the given level reached and opens "Deck
-        /// construction". The deck screens and the gamers' progress are static: those of an
-        /// earlier game in this process are dropped first.
+        /// construction".
         /// </summary>
         static TestGame Bibliotheque(int niveau = 0, string saveDir = null)
         {
-            DeckConstructionScreen.bCreationDeckConstructionScreen2 = false;
-            DeckConstructionScreen.bCreationDeckConstructionScreen2b = false;
-            DeckConstructionScreen.bCreationObjectEcran = false;
-            DeckConstructionScreen.bCreationSortilegeEcran = false;
             TestGame game = TestGame.AtMainMenu(false, saveDir);
             PlatformerGame.jeu.jSerialized.NiveauAtteintMax = niveau;
             game.Press(Keys.Down);
@@ -39,20 +33,9 @@ namespace DarkAndLight.Tests
             return game;
         }
 
-        static T Champ<T>(object o, string nom)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(nom, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);
-                if (f != null)
-                    return (T)f.GetValue(o);
-            }
-            throw new MissingFieldException(nom);
-        }
-
         static List<MenuEntry> Entrees(GameScreen ecran)
         {
-            return Champ<List<MenuEntry>>(ecran, "menuEntries");
+            return TestGame.Champ<List<MenuEntry>>(ecran, "menuEntries");
         }
 
         static List<string> Noms(IEnumerable<Carte> cartes)
@@ -69,10 +52,10 @@ namespace DarkAndLight.Tests
             GameScreen ecran = game.Screens.Last(s => !s.IsExiting);
             int i = Entrees(ecran).FindIndex(m => m is CardG ? ((CardG)m).carte.Nom == nom : m.Text == nom);
             Assert.True(i >= 0, nom + " is not on the page");
-            while (Champ<int>(ecran, "ligne") != i / 5)
-                game.Press(Champ<int>(ecran, "ligne") < i / 5 ? Keys.Down : Keys.Up);
-            while (Champ<int>(ecran, "colonne") != i % 5)
-                game.Press((i % 5 - Champ<int>(ecran, "colonne") + 5) % 5 <= 2 ? Keys.Right : Keys.Left);
+            while (TestGame.Champ<int>(ecran, "ligne") != i / 5)
+                game.Press(TestGame.Champ<int>(ecran, "ligne") < i / 5 ? Keys.Down : Keys.Up);
+            while (TestGame.Champ<int>(ecran, "colonne") != i % 5)
+                game.Press((i % 5 - TestGame.Champ<int>(ecran, "colonne") + 5) % 5 <= 2 ? Keys.Right : Keys.Left);
         }
 
         /// <summary>
@@ -82,7 +65,7 @@ namespace DarkAndLight.Tests
         {
             game.Press(key);
             GameScreen boite = game.Screens.Last(s => !s.IsExiting);
-            string texte = boite is MessageBoxScreen ? Champ<string>(boite, "message") : Champ<string>(boite, "menuTitle");
+            string texte = boite is MessageBoxScreen ? TestGame.Champ<string>(boite, "message") : TestGame.Champ<string>(boite, "menuTitle");
             Assert.True(boite is MessageBoxScreen || boite is MessageBoxScreenExt, "no message box");
             game.Press(Keys.A);
             game.Frames(20);
@@ -94,7 +77,7 @@ namespace DarkAndLight.Tests
         {
             using (TestGame game = Bibliotheque())
             {
-                Func<int> page = () => Champ<int>(game.Top<DeckConstructionScreen>(), "pageEcran");
+                Func<int> page = () => TestGame.Champ<int>(game.Top<DeckConstructionScreen>(), "pageEcran");
                 game.Press(Keys.E);
                 Assert.Equal(2, page());
                 game.Press(Keys.Q);
@@ -108,7 +91,7 @@ namespace DarkAndLight.Tests
 
                 Vers(game, "Chevalier #24");
                 game.Press(Keys.C);
-                Assert.Equal("Chevalier #24", Champ<CardG>(game.Top<AfficheCarteBoxScreen>(), "theCard").carte.Nom);
+                Assert.Equal("Chevalier #24", TestGame.Champ<CardG>(game.Top<AfficheCarteBoxScreen>(), "theCard").carte.Nom);
                 game.Press(Keys.C);
                 game.Frames(20);
                 Assert.NotNull(game.Top<DeckConstructionScreen>());

@@ -15,34 +15,9 @@ namespace DarkAndLight.Tests
     /// </summary>
     public class MenuJobsTests
     {
-        /// <summary>
-        /// Joueur and the allies screens keep in a static field the ContentManager of the first game
-        /// of the process, which cannot load once that game is gone: each test's game starts
-        /// without them, as in a new process.
-        /// </summary>
-        public MenuJobsTests()
-        {
-            foreach (Type type in new[] { typeof(Joueur), typeof(AlliesScreenDark), typeof(AlliesScreenLight) })
-                type.GetField("content", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-
-        /// <summary>
-        /// A private field of a game object, to assert on what the screen shows.
-        /// </summary>
-        static T Champ<T>(object objet, string nom)
-        {
-            for (Type t = objet.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(nom, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-                if (f != null)
-                    return (T)f.GetValue(objet);
-            }
-            throw new MissingFieldException(objet.GetType().Name, nom);
-        }
-
         static string Texte(FenetreDefil fenetre)
         {
-            return Champ<string>(fenetre, "message");
+            return TestGame.Champ<string>(fenetre, "message");
         }
 
         /// <summary>
@@ -153,9 +128,9 @@ namespace DarkAndLight.Tests
                 {
                     // The cards in English first, in the deck construction grid.
                     Choisir(game, 2);
-                    CardG chevalier = Champ<System.Collections.Generic.List<MenuEntry>>(game.Top<DeckConstructionScreen>(), "menuEntries")
+                    CardG chevalier = TestGame.Champ<System.Collections.Generic.List<MenuEntry>>(game.Top<DeckConstructionScreen>(), "menuEntries")
                         .OfType<CardG>().Single(c => c.carte.Nom == "Chevalier #1");
-                    Assert.Equal("Knight #1", Texte(Champ<FenetreDefil>(chevalier, "fenDefil4")));
+                    Assert.Equal("Knight #1", Texte(TestGame.Champ<FenetreDefil>(chevalier, "fenDefil4")));
                     Retour(game);
 
                     Choisir(game, 3);
@@ -171,22 +146,22 @@ namespace DarkAndLight.Tests
 
                     Choisir(game, 1);
                     Assert.False(OptionsMenuScreen.jouerSon);
-                    Assert.False(Champ<bool>(son, "enLecture"));
+                    Assert.False(TestGame.Champ<bool>(son, "enLecture"));
                     Choisir(game, 0);
-                    Assert.True(Champ<bool>(son, "enLecture"));
+                    Assert.True(TestGame.Champ<bool>(son, "enLecture"));
 
                     Choisir(game, 1);
                     Assert.True(OptionsMenuScreen.allowLife);
                     Choisir(game, 0);
                     Assert.False(OptionsMenuScreen.allowLife);
 
-                    Assert.Same(GameParameters.humanPlayerIndex1Image, Champ<object>(options, "Image"));
+                    Assert.Same(GameParameters.humanPlayerIndex1Image, TestGame.Champ<object>(options, "Image"));
                     Choisir(game, 1);
                     Assert.Equal(1, PlatformerGame.jeu.gameParameters.avatar);
-                    Assert.Same(Champ<object>(options, "Image1"), Champ<object>(options, "Image"));
+                    Assert.Same(TestGame.Champ<object>(options, "Image1"), TestGame.Champ<object>(options, "Image"));
                     Retour(game);
                     Choisir(game, 0);
-                    Assert.Same(Champ<object>(options, "Image1"), Champ<object>(options, "Image"));
+                    Assert.Same(TestGame.Champ<object>(options, "Image1"), TestGame.Champ<object>(options, "Image"));
                     for (int i = 0; i < 5; i++)
                         Choisir(game, 0);
                     Assert.Equal(0, PlatformerGame.jeu.gameParameters.avatar);
@@ -198,14 +173,14 @@ namespace DarkAndLight.Tests
                     game.Press(Keys.Up);
                     Choisir(game, 0);
                     Assert.NotNull(game.Top<DeckConstructionScreen>());
-                    Assert.Equal("Chevalier #1", Texte(Champ<FenetreDefil>(chevalier, "fenDefil4")));
+                    Assert.Equal("Chevalier #1", Texte(TestGame.Champ<FenetreDefil>(chevalier, "fenDefil4")));
                     game.Press(Keys.C);
                     game.Frames(20);
                     AfficheCarteBoxScreen vue = game.Top<AfficheCarteBoxScreen>();
                     Assert.NotNull(vue);
-                    CardG carte = Champ<CardG>(vue, "theCard");
-                    Assert.Equal(Champ<string>(carte.carte, "description") + "\n" + Champ<string>(carte.carte, "effet"),
-                                 Texte(Champ<FenetreDefil>(carte, "fenDefil2")));
+                    CardG carte = TestGame.Champ<CardG>(vue, "theCard");
+                    Assert.Equal(TestGame.Champ<string>(carte.carte, "description") + "\n" + TestGame.Champ<string>(carte.carte, "effet"),
+                                 Texte(TestGame.Champ<FenetreDefil>(carte, "fenDefil2")));
                 }
                 finally
                 {
@@ -235,7 +210,7 @@ namespace DarkAndLight.Tests
                 Assert.NotNull(stats);
                 Assert.Equal(TestGame.Gamertag + " (***)\n  Game played : 7\n    Victory offline : 4\n    Victory online : 1\n" +
                              "    Surrender : 2\n  Player choice : \n    Warrior : 5\n    Mage : 6\n    Human : 1",
-                             Champ<string>(Champ<MessageBoxDarken>(stats, "msgBoxDarken"), "message"));
+                             TestGame.Champ<string>(TestGame.Champ<MessageBoxDarken>(stats, "msgBoxDarken"), "message"));
                 Retour(game);
             }
         }
@@ -250,22 +225,22 @@ namespace DarkAndLight.Tests
                 Choisir(game, 0);
                 AfficheBonusBoxScreen boite = game.Top<AfficheBonusBoxScreen>();
                 Assert.NotNull(boite);
-                bonusMenu bonus = Champ<bonusMenu>(boite, "theBonusMenu");
+                bonusMenu bonus = TestGame.Champ<bonusMenu>(boite, "theBonusMenu");
                 Assert.Equal("Dawn", bonus.leBonus.name);
                 Assert.NotNull(bonus.Image);
-                FenetreDefil texte = Champ<FenetreDefil>(boite, "fenDefilTutorial");
+                FenetreDefil texte = TestGame.Champ<FenetreDefil>(boite, "fenDefilTutorial");
                 Assert.Equal(bonus.leBonus.explication_EN, Texte(texte));
 
                 game.Press(Keys.PageDown);
                 game.Press(Keys.PageDown);
-                Assert.Equal(2, Champ<int>(texte, "numLigne"));
+                Assert.Equal(2, TestGame.Champ<int>(texte, "numLigne"));
                 game.Press(Keys.PageUp);
-                Assert.Equal(1, Champ<int>(texte, "numLigne"));
+                Assert.Equal(1, TestGame.Champ<int>(texte, "numLigne"));
 
                 game.Press(Keys.A);
-                Assert.False(Champ<bool>(boite, "bAffiche"));
+                Assert.False(TestGame.Champ<bool>(boite, "bAffiche"));
                 game.Press(Keys.A);
-                Assert.True(Champ<bool>(boite, "bAffiche"));
+                Assert.True(TestGame.Champ<bool>(boite, "bAffiche"));
 
                 game.Press(Keys.Escape);
                 game.Frames(20);
@@ -285,7 +260,7 @@ namespace DarkAndLight.Tests
                 Choisir(game, 0);
             DarkOrLightScreen piece = game.Top<DarkOrLightScreen>();
             Assert.NotNull(piece);
-            game.Until(() => Champ<bool>(piece, "FinAnimation"));
+            game.Until(() => TestGame.Champ<bool>(piece, "FinAnimation"));
             game.Press(Keys.A);
             game.Frames(20);
             game.Press(Keys.A);
@@ -314,8 +289,6 @@ namespace DarkAndLight.Tests
                 Retour(game, Keys.A);
             }
 
-            // As in a new process: nothing is known before the save is read.
-            GameData.joueurSerialized = new JoueurSerialized[200];
             using (TestGame game = TestGame.AtMainMenu(true, dossier))
             {
                 Assert.Equal(1, PlatformerGame.jeu.jSerialized.NombreDePartieAbandonner);

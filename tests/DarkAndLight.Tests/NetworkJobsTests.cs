@@ -3,13 +3,10 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Xml.Serialization;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using XELibrary;
 using Xunit;
@@ -244,11 +241,6 @@ namespace DarkAndLight.Tests
         /// </summary>
         static void AuLobby(TestGame game, Adversaire adv)
         {
-            // Joueur keeps the ContentManager and pictures of the first game of this test process
-            // in statics: this game makes its own, as in a new process.
-            foreach (FieldInfo champ in typeof(Joueur).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-                if (champ.FieldType == typeof(ContentManager) || champ.FieldType == typeof(Texture2D))
-                    champ.SetValue(null, null);
             Attendre(game, () => adv["Top"] == "MainMenuScreen", adv);
             adv.Keys("A Down Down Down A");
             Attendre(game, () => adv["Top"] == "CreateOrFindSessionScreen", adv);
@@ -393,8 +385,6 @@ namespace DarkAndLight.Tests
         [Fact]
         public void SurrenderEndsTheBattleOnBothSidesAndTheWinIsSaved()
         {
-            // The saved gamers are static: start from none, as a new process does.
-            GameData.joueurSerialized = new JoueurSerialized[GameData.joueurSerialized.Length];
             using (TestGame game = TestGame.AtMainMenu(false))
             using (Adversaire adv = new Adversaire(true, 32043))
             {

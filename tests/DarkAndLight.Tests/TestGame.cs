@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using XELibrary;
 using Xunit;
@@ -28,25 +30,31 @@ namespace DarkAndLight.Tests
             SaveDir = saveDir;
         }
 
-        public static TestGame Start(string saveDir = null)
-        {
-            saveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "dal-tests", Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("DARKANDLIGHT_SAVE_DIR", saveDir);
-            Environment.SetEnvironmentVariable("DARKANDLIGHT_GAMERTAG", Gamertag);
-            TestGame game = new TestGame(saveDir);
-            game.RunOneFrame();
-            return game;
-        }
-
         /// <summary>
-        /// Starts the game with another gamertag (the opponent's game in the network tests).
+        /// Starts the game with its own save folder and gamertag (the opponent's in the network tests).
         /// </summary>
-        public static TestGame Start(string saveDir, string gamertag)
+        public static TestGame Start(string saveDir = null, string gamertag = Gamertag)
         {
             saveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "dal-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("DARKANDLIGHT_SAVE_DIR", saveDir);
             Environment.SetEnvironmentVariable("DARKANDLIGHT_GAMERTAG", gamertag);
+            // The game keeps in statics what a new process starts without: Joueur's and the allies
+            // screens' ContentManager and pictures of the first game (which cannot load once that
+            // game is gone), the grid screens' cursors, the deck screens made, the gamers read and
+            // the options a network game sets.
+            foreach (Type type in typeof(PlatformerGame).Assembly.GetTypes())
+                foreach (FieldInfo champ in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
+                    if (champ.FieldType == typeof(ContentManager) || champ.FieldType == typeof(Texture2D))
+                        champ.SetValue(null, null);
+                    else if (champ.Name == "ligne" || champ.Name == "colonne")
+                        champ.SetValue(null, 0);
+                    else if (champ.Name == "pageEcran")
+                        champ.SetValue(null, 1);
+            DeckConstructionScreen.bCreationDeckConstructionScreen2 = DeckConstructionScreen.bCreationDeckConstructionScreen2b = false;
+            DeckConstructionScreen.bCreationObjectEcran = DeckConstructionScreen.bCreationSortilegeEcran = false;
+            DeckConstructionScreen2.isDeck2Active = OptionsMenuScreen.allowLife = false;
             TestGame game = new TestGame(saveDir);
+            GameData.joueurSerialized = new JoueurSerialized[200];
             game.RunOneFrame();
             return game;
         }
@@ -112,6 +120,20 @@ namespace DarkAndLight.Tests
                 Assert.True(t < seconds, "condition not reached in " + seconds + " s of game time");
                 Frames(1, step);
             }
+        }
+
+        /// <summary>
+        /// A field of a game object, private ones included, to set up or assert what a user sees.
+        /// </summary>
+        public static T Champ<T>(object objet, string nom)
+        {
+            for (Type t = objet.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(nom, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);
+                if (f != null)
+                    return (T)f.GetValue(objet);
+            }
+            throw new MissingFieldException(objet.GetType().Name, nom);
         }
 
         public GameScreen[] Screens
