@@ -65,18 +65,6 @@ namespace Microsoft.Xna.Framework.Net
         Chat = 4,
     }
 
-    public class GamerJoinedEventArgs : EventArgs
-    {
-        public GamerJoinedEventArgs(NetworkGamer gamer) { Gamer = gamer; }
-        public NetworkGamer Gamer { get; private set; }
-    }
-
-    public class GamerLeftEventArgs : EventArgs
-    {
-        public GamerLeftEventArgs(NetworkGamer gamer) { Gamer = gamer; }
-        public NetworkGamer Gamer { get; private set; }
-    }
-
     public class NetworkSessionEndedEventArgs : EventArgs
     {
         public NetworkSessionEndedEventArgs(NetworkSessionEndReason endReason) { EndReason = endReason; }
@@ -172,24 +160,8 @@ namespace Microsoft.Xna.Framework.Net
     public class PacketWriter : BinaryWriter
     {
         public PacketWriter()
-            : this(0)
+            : base(new MemoryStream(), new UTF8Encoding(false, true))
         {
-        }
-
-        public PacketWriter(int capacity)
-            : base(new MemoryStream(capacity), new UTF8Encoding(false, true))
-        {
-        }
-
-        public int Length
-        {
-            get { return (int)BaseStream.Length; }
-        }
-
-        public int Position
-        {
-            get { return (int)BaseStream.Position; }
-            set { BaseStream.Position = value; }
         }
 
         /// <summary>Returns the packet written so far and empties the writer.</summary>
@@ -208,24 +180,8 @@ namespace Microsoft.Xna.Framework.Net
     public class PacketReader : BinaryReader
     {
         public PacketReader()
-            : this(0)
+            : base(new MemoryStream(), new UTF8Encoding(false, true))
         {
-        }
-
-        public PacketReader(int capacity)
-            : base(new MemoryStream(capacity), new UTF8Encoding(false, true))
-        {
-        }
-
-        public int Length
-        {
-            get { return (int)BaseStream.Length; }
-        }
-
-        public int Position
-        {
-            get { return (int)BaseStream.Position; }
-            set { BaseStream.Position = value; }
         }
 
         internal void Load(byte[] packet)
@@ -384,8 +340,7 @@ namespace Microsoft.Xna.Framework.Net
     {
         internal AvailableNetworkSession(string host, int port, long sessionId, NetworkSessionType sessionType,
                                          IList<SignedInGamer> localGamers, string hostGamertag, int currentGamerCount,
-                                         int openPublicGamerSlots, int openPrivateGamerSlots,
-                                         NetworkSessionProperties properties)
+                                         int openPublicGamerSlots)
         {
             Host = host;
             Port = port;
@@ -395,8 +350,6 @@ namespace Microsoft.Xna.Framework.Net
             HostGamertag = hostGamertag;
             CurrentGamerCount = currentGamerCount;
             OpenPublicGamerSlots = openPublicGamerSlots;
-            OpenPrivateGamerSlots = openPrivateGamerSlots;
-            SessionProperties = properties;
         }
 
         internal string Host { get; private set; }
@@ -408,8 +361,6 @@ namespace Microsoft.Xna.Framework.Net
         public string HostGamertag { get; private set; }
         public int CurrentGamerCount { get; private set; }
         public int OpenPublicGamerSlots { get; private set; }
-        public int OpenPrivateGamerSlots { get; private set; }
-        public NetworkSessionProperties SessionProperties { get; private set; }
     }
 
     public sealed class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>, IDisposable
@@ -501,8 +452,6 @@ namespace Microsoft.Xna.Framework.Net
             get { return isDisposed; }
         }
 
-        public event EventHandler<GamerJoinedEventArgs> GamerJoined;
-        public event EventHandler<GamerLeftEventArgs> GamerLeft;
         public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded;
 
         /// <summary>Host only: Lobby to Playing; the other machines see it after their Update.</summary>
@@ -671,11 +620,10 @@ namespace Microsoft.Xna.Framework.Net
                 pending.Enqueue(action);
         }
 
-        /// <summary>Puts a gamer in the collections before the session is handed to the game; GamerJoined is raised at the first Update.</summary>
+        /// <summary>Puts a gamer in the collections before the session is handed to the game.</summary>
         internal void AddInitialGamer(NetworkGamer gamer)
         {
             AddToLists(gamer);
-            Post(() => Raise(GamerJoined, new GamerJoinedEventArgs(gamer)));
         }
 
         internal void LocalReadyChanged(LocalNetworkGamer gamer)
@@ -719,7 +667,6 @@ namespace Microsoft.Xna.Framework.Net
             if (state == NetworkSessionState.Ended || FindGamer(gamer.id) != null)
                 return;
             AddToLists(gamer);
-            Raise(GamerJoined, new GamerJoinedEventArgs(gamer));
         }
 
         internal void ApplyGamerLeft(byte id)
@@ -728,7 +675,6 @@ namespace Microsoft.Xna.Framework.Net
             if (gamer == null)
                 return;
             RemoveFromLists(gamer);
-            Raise(GamerLeft, new GamerLeftEventArgs(gamer));
         }
 
         internal void ApplyReady(byte id, bool ready)
@@ -766,10 +712,7 @@ namespace Microsoft.Xna.Framework.Net
             if (state == NetworkSessionState.Ended)
                 return;
             foreach (NetworkGamer gamer in remoteGamers.ToArray())
-            {
                 RemoveFromLists(gamer);
-                Raise(GamerLeft, new GamerLeftEventArgs(gamer));
-            }
             state = NetworkSessionState.Ended;
             Raise(SessionEnded, new NetworkSessionEndedEventArgs(reason));
         }
@@ -1720,7 +1663,7 @@ namespace Microsoft.Xna.Framework.Net
                     properties.Matches(search))
                 {
                     found.Add(new AvailableNetworkSession(host, port, id, type, localGamers, hostTag, count,
-                                                          openPublic, openPrivate, properties));
+                                                          openPublic));
                 }
             }
             catch (Exception)
