@@ -22,14 +22,9 @@ namespace XELibrary
         static readonly string[] nomsFontes = { "Fonts/Font0", "Fonts/Font1", "Fonts/Font2", "Fonts/Font3" };
 
         /// <summary>
-        /// Font of each level 0..3: the size grows with the level.
-        /// </summary>
-        static readonly int[] parNiveau = { 0, 1, 2, 3 };
-
-        /// <summary>
         /// Hint boxes (next to a 50-pixel button picture): one size at every level.
         /// </summary>
-        static readonly int[] bulles = { 2, 2, 2, 2 };
+        const int fonteBulles = 2;
 
         /// <summary>
         /// Default font: menus and message boxes.
@@ -124,7 +119,7 @@ namespace XELibrary
         #region Fonts
 
         /// <summary>
-        /// The font for a use and a size level (0 smallest to 3).
+        /// The font for a use and a size level (0 smallest to 3): the size grows with the level.
         /// </summary>
         public SpriteFont FontNiv(TypeFont typeFont, int niveau = 0)
         {
@@ -140,9 +135,9 @@ namespace XELibrary
                 case TypeFont.msgBoxDarken:
                 case TypeFont.NormalMoyen:
                 case TypeFont.Small:
-                    return Fonte(bulles[niveau]);
+                    return Fonte(fonteBulles);
                 default:
-                    return Fonte(parNiveau[niveau]);
+                    return Fonte(niveau);
             }
         }
 

@@ -12,7 +12,6 @@ namespace XELibrary
         #region Fields
 
         string musicName;
-        SoundEffect musique;
         SoundEffectInstance instance;
 
         /// <summary>
@@ -40,8 +39,7 @@ namespace XELibrary
 
             try
             {
-                musique = Game.Content.Load<SoundEffect>(musicName);
-                instance = musique.CreateInstance();
+                instance = Game.Content.Load<SoundEffect>(musicName).CreateInstance();
                 instance.IsLooped = true;
             }
             catch (NoAudioHardwareException)
