@@ -138,48 +138,26 @@ namespace Microsoft.Xna.Framework.GamerServices
             return null;
         }
 
-        /// <summary>Signs a gamer in on a controller and raises SignedIn (called by GamerServicesComponent).</summary>
-        internal static SignedInGamer SignIn(PlayerIndex playerIndex, string gamertag)
+        /// <summary>Signs the one local gamer in on a controller and raises SignedIn (called by GamerServicesComponent).</summary>
+        internal static void SignIn(PlayerIndex playerIndex, string gamertag)
         {
             SignedInGamer gamer = new SignedInGamer(playerIndex, gamertag);
             lock (sync)
-            {
-                List<SignedInGamer> list = new List<SignedInGamer>();
-                foreach (SignedInGamer g in current)
-                    if (g.PlayerIndex != playerIndex)
-                        list.Add(g);
-                list.Add(gamer);
-                list.Sort((a, b) => a.PlayerIndex.CompareTo(b.PlayerIndex));
-                current = new SignedInGamerCollection(list);
-            }
+                current = new SignedInGamerCollection(new List<SignedInGamer> { gamer });
             EventHandler<SignedInEventArgs> handler = SignedIn;
             if (handler != null)
                 handler(null, new SignedInEventArgs(gamer));
-            return gamer;
         }
 
         /// <summary>
         /// For tests: signs the gamer on this controller out (removes it from SignedInGamers).
-        /// Returns false when nobody was signed in there. GamerServicesComponent signs a gamer
-        /// back in on PlayerIndex.One two updates later.
+        /// GamerServicesComponent signs a gamer back in on PlayerIndex.One two updates later.
         /// </summary>
-        public static bool SignOut(PlayerIndex playerIndex)
+        public static void SignOut(PlayerIndex playerIndex)
         {
             lock (sync)
-            {
-                List<SignedInGamer> list = new List<SignedInGamer>();
-                bool found = false;
-                foreach (SignedInGamer g in current)
-                {
-                    if (g.PlayerIndex == playerIndex)
-                        found = true;
-                    else
-                        list.Add(g);
-                }
-                if (found)
-                    current = new SignedInGamerCollection(list);
-                return found;
-            }
+                if (Find(playerIndex) != null)
+                    current = new SignedInGamerCollection(new List<SignedInGamer>());
         }
 
         internal bool IsStillSignedIn
@@ -271,21 +249,16 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class GamerPrivilegeException : Exception
     {
-        public GamerPrivilegeException() : base("The gamer does not have the privilege for this operation.") { }
-        public GamerPrivilegeException(string message) : base(message) { }
-        public GamerPrivilegeException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     public class NetworkException : Exception
     {
-        public NetworkException() : base("A network error occurred.") { }
         public NetworkException(string message) : base(message) { }
         public NetworkException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     public class NetworkNotAvailableException : NetworkException
     {
-        public NetworkNotAvailableException() : base("The network is not available.") { }
         public NetworkNotAvailableException(string message) : base(message) { }
         public NetworkNotAvailableException(string message, Exception innerException) : base(message, innerException) { }
     }

@@ -1,8 +1,8 @@
 // Stand-in for XNA 4.0 Microsoft.Xna.Framework.Net (System Link and Xbox LIVE network sessions), which no
-// registry serves: a small working replacement that runs every session type (SystemLink, PlayerMatch, Ranked)
+// registry serves: a small working replacement that runs both session types the game uses (SystemLink, PlayerMatch)
 // over TCP. The host listens on DARKANDLIGHT_PORT (default 31337) at the address DARKANDLIGHT_HOST resolves to
-// (default "localhost", i.e. this machine's loopback; a non-loopback name makes the host listen on all
-// interfaces); finding and joining connect to DARKANDLIGHT_HOST:DARKANDLIGHT_PORT. The host relays everything
+// (default "localhost", i.e. this machine's loopback); finding and joining connect to
+// DARKANDLIGHT_HOST:DARKANDLIGHT_PORT. The host relays everything
 // (star topology). Packets are length-prefixed frames on one TCP stream per client, so they are reliable and in
 // order whatever SendDataOptions says. Socket I/O runs on background threads; every change the game can see
 // (gamers joining and leaving, ready flags, session state, received packets, the session ending) is queued and
@@ -26,10 +26,8 @@ namespace Microsoft.Xna.Framework.Net
 
     public enum NetworkSessionType
     {
-        Local,
         SystemLink,
         PlayerMatch,
-        Ranked,
     }
 
     public enum NetworkSessionState
@@ -43,7 +41,6 @@ namespace Microsoft.Xna.Framework.Net
     {
         ClientSignedOut,
         HostEndedSession,
-        RemovedByHost,
         Disconnected,
     }
 
@@ -73,8 +70,6 @@ namespace Microsoft.Xna.Framework.Net
 
     public class NetworkSessionJoinException : NetworkException
     {
-        public NetworkSessionJoinException() : this("The session could not be joined.", NetworkSessionJoinError.SessionNotFound) { }
-        public NetworkSessionJoinException(string message) : this(message, NetworkSessionJoinError.SessionNotFound) { }
         public NetworkSessionJoinException(string message, Exception innerException) : base(message, innerException) { JoinError = NetworkSessionJoinError.SessionNotFound; }
         public NetworkSessionJoinException(string message, NetworkSessionJoinError joinError) : base(message) { JoinError = joinError; }
 
@@ -370,11 +365,9 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        public bool IsDisposed { get; private set; }
-
+        /// <summary>Nothing to release: the search has closed its connections.</summary>
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 
@@ -513,17 +506,11 @@ namespace Microsoft.Xna.Framework.Net
                                                NetworkSessionProperties sessionProperties,
                                                AsyncCallback callback, object asyncState)
         {
-            List<SignedInGamer> gamers = CheckLocalGamers(localGamers);
-            if (maxGamers < 1 || maxGamers > 31)
-                throw new ArgumentOutOfRangeException("maxGamers");
-            if (privateGamerSlots < 0 || privateGamerSlots > maxGamers)
-                throw new ArgumentOutOfRangeException("privateGamerSlots");
-            if (gamers.Count > maxGamers)
-                throw new ArgumentOutOfRangeException("maxGamers", "More local gamers than gamer slots.");
+            List<SignedInGamer> gamers = new List<SignedInGamer>(localGamers);
             NetworkSessionProperties properties = sessionProperties == null
                 ? new NetworkSessionProperties() : sessionProperties.Copy();
             string host = NetSettings.Host;
-            int port = sessionType == NetworkSessionType.Local ? 0 : NetSettings.Port;
+            int port = NetSettings.Port;
             return NetAsyncResult.Start("Create", () =>
             {
                 NetworkSession session = new NetworkSession(sessionType, true, NetworkSessionState.Lobby);
@@ -534,17 +521,14 @@ namespace Microsoft.Xna.Framework.Net
                     session.AddInitialGamer(new LocalNetworkGamer(session, id, gamer, true));
                 }
                 session.transport = hostTransport;
-                if (sessionType != NetworkSessionType.Local)
+                try
                 {
-                    try
-                    {
-                        hostTransport.Listen(host, port);
-                    }
-                    catch
-                    {
-                        session.Dispose();
-                        throw;
-                    }
+                    hostTransport.Listen(host, port);
+                }
+                catch
+                {
+                    session.Dispose();
+                    throw;
                 }
                 return session;
             }, callback, asyncState);
@@ -560,9 +544,7 @@ namespace Microsoft.Xna.Framework.Net
                                              NetworkSessionProperties searchProperties,
                                              AsyncCallback callback, object asyncState)
         {
-            if (sessionType == NetworkSessionType.Local)
-                throw new ArgumentException("Local sessions cannot be searched for.", "sessionType");
-            List<SignedInGamer> gamers = CheckLocalGamers(localGamers);
+            List<SignedInGamer> gamers = new List<SignedInGamer>(localGamers);
             NetworkSessionProperties search = searchProperties == null ? null : searchProperties.Copy();
             string host = NetSettings.Host;
             int port = NetSettings.Port;
@@ -578,30 +560,12 @@ namespace Microsoft.Xna.Framework.Net
         /// <summary>Joins a found session with the local gamers given to BeginFind. Fails with NetworkSessionJoinException.</summary>
         public static IAsyncResult BeginJoin(AvailableNetworkSession availableSession, AsyncCallback callback, object asyncState)
         {
-            if (availableSession == null)
-                throw new ArgumentNullException("availableSession");
             return NetAsyncResult.Start("Join", () => ClientTransport.Join(availableSession), callback, asyncState);
         }
 
         public static NetworkSession EndJoin(IAsyncResult result)
         {
             return (NetworkSession)NetAsyncResult.End("Join", result);
-        }
-
-        static List<SignedInGamer> CheckLocalGamers(IEnumerable<SignedInGamer> localGamers)
-        {
-            List<SignedInGamer> gamers = new List<SignedInGamer>();
-            if (localGamers != null)
-            {
-                foreach (SignedInGamer gamer in localGamers)
-                    if (gamer != null && !gamers.Contains(gamer))
-                        gamers.Add(gamer);
-            }
-            if (gamers.Count == 0)
-                throw new ArgumentException("At least one signed-in gamer is needed.", "localGamers");
-            if (gamers.Count > 4)
-                throw new ArgumentOutOfRangeException("localGamers", "At most four local gamers.");
-            return gamers;
         }
 
         #endregion
@@ -714,7 +678,8 @@ namespace Microsoft.Xna.Framework.Net
             foreach (NetworkGamer gamer in remoteGamers.ToArray())
                 RemoveFromLists(gamer);
             state = NetworkSessionState.Ended;
-            Raise(SessionEnded, new NetworkSessionEndedEventArgs(reason));
+            if (SessionEnded != null)
+                SessionEnded(this, new NetworkSessionEndedEventArgs(reason));
         }
 
         /// <summary>A local gamer who signs out ends the session for this machine (XNA: ClientSignedOut).</summary>
@@ -757,12 +722,6 @@ namespace Microsoft.Xna.Framework.Net
                 localGamers.Remove(local);
             else
                 remoteGamers.Remove(gamer);
-        }
-
-        void Raise<T>(EventHandler<T> handler, T args) where T : EventArgs
-        {
-            if (handler != null)
-                handler(this, args);
         }
 
         #endregion
@@ -1200,34 +1159,15 @@ namespace Microsoft.Xna.Framework.Net
 
         #region Listening and handshakes
 
-        /// <summary>Listens on port at the loopback addresses when host names this machine's loopback, else on every interface.</summary>
+        /// <summary>Listens on port at each address of host (localhost: the IPv4 and IPv6 loopback).</summary>
         internal void Listen(string host, int port)
         {
-            IPAddress[] addresses = NetSettings.Resolve(host);
-            bool loopback = true;
-            foreach (IPAddress a in addresses)
-                if (!IPAddress.IsLoopback(a))
-                    loopback = false;
-            List<IPAddress> bindTo = new List<IPAddress>();
-            if (loopback)
-            {
-                foreach (IPAddress a in addresses)
-                    if (!bindTo.Contains(a))
-                        bindTo.Add(a);
-            }
-            else
-            {
-                bindTo.Add(IPAddress.IPv6Any);
-            }
-
             Exception lastError = null;
-            foreach (IPAddress address in bindTo)
+            foreach (IPAddress address in NetSettings.Resolve(host))
             {
                 TcpListener listener = new TcpListener(address, port);
                 try
                 {
-                    if (address.Equals(IPAddress.IPv6Any))
-                        listener.Server.DualMode = true;
                     listener.Start();
                 }
                 catch (SocketException e)
@@ -1238,31 +1178,11 @@ namespace Microsoft.Xna.Framework.Net
                         throw new NetworkException("Port " + port + " (" + NetSettings.PortVariable + ") is already in use: is another session open?", e);
                     }
                     lastError = e;
-                    if (address.Equals(IPAddress.IPv6Any))
-                    {
-                        // No IPv6: fall back to every IPv4 interface.
-                        listener = new TcpListener(IPAddress.Any, port);
-                        try
-                        {
-                            listener.Start();
-                        }
-                        catch (SocketException e4)
-                        {
-                            StopListening();
-                            if (e4.SocketErrorCode == SocketError.AddressAlreadyInUse)
-                                throw new NetworkException("Port " + port + " (" + NetSettings.PortVariable + ") is already in use: is another session open?", e4);
-                            throw new NetworkNotAvailableException("Cannot listen on port " + port + ".", e4);
-                        }
-                    }
-                    else
-                    {
-                        continue; // for example no IPv6 loopback on this machine
-                    }
+                    continue; // for example no IPv6 loopback on this machine
                 }
                 lock (sync)
                     listeners.Add(listener);
-                TcpListener accepting = listener;
-                Thread thread = new Thread(() => AcceptLoop(accepting));
+                Thread thread = new Thread(() => AcceptLoop(listener));
                 thread.IsBackground = true;
                 thread.Name = "NetworkSession accept " + address;
                 thread.Start();

@@ -6,7 +6,7 @@
 
 using System;
 using System.IO;
-using System.Threading;
+using System.Threading.Tasks;
 
 namespace Microsoft.Xna.Framework.Storage
 {
@@ -30,46 +30,28 @@ namespace Microsoft.Xna.Framework.Storage
     }
 
     /// <summary>An operation that completed when it was begun; its callback has already run.</summary>
-    internal sealed class CompletedStorageResult : IAsyncResult
+    internal static class StorageOperation
     {
-        readonly ManualResetEvent waitHandle = new ManualResetEvent(true);
-
-        internal CompletedStorageResult(object owner, object state, object value, Exception error)
+        /// <summary>Runs the work at once; a failure is thrown by the End call, as the device would.</summary>
+        internal static IAsyncResult Complete<T>(Func<T> work, AsyncCallback callback, object state)
         {
-            Owner = owner;
-            AsyncState = state;
-            Value = value;
-            Error = error;
-        }
-
-        internal object Owner { get; private set; }
-        internal object Value { get; private set; }
-        internal Exception Error { get; private set; }
-
-        public object AsyncState { get; private set; }
-        public WaitHandle AsyncWaitHandle { get { return waitHandle; } }
-        public bool CompletedSynchronously { get { return true; } }
-        public bool IsCompleted { get { return true; } }
-
-        internal static IAsyncResult Complete(object owner, object value, Exception error,
-                                              AsyncCallback callback, object state)
-        {
-            CompletedStorageResult result = new CompletedStorageResult(owner, state, value, error);
+            TaskCompletionSource<T> source = new TaskCompletionSource<T>(state);
+            try
+            {
+                source.SetResult(work());
+            }
+            catch (Exception e)
+            {
+                source.SetException(e);
+            }
             if (callback != null)
-                callback(result);
-            return result;
+                callback(source.Task);
+            return source.Task;
         }
 
-        internal static T End<T>(object owner, IAsyncResult asyncResult) where T : class
+        internal static T End<T>(IAsyncResult result)
         {
-            if (asyncResult == null)
-                throw new ArgumentNullException("asyncResult");
-            CompletedStorageResult result = asyncResult as CompletedStorageResult;
-            if (result == null || (owner != null && !ReferenceEquals(result.Owner, owner)))
-                throw new ArgumentException("This IAsyncResult was not returned by the matching Begin call.", "asyncResult");
-            if (result.Error != null)
-                throw result.Error;
-            return (T)result.Value;
+            return ((Task<T>)result).GetAwaiter().GetResult();
         }
     }
 
@@ -78,93 +60,63 @@ namespace Microsoft.Xna.Framework.Storage
     {
         readonly string root;
 
-        internal StorageDevice(string root)
+        StorageDevice(string root)
         {
             this.root = root;
-        }
-
-        /// <summary>The folder holding this device's containers (not part of XNA; for logs and tests).</summary>
-        internal string RootDirectory
-        {
-            get { return root; }
         }
 
         /// <summary>Chooses the device for a player. There is one device and no UI: completes at once.</summary>
         public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
-            StorageDevice device = null;
-            Exception error = null;
-            try
+            return StorageOperation.Complete(() =>
             {
                 string dir = StorageSettings.SaveDirectory;
                 Directory.CreateDirectory(dir);
-                device = new StorageDevice(dir);
-            }
-            catch (Exception e)
-            {
-                error = e;
-            }
-            return CompletedStorageResult.Complete(typeof(StorageDevice), device, error, callback, state);
+                return new StorageDevice(dir);
+            }, callback, state);
         }
 
         /// <summary>Returns the device chosen by BeginShowSelector.</summary>
         public static StorageDevice EndShowSelector(IAsyncResult result)
         {
-            return CompletedStorageResult.End<StorageDevice>(typeof(StorageDevice), result);
+            return StorageOperation.End<StorageDevice>(result);
         }
 
         /// <summary>Opens (creating it if needed) the container folder named displayName. Completes at once and runs the callback.</summary>
         public IAsyncResult BeginOpenContainer(string displayName, AsyncCallback callback, object state)
         {
-            StorageContainer container = null;
-            Exception error = null;
-            try
+            return StorageOperation.Complete(() =>
             {
-                if (string.IsNullOrEmpty(displayName))
-                    throw new ArgumentNullException("displayName");
-                if (displayName == "." || displayName == ".." ||
-                    displayName.IndexOfAny(new[] { '/', '\\', '\0' }) >= 0)
-                    throw new ArgumentException("The container name must be a plain name.", "displayName");
                 string dir = Path.Combine(root, displayName);
                 Directory.CreateDirectory(dir);
-                container = new StorageContainer(displayName, dir);
-            }
-            catch (Exception e)
-            {
-                error = e;
-            }
-            return CompletedStorageResult.Complete(this, container, error, callback, state);
+                return new StorageContainer(dir);
+            }, callback, state);
         }
 
         public StorageContainer EndOpenContainer(IAsyncResult result)
         {
-            return CompletedStorageResult.End<StorageContainer>(this, result);
+            return StorageOperation.End<StorageContainer>(result);
         }
     }
 
     /// <summary>A container: one folder under the save folder.</summary>
     public sealed class StorageContainer : IDisposable
     {
-        readonly string displayName;
         readonly string directory;
-        bool isDisposed;
 
-        internal StorageContainer(string displayName, string directory)
+        internal StorageContainer(string directory)
         {
-            this.displayName = displayName;
-            this.directory = Path.GetFullPath(directory);
+            this.directory = directory;
         }
 
         public bool FileExists(string file)
         {
-            return File.Exists(Resolve(file));
+            return File.Exists(Path.Combine(directory, file));
         }
 
         public Stream OpenFile(string file, FileMode fileMode, FileAccess fileAccess)
         {
-            string path = Resolve(file);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            return new FileStream(path, fileMode, fileAccess, FileShare.Read);
+            return new FileStream(Path.Combine(directory, file), fileMode, fileAccess, FileShare.Read);
         }
 
         /// <summary>Creates (or truncates) a file and opens it for reading and writing.</summary>
@@ -173,25 +125,9 @@ namespace Microsoft.Xna.Framework.Storage
             return OpenFile(file, FileMode.Create, FileAccess.ReadWrite);
         }
 
+        /// <summary>Nothing to release: each file is closed by its own stream.</summary>
         public void Dispose()
         {
-            isDisposed = true;
-        }
-
-        /// <summary>Maps a container-relative file name to a path inside the container folder.</summary>
-        string Resolve(string file)
-        {
-            if (isDisposed)
-                throw new ObjectDisposedException("StorageContainer", "The container " + displayName + " was disposed.");
-            if (string.IsNullOrEmpty(file))
-                throw new ArgumentNullException("file");
-            if (Path.IsPathRooted(file))
-                throw new ArgumentException("The file name must be relative to the container.", "file");
-            string path = Path.GetFullPath(Path.Combine(directory, file));
-            string prefix = directory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? directory : directory + Path.DirectorySeparatorChar;
-            if (!path.StartsWith(prefix, StringComparison.Ordinal))
-                throw new ArgumentException("The file name must stay inside the container.", "file");
-            return path;
         }
     }
 }
