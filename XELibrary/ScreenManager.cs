@@ -22,7 +22,8 @@ namespace XELibrary
         static readonly string[] nomsFontes = { "Fonts/Font0", "Fonts/Font1", "Fonts/Font2", "Fonts/Font3" };
 
         /// <summary>
-        /// Hint boxes (next to a 50-pixel button picture): one size at every level.
+        /// Hint boxes (next to a 50-pixel button picture) and tutorial bubbles (each text
+        /// fits its 500x230 box at this size): one size at every level.
         /// </summary>
         const int fonteBulles = 2;
 
@@ -135,6 +136,7 @@ namespace XELibrary
                 case TypeFont.msgBoxDarken:
                 case TypeFont.NormalMoyen:
                 case TypeFont.Small:
+                case TypeFont.tutoriel:
                     return Fonte(fonteBulles);
                 default:
                     return Fonte(niveau);

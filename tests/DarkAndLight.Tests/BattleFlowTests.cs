@@ -336,6 +336,7 @@ namespace DarkAndLight.Tests
                 Assert.Contains(Boucle.gameplayScreen, game.Screens);
                 Assert.True(PlatformerGame.jeu.isTutorial);
                 Assert.True(PlatformerGame.jeu.EquipeHumain().FirstToGo);
+                BulleBD[] bulles = TestGame.Champ<BulleBD[]>(Boucle.gameplayScreen, "lesBulles");
                 // The two introduction boxes are shown once per run.
                 while (Jeu.numeroPhaseTuto < 0)
                 {
@@ -382,6 +383,12 @@ namespace DarkAndLight.Tests
                 game.Frames(30);
                 Assert.False(PlatformerGame.jeu.isTutorial);
                 Assert.Equal(new[] { typeof(MainMenuScreen) }, game.Screens.Select(s => s.GetType()));
+                // Every bubble shows its whole text: no more lines than its box shows.
+                foreach (BulleBD bulle in bulles)
+                {
+                    FenetreDefil texte = TestGame.Champ<FenetreDefil>(bulle, "fenetreDefilInfo");
+                    Assert.InRange(texte.nbrLignesAfficher, 1, texte.nbrLignesMax + 1);
+                }
             }
         }
 
