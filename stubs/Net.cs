@@ -334,15 +334,7 @@ namespace Microsoft.Xna.Framework.Net
                 try
                 {
                     Wire.Write(client, Wire.Join, Wire.Build(w => w.Write(availableSession.LocalGamer.Gamertag)));
-                    byte code;
-                    BinaryReader welcome = Wire.Read(client, out code);
-                    if (code == Wire.Refused)
-                    {
-                        NetworkSessionJoinError error = (NetworkSessionJoinError)welcome.ReadInt32();
-                        throw new NetworkSessionJoinException("The host refused the join: " + error + ".", error);
-                    }
-                    if (welcome == null || code != Wire.Welcome)
-                        throw new IOException("Not a session host.");
+                    BinaryReader welcome = Wire.Read(client, Wire.Welcome);
                     NetworkSession session = new NetworkSession(availableSession.SessionType, null, availableSession.LocalGamer, false);
                     session.state = (NetworkSessionState)welcome.ReadInt32();
                     NetworkGamer host = new NetworkGamer(welcome.ReadString(), true, welcome.ReadBoolean());
@@ -586,11 +578,16 @@ namespace Microsoft.Xna.Framework.Net
             return new BinaryReader(new MemoryStream(frame, 1, frame.Length - 1));
         }
 
-        /// <summary>Reads the one answer expected: a frame with this code.</summary>
+        /// <summary>Reads the one answer expected: a frame with this code; a refused join throws its error.</summary>
         internal static BinaryReader Read(TcpClient client, byte expected)
         {
             byte code;
             BinaryReader frame = Read(client, out code);
+            if (code == Refused)
+            {
+                NetworkSessionJoinError error = (NetworkSessionJoinError)frame.ReadInt32();
+                throw new NetworkSessionJoinException("The host refused the join: " + error + ".", error);
+            }
             if (frame == null || code != expected)
                 throw new IOException("Not a session host.");
             return frame;
