@@ -214,10 +214,9 @@ namespace DarkAndLight
             // Dessiner la texture sur l'écran réel
             ScreenManager.GraphicsDevice.SetRenderTarget(null);
             ScreenManager.GraphicsDevice.Clear(Color.White);
-            // Applies the first pass of the shared effect before the final Begin, so the
-            // full-screen blit of the render target goes through that effect.
-            PlatformerGame.effetNothing.CurrentTechnique.Passes[0].Apply();
-            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.Opaque);
+            // The final Begin takes the shared effect, so the full-screen blit of the render
+            // target goes through that effect.
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.Opaque, null, null, null, PlatformerGame.effetNothing);
             spriteBatch.Draw(PlatformerGame.mainRenderTarget, PlatformerGame.mainRenderRegion, Color.White);
             spriteBatch.End();
         }

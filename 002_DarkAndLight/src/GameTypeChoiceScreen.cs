@@ -17,6 +17,7 @@ namespace DarkAndLight
         Etape etape;
         MessageBoxDarkenInfos msgBoxDarkenInfos;
         Texture2D blankTexture;
+        ContentManager content;
         SpriteFont fontMsgDarken;
 
         public GameTypeChoiceScreen(Etape etapeVar)
@@ -61,9 +62,15 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
+            if (content == null)
+                content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Lisible, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
+        }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
         }
 
         public override void HandleInput(InputState input)

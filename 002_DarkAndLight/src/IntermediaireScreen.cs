@@ -17,6 +17,7 @@ namespace DarkAndLight
         private Etape etape;
         private MessageBoxDarkenInfos msgBoxDarkenInfos;
         private Texture2D blankTexture;
+        ContentManager content;
         private SpriteFont fontMsgDarken;
 
 
@@ -35,12 +36,18 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            if (content == null)
+                content = new ContentManager(ScreenManager.Game.Services, "Content");
 
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Small);
 
 
             blankTexture = content.Load<Texture2D>(@"Textures\blank");
+        }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
         }
 
         /// <summary>
@@ -189,10 +196,9 @@ namespace DarkAndLight
              ScreenManager.GraphicsDevice.Clear(Color.White);
 
              // Draw the rendered pixel shader image.
-             PlatformerGame.effetNothing.CurrentTechnique.Passes[0].Apply();
-             // Opaque blend draws the rendered target over everything with the effect pass applied
-             // just before.
-             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
+             // Opaque blend draws the rendered target over everything with the effect given to
+             // Begin.
+             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque, null, null, null, PlatformerGame.effetNothing);
 
 
 

@@ -47,6 +47,7 @@ namespace DarkAndLight
 
         private MessageBoxDarkenInfos msgBoxDarkenInfos;
         private Texture2D blankTexture, blackTexture;
+        ContentManager content;
         private SpriteFont fontMsgDarken;
         private const Int32 DimAvatar=64;
         Texture2D Image;
@@ -116,7 +117,8 @@ namespace DarkAndLight
         {
             // A ContentManager of the screen's own, rooted at "Content"; textures loaded here are
             // not shared with the game's main content manager.
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            if (content == null)
+                content = new ContentManager(ScreenManager.Game.Services, "Content");
 
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Small);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
@@ -147,6 +149,11 @@ namespace DarkAndLight
             // A fighter already chosen keeps its portrait when the screen opens again.
             Image = new Texture2D[] { Image, Image1, Image2, Image3, Image4, Image5 }[(int)currentAvatar];
            
+        }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
         }
 
         void SetMenuEntryText()

@@ -193,7 +193,7 @@ namespace DarkAndLight
                             GameParameters.humanPlayerIndex1Name = signedInGamer.Gamertag;
                             try
                             {
-                                Stream stream = signedInGamer.GetProfile().GetGamerPicture();
+                                using (Stream stream = signedInGamer.GetProfile().GetGamerPicture())
                                 GameParameters.humanPlayerIndex1Image = Texture2D.FromStream(ScreenManager.GraphicsDevice, stream);
                             }
                             catch (Exception)

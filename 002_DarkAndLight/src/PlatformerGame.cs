@@ -144,9 +144,9 @@ namespace DarkAndLight
             GameParameters.menuEnBasPosition.Y = GameParameters.infosPosition.Y - 75f;
 
             Viewport mainViewPort = graphics.GraphicsDevice.Viewport;
-            // Half of (Y + Height). For example, Y 36 and Height 648 give 342.
-            GameParameters.MiddleScreenY = (mainViewPort.TitleSafeArea.Y +
-                                            graphics.GraphicsDevice.Viewport.TitleSafeArea.Height) / 2;
+            // Y plus half the height. For example, Y 36 and Height 648 give 360.
+            GameParameters.MiddleScreenY = mainViewPort.TitleSafeArea.Y +
+                                            graphics.GraphicsDevice.Viewport.TitleSafeArea.Height / 2;
             GameParameters.AlliesH.X = GameParameters.EcartH + GameParameters.espace1;
             // The two ally rows sit espace2 (10) below and above mid-height: 550 and 530.
             GameParameters.AlliesH.Y = GameParameters.Screen.Y / 2 + GameParameters.espace2;
@@ -205,7 +205,7 @@ namespace DarkAndLight
                 // is used instead.
                 try
                 {
-                    System.IO.Stream stream = e.Gamer.GetProfile().GetGamerPicture();
+                    using (System.IO.Stream stream = e.Gamer.GetProfile().GetGamerPicture())
                     GameParameters.humanPlayerIndex1Image = Texture2D.FromStream(GraphicsDevice, stream);
                 }
                 catch (Exception)

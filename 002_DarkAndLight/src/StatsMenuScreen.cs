@@ -27,6 +27,7 @@ namespace DarkAndLight
         public static bool haveChanged;
 
         Texture2D blankTexture;
+        ContentManager content;
         #endregion
 
         #region Initialization
@@ -52,8 +53,14 @@ namespace DarkAndLight
         /// </summary>
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            if (content == null)
+                content = new ContentManager(ScreenManager.Game.Services, "Content");
             blankTexture = content.Load<Texture2D>(@"Textures\blank");
+        }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
         }
         #endregion
 
