@@ -107,10 +107,11 @@ namespace DarkAndLight
         {
             lock (lesSorts)
             {
-                // The transition queue is cleared under the stack lock rather than its own lock.
-                // The fired-names list is left untouched.
+                // The names of the cleared spells are freed, so they can be added again.
                 this.lesSorts.Clear();
-                this.lesSortsIATransition.Clear();
+                this.lesSortsLances.Clear();
+                lock (lesSortsIATransition)
+                    this.lesSortsIATransition.Clear();
             }
         }
 
@@ -370,7 +371,9 @@ namespace DarkAndLight
                                 // caster sends it down the main-stack path when it is re-added, so
                                 // it is not diverted again. Any number outside 27 to 29 is
                                 // dropped.
-                                Sort leSort = lesSortsIATransition.Dequeue();
+                                Sort leSort;
+                                lock (lesSortsIATransition)
+                                    leSort = lesSortsIATransition.Dequeue();
                                 leSort.joueur = null;
                                 switch (leSort.numeroDuSort)
                                 {

@@ -275,6 +275,10 @@ namespace DarkAndLight.Tests
                 Assert.Equal(new[] { "fin" }, file.lesSortsLances);
                 Assert.Null(finDuTour.joueur);
                 file.ClearSort();
+                // A cleared spell can be queued again.
+                file.AddSort(Rien("fin"));
+                Assert.Equal(1, file.Count());
+                file.ClearSort();
 
                 // While the queue is locked, between turns, spells are dropped.
                 file.ActiverVerrouillageSorts();
