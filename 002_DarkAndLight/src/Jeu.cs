@@ -1306,8 +1306,7 @@ namespace DarkAndLight
                     foe = GetEnemy(ThemeDeJeu.Dark);
 
                 List<Carte> deckEnemy = gameData.ChoisirDeckNonHumain(foe);
-                // In Light mode the AI gets the configured non-human type. In Dark mode it is
-                // created below with Type_De_Joueur.Human.
+                // The AI gets the configured non-human type, in Dark mode as well.
                 j2 = new JoueurIA(foe, this.typeJoueurNonHumain, this.equipeDark, deckEnemy);
                 if (PlatformerGame.jeu.isCompagne)
                 {
@@ -1340,7 +1339,7 @@ namespace DarkAndLight
                     foe = GetEnemy(ThemeDeJeu.Light);
 
                 List<Carte> deckEnemy = gameData.ChoisirDeckNonHumain(foe);
-                j2 = new JoueurIA(foe, Type_De_Joueur.Human, this.equipeLight, deckEnemy);
+                j2 = new JoueurIA(foe, this.typeJoueurNonHumain, this.equipeLight, deckEnemy);
                 if (PlatformerGame.jeu.isCompagne)
                 {
                     j2.Niveau_Spirituel = foe.level;//overwrite to foe's level

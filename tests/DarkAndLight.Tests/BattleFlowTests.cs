@@ -308,6 +308,8 @@ namespace DarkAndLight.Tests
                 Assert.Equal(PlatformerGame.jeu.gameData.enemyLightList[2].theEnemy.nom + " apprentice", IA.Nom);
                 Assert.Equal(0, IA.Niveau_Spirituel);
                 Assert.Equal(15, IA.Point_De_Vie);
+                // The computer takes the configured non-human type, as on the Light side.
+                Assert.Equal(TestGame.Champ<Type_De_Joueur>(PlatformerGame.jeu, "typeJoueurNonHumain"), IA.Type);
 
                 // The human only ends its turns: the computer plays its phases and attacks.
                 while (game.Top<WinningScreen>() == null)
