@@ -22,11 +22,12 @@ namespace DarkAndLight
         public char touche;
         private float secondActivation;
         /// <summary>
-        /// Static clock shared by all balls. Each ball's Update adds the frame time, so it advances
-        /// once per visible ball.
+        /// Static clock shared by all balls. It advances once per frame, whatever the number of
+        /// balls updated in it.
         /// </summary>
         private static float TotalElapsedTime;
         private static float firstUpdate;
+        private static System.TimeSpan derniereFrame;
         public Fireball(char carVar, float sActivation, Vector2 startPos)
         {
             touche = carVar;
@@ -41,6 +42,7 @@ namespace DarkAndLight
         {
             TotalElapsedTime = 0;
             firstUpdate = 0;
+            derniereFrame = System.TimeSpan.Zero;
         }
 
         public void Update(GameTime theGameTime)
@@ -50,7 +52,11 @@ namespace DarkAndLight
                 Visible = false;
             }
 
-            TotalElapsedTime += (float)(theGameTime.ElapsedGameTime.TotalSeconds);
+            if (theGameTime.TotalGameTime != derniereFrame)
+            {
+                derniereFrame = theGameTime.TotalGameTime;
+                TotalElapsedTime += (float)(theGameTime.ElapsedGameTime.TotalSeconds);
+            }
 
             // The first update sets the origin for the delays. If the first time is 0, it is taken
             // again on the next frame.

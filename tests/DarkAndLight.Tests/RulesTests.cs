@@ -321,5 +321,22 @@ namespace DarkAndLight.Tests
             Assert.Equal(new object[] { humain, etreVivant, humain, etreVivant, humain, etreVivant, humain, etreVivant, humain }, tires);
             Assert.Equal(new[] { 1, 1, 9, 1 }, regles.Select(r => r.Poids));
         }
+
+        [Fact]
+        public void ButtonBallsStartTwoSecondsApartWhateverTheirNumber()
+        {
+            Fireball.Reinitialiser();
+            Fireball[] balles = { new Fireball('A', 0, Vector2.Zero), new Fireball('B', 2, Vector2.Zero) };
+            foreach (Fireball balle in balles)
+                balle.Fire(Vector2.Zero, new Vector2(100, 0), new Vector2(1, 0));
+            for (int i = 1; i <= 10; i++)
+            {
+                foreach (Fireball balle in balles)
+                    balle.Update(new GameTime(TimeSpan.FromSeconds(0.25 * i), TimeSpan.FromSeconds(0.25)));
+                // The second ball waits 2 s after the first update.
+                Assert.Equal(i >= 9, balles[1].Position.X > 0);
+            }
+            Assert.True(balles[0].Position.X > 0);
+        }
     }
 }
