@@ -27,9 +27,9 @@ namespace DarkAndLight
         {
             if (n % 2 != 0)
             {
-                return false;
+                return true;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -42,11 +42,11 @@ namespace DarkAndLight
         }
 
         /// <summary>
-        /// The result depends only on the parity of a non-negative random int.
+        /// The result depends only on the parity of a non-negative random int: true when even.
         /// </summary>
         static public bool RandomJetDePiece()
         {
-            return Utilities.Odd(random.Next());
+            return !Utilities.Odd(random.Next());
         }
 
         /// <summary>
