@@ -2776,7 +2776,7 @@ public class GameplayScreen : MenuScreen
                 if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
                 {
                     ((CardG)menuEntries[i]).SelectedN -= new EventHandler<PlayerIndexEventArgs>(cardInHandNHSelectedNetwork);
-                    ((CardG)menuEntries[i]).SelectedY -= new EventHandler<PlayerIndexEventArgs>(cardDiscardAction2);
+                    ((CardG)menuEntries[i]).SelectedB -= new EventHandler<PlayerIndexEventArgs>(cardDiscardAction2);
                     ((CardG)menuEntries[i]).SelectedM -= new EventHandler<PlayerIndexEventArgs>(cardInHandNHSelectedHide);
 
                     ((CardG)menuEntries[i]).SelectedN += new EventHandler<PlayerIndexEventArgs>(cardSurTerrainSelected2);

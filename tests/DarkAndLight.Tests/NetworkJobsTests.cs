@@ -379,6 +379,23 @@ namespace DarkAndLight.Tests
                     game.Press(Keys.Down);
                 game.Press(Keys.A);
                 Attendre(game, () => moi.PointMana == mana + 10 && adv.Equipe("Light")[2] == (mana + 10).ToString(), adv);
+
+                // The opponent's turn: it puts a card down from its hand, then presses B on it on
+                // its field (3,1), too early to call it back. Here the card stays on its field and
+                // is not also listed out of play.
+                Joueur lui = jeu.equipeDark.JoueurActif();
+                Attendre(game, () => jeu.boucleDeJeu.EquipeActif == jeu.equipeDark && jeu.boucleDeJeu.Phase_Courant == Type_Phase.Avant_Bataille && adv["Phase"] == "Avant_Bataille" && !PlatformerGame.isNetworkMoving, adv);
+                k = 0;
+                while (!(lui.main.CarteAt(k) is Carte_Vivant && ((Carte_Vivant)lui.main.CarteAt(k)).NiveauSpirituel == 0 && ((Carte_Vivant)lui.main.CarteAt(k)).Point_Mana <= lui.PointMana))
+                    k++;
+                Carte sienne = lui.main.CarteAt(k);
+                adv.Keys("Left*55 Up*77 Right*55" + (k > 0 ? " Down*" + 11 * k : "") + " A");
+                Attendre(game, () => jeu.equipeDark.allies.isPresent(sienne) && !PlatformerGame.isNetworkMoving, adv);
+                adv.Keys("Up*77 Left*22 Down*11 B");
+                Attendre(game, () => PlatformerGame.isNetworkMoving, adv);
+                Attendre(game, () => !PlatformerGame.isNetworkMoving, adv);
+                Assert.True(jeu.equipeDark.allies.isPresent(sienne));
+                Assert.Equal(0, jeu.equipeDark.cartesHorsJeu.Count());
             }
         }
 
