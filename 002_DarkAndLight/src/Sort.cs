@@ -3911,12 +3911,12 @@ namespace DarkAndLight
 
                             if (strTmp != null)
                             {
-                                mCarte = PlatformerGame.jeu.equipeDark.allies.isPresent(splitVar[1]);
+                                mCarte = PlatformerGame.jeu.equipeDark.objets.isPresent(splitVar[1]);
                                     eqTmp = PlatformerGame.jeu.equipeDark;
 
                                     if (mCarte == null)
                                     {
-                                        mCarte = PlatformerGame.jeu.equipeLight.allies.isPresent(splitVar[1]);
+                                        mCarte = PlatformerGame.jeu.equipeLight.objets.isPresent(splitVar[1]);
                                         eqTmp = PlatformerGame.jeu.equipeLight;
                                     }
 

@@ -131,6 +131,10 @@ namespace DarkAndLight.Tests
                 Appuyer(game, amulette, Keys.A);
                 Assert.True(Jeu.EquipeHumain().objets.isPresent(amulette));
                 Assert.Null(Humain.main.isPresent("Amulette de protection"));
+
+                // A theft received from a network opponent puts the object away.
+                Sort.ExecuteNetworkNotification(12, "7|Amulette de protection");
+                Assert.False(Jeu.EquipeHumain().objets.isPresent(amulette));
             }
         }
 
