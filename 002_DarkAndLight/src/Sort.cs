@@ -3375,7 +3375,7 @@ namespace DarkAndLight
                                     cardTmp.Push(cCurrent);
                                 }
                             }
-                            j.deck = cardTmp;
+                            j.deck = new Stack<Carte>(cardTmp);
                         }
                     }
                 }
@@ -3406,7 +3406,7 @@ namespace DarkAndLight
                     Carte[] tempCard = joueur.deck.ToArray();
                     joueur.deck.Clear();
 
-                    foreach (Carte crt in tempCard)
+                    foreach (Carte crt in Enumerable.Reverse(tempCard))
                     {
                         if (crt.Nom != cVar.Nom)
                         {
@@ -3469,7 +3469,7 @@ namespace DarkAndLight
                                         cardTmp.Push(cCurrent);
                                     }
                                 }
-                                joueur.deck = cardTmp;
+                                joueur.deck = new Stack<Carte>(cardTmp);
                                 break;
                             }
                         }
@@ -3513,7 +3513,7 @@ namespace DarkAndLight
                                         cardTmp.Push(cCurrent);
                                     }
                                 }
-                                joueur.deck = cardTmp;
+                                joueur.deck = new Stack<Carte>(cardTmp);
                             }
                         }
                     }
@@ -3551,7 +3551,7 @@ namespace DarkAndLight
                             cardTmp.Push(cCurrent);
                         }
                     }
-                    joueurTmp.deck = cardTmp;
+                    joueurTmp.deck = new Stack<Carte>(cardTmp);
                 }
             }
         }
@@ -4171,7 +4171,7 @@ namespace DarkAndLight
                             Carte[] tempCard = joueurTmp.deck.ToArray();
                             joueurTmp.deck.Clear();
 
-                            foreach (Carte crt in tempCard)
+                            foreach (Carte crt in Enumerable.Reverse(tempCard))
                             {
                                 if (crt.Nom != cVar.Nom)
                                 {
@@ -4212,7 +4212,7 @@ namespace DarkAndLight
                                  Carte[] tempCard = joueurTmp.deck.ToArray();
                                  joueurTmp.deck.Clear();
 
-                                 foreach (Carte crt in tempCard)
+                                 foreach (Carte crt in Enumerable.Reverse(tempCard))
                                  {
                                      if (crt.Nom != cVar.Nom)
                                      {
