@@ -144,7 +144,7 @@ public class GameplayScreen : MenuScreen
             this.MenuEntries.Add(new MenuEntryDummy("", posVector));
 
         #region Chargement Texture
-        ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+        ContentManager content = ScreenManager.Game.Content;
         blankTexture = content.Load<Texture2D>("Textures\\blank");
 
         fontMsgDarken = ScreenManager.FontNiv(TypeFont.msgBoxDarken);

@@ -1026,8 +1026,8 @@ namespace DarkAndLight
                         try
                         {
                             NetworkGamer gamerVar = PlatformerGame.jeu.networkSession.RemoteGamers[0];
-                            System.IO.Stream UserInfoStream = gamerVar.GetProfile().GetGamerPicture();
-                            Image = Texture2D.FromStream(GameScreen.ScreenManager.GraphicsDevice, UserInfoStream);
+                            using (System.IO.Stream UserInfoStream = gamerVar.GetProfile().GetGamerPicture())
+                                Image = Texture2D.FromStream(GameScreen.ScreenManager.GraphicsDevice, UserInfoStream);
                         }
                         catch (System.Exception)
                         {

@@ -53,9 +53,9 @@ namespace DarkAndLight
 
             infosMsgBox = new MessageBoxDarkenInfos("", 0, 0);
 
-            // A separate ContentManager is created here for the blank texture, while the icon
-            // textures in LoadContent come from the game's shared content manager.
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            // The blank texture, like the icon textures in LoadContent, comes from the game's
+            // shared content manager.
+            ContentManager content = ScreenManager.Game.Content;
             blankTexture = content.Load<Texture2D>("Textures\\blank");
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.messageBoxDarken2, 0);
 
