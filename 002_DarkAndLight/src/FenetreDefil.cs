@@ -91,16 +91,16 @@ namespace DarkAndLight
                             else //si c'est un CR, on change de ligne tout de suite
                             {
                                 // A line break is assumed to be two characters; i skips both, then
-                                // is stepped back by one when the line is stored.
+                                // is stepped back by one once the line is read.
                                 i+=2;
                                 aRC = true;
                                 break;
                             }
                             v2Dimension = myFont.MeasureString(chaine);
                         }
-                        // Wrap at words only in boxes wider than 200 pixels; narrow boxes cut
-                        // mid-word.
-                        if (Dimension.X > 200 && aRC==false && i < strVar.Length && strVar[i] != ' ')
+                        // Wrap at words only in boxes wider than 200 pixels and only when the line
+                        // holds a space or hyphen; otherwise the word is cut, as in narrow boxes.
+                        if (Dimension.X > 200 && aRC==false && i < strVar.Length && strVar[i] != ' ' && strVar[i] != '-' && chaine.IndexOfAny(new char[] { ' ', '-' }) >= 0)
                         {
                             int incr = 0;
                             // Walks back to the previous space or hyphen and removes those
@@ -118,6 +118,10 @@ namespace DarkAndLight
                         }
                         // Leading spaces left by the word break are dropped.
                         chaine = chaine.TrimStart(' ');
+                        if (aRC == true)
+                        {
+                            i--;
+                        }
                         if (i >= strVar.Length)
                         {
                             messageLine[j] = chaine;
@@ -129,10 +133,6 @@ namespace DarkAndLight
                         {
                             messageLine[j] = chaine.Substring(0, (chaine.Length));
                             j++;
-                            if (aRC == true)
-                            {
-                                i--;
-                            }
                         }
                         chaine = "";
 
@@ -241,7 +241,7 @@ namespace DarkAndLight
                                 }
                                 v2Dimension = myFont.MeasureString(chaine);
                             }
-                            if (Dimension.X > 200 && !aRC && i < texteAAfficher.Length && texteAAfficher[i] != ' ')
+                            if (Dimension.X > 200 && !aRC && i < texteAAfficher.Length && texteAAfficher[i] != ' ' && texteAAfficher[i] != '-' && chaine.IndexOfAny(new char[] { ' ', '-' }) >= 0)
                             {
                                 int incr = 0;
                                 while (texteAAfficher[i] != ' ' && texteAAfficher[i] != '-' && i > 0)
@@ -254,6 +254,10 @@ namespace DarkAndLight
                                 chaine = chaine.Substring(0, (chaine.Length - incr));
                             }
                             chaine = chaine.TrimStart(' ');
+                            if (aRC == true)
+                            {
+                                i--;
+                            }
                             if (i >= texteAAfficher.Length)
                             {
                                 messageLine[j] = chaine;
@@ -264,11 +268,6 @@ namespace DarkAndLight
                             {
                                 messageLine[j] = chaine.Substring(0, (chaine.Length));
                                 j++;
-
-                                if (aRC == true)
-                                {
-                                    i--;
-                                }
                             }
                             chaine = "";
                         }
@@ -280,6 +279,7 @@ namespace DarkAndLight
                 }
                 catch (Exception msg)
                 {
+                    lvl--;
                 }
             } while (lvl >= 0 && nbrLignesAfficher != 1);
 
@@ -304,7 +304,7 @@ namespace DarkAndLight
                     }
                 }
                 // Scrolling down stops once the remaining lines fit in the window.
-                if (input.IsRTSDown(pIndex)&&(nbrLignesAfficher - numLigne >= nbrLignesMax))
+                if (input.IsRTSDown(pIndex)&&(nbrLignesAfficher - numLigne > nbrLignesMax + 1))
                 {
                     numLigne++;
                 }
@@ -316,7 +316,7 @@ namespace DarkAndLight
                         numLigne = 0;
                     }
                 }
-                if (input.IsNewButtonPress(Buttons.DPadDown, pIndex, out playerIndex)&&(nbrLignesAfficher - numLigne >= nbrLignesMax))
+                if (input.IsNewButtonPress(Buttons.DPadDown, pIndex, out playerIndex)&&(nbrLignesAfficher - numLigne > nbrLignesMax + 1))
                 {
                     numLigne++;
                 }

@@ -245,6 +245,21 @@ namespace DarkAndLight.Tests
                 game.Press(Keys.Escape);
                 game.Frames(20);
                 Assert.NotNull(game.Top<BonusScreen>());
+
+                // An empty line, a word wider than the box and a hyphen just past a full line.
+                string suite = "a ";
+                while (GameScreen.ScreenManager.Font.MeasureString(suite).X < game.GraphicsDevice.Viewport.Width / 2f - 12 - 5)
+                    suite += "W";
+                string texteDusk = "Dusk\n\nillustration\n" + new string('W', 100) + " end\n" + suite + "-b";
+                PlatformerGame.jeu.gameData.bonusList[1].leBonus.explication_EN = texteDusk;
+                game.Press(Keys.Right);
+                Choisir(game, 0);
+                texte = TestGame.Champ<FenetreDefil>(game.Top<AfficheBonusBoxScreen>(), "fenDefilTutorial");
+                string[] lignes = TestGame.Champ<string[]>(texte, "messageLine").Take(texte.nbrLignesAfficher).ToArray();
+                Assert.Equal("Dusk", lignes[0]);
+                Assert.Equal(texteDusk.Replace("\n", "").Replace(" ", ""), string.Concat(lignes).Replace(" ", ""));
+                game.Press(Keys.Escape);
+                game.Frames(20);
                 Retour(game);
             }
         }
