@@ -52,7 +52,7 @@ namespace DarkAndLight
             }
         }
 
-        private string description_EN = "";
+        private string description_EN = null;
         private string description = "";
         public string Description
         {
@@ -77,7 +77,7 @@ namespace DarkAndLight
         }
 
         private string effet = "";
-        private string effet_EN = "";
+        private string effet_EN = null;
         public string Effet
         {
             get
