@@ -35,10 +35,10 @@ namespace DarkAndLight
         FenetreDefil fenDefilMyth = null;
         FenetreDefil fenDefil3 = null;
         FenetreDefil fenDefil4 = null;
-        static FenetreDefil fenDefil0P = null;
-        static FenetreDefil fenDefil1P = null;
-        static FenetreDefil fenDefil2P = null;
-        static FenetreDefil fenDefilMythP = null;
+        FenetreDefil fenDefil0P = null;
+        FenetreDefil fenDefil1P = null;
+        FenetreDefil fenDefil2P = null;
+        FenetreDefil fenDefilMythP = null;
         public event EventHandler<XELibrary.PlayerIndexEventArgs> SelectedA;
         public event EventHandler<XELibrary.PlayerIndexEventArgs> SelectedB;
         public event EventHandler<XELibrary.PlayerIndexEventArgs> SelectedX;
@@ -400,9 +400,8 @@ namespace DarkAndLight
             int top = 5;
             spriteBatch.Draw(CardG.MaskWhite, new Rectangle((int)position.X + top, (int)position.Y + top, widthVar - top * 2, heightHead - top), Color.White);
             spriteBatch.Draw(CardG.MaskWhite, new Rectangle((int)position.X + top, (int)position.Y + heightHead + top, widthVar - top * 2, heightVar - heightHead - top * 2), Color.White);
-            // These windows are static, so every CardG shares them. Each is created only while
-            // null, using the position, size and text of the card drawing at that moment.
-            // ReinitialiseDrawAffiche does not clear them.
+            // These windows belong to the card. Each is created only while null, using the
+            // position and size of the first draw. ReinitialiseDrawAffiche does not clear them.
             if (fenDefil0P == null)
             {
                 fenDefil0P = new FenetreDefil(new Vector2((int)position.X, (int)position.Y), new Vector2(widthVar - 40, heightHead), carte.Karacteristique(), screenManager.FontNiv(XELibrary.TypeFont.Texte, 3), Jeu.langue);
@@ -500,8 +499,8 @@ namespace DarkAndLight
             else
             {
                 string desc;
-                // Shared static description window. It is built once from the first card drawn
-                // here, like the other P windows.
+                // Description window of the card. It is built once at the first draw here, like the
+                // other P windows.
                 if (fenDefil2P == null)
                 {
                     if (carte.Description.Length == 0)
@@ -530,7 +529,7 @@ namespace DarkAndLight
 
         /// <summary>
         /// Clears the per-card windows used by DrawAffiche so the next call rebuilds them at the
-        /// current position and size. The static windows of DrawPremiere are not touched.
+        /// current position and size. The windows of DrawPremiere are not touched.
         /// </summary>
         public void ReinitialiseDrawAffiche()
         {
