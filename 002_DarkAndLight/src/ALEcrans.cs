@@ -102,7 +102,7 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
+            ContentManager content = GameScreen.ScreenManager.Game.Content;
             fontMsgDarken = GameScreen.ScreenManager.FontNiv(TypeFont.Mono, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
 
@@ -386,7 +386,7 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
+            ContentManager content = GameScreen.ScreenManager.Game.Content;
             fontMsgDarken = GameScreen.ScreenManager.FontNiv(TypeFont.Mono, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
         }

@@ -93,7 +93,7 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            ContentManager content = ScreenManager.Game.Content;
             fontMsgDarken = ScreenManager.FontNiv((TypeFont)3, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
         }
