@@ -212,16 +212,21 @@ namespace DarkAndLight
                 // The deck is a stack, so it is drained into a temporary stack and pushed back to
                 // keep the remaining cards in their original order.
                 Stack<Carte> deckTemp = new Stack<Carte>();
+                bool retiree = false;
 
                 while (joueurBonus.deck.Count > 0)
                 {
                     Carte c = joueurBonus.deck.Pop();
 
-                    // Matching is by name, so every deck card sharing the selected name is
-                    // dropped, not just one copy.
-                    if (c.Nom != selectedCarte.Nom)
+                    // Matching is by name, and only the first deck card sharing the selected
+                    // name is dropped, the one that went to the hand.
+                    if (retiree || c.Nom != selectedCarte.Nom)
                     {
                         deckTemp.Push(c);
+                    }
+                    else
+                    {
+                        retiree = true;
                     }
                 }
 

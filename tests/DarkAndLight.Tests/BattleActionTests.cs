@@ -400,5 +400,27 @@ namespace DarkAndLight.Tests
                 Assert.NotNull(game.Top<GameplayScreen>());
             }
         }
+
+        [Fact]
+        public void TheLevelUpBonusCallsOneCardOfTheDeckToTheHand()
+        {
+            using (TestGame game = Bataille(true))
+            {
+                // A card put down leaves room in the hand.
+                Humain.PointMana = 10;
+                Appuyer(game, EnMain(Humain, "Chevalier #1"), Keys.A);
+                FinDuTourAvecNiveau(game);
+                // Each deck card is there twice: only the one called leaves the deck.
+                foreach (Carte carte in Humain.deck.ToArray())
+                    Humain.deck.Push(carte);
+                int avant = Humain.deck.Count;
+                game.Press(Keys.Down);
+                game.Press(Keys.Down);
+                game.Press(Keys.A);
+                Assert.NotNull(game.Top<MsgBoxScreenPopUp2>());
+                game.Press(Keys.A);
+                Assert.Equal(avant - 1, Humain.deck.Count);
+            }
+        }
     }
 }
