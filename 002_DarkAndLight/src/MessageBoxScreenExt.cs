@@ -111,13 +111,12 @@ namespace DarkAndLight
                 if (input.IsMenuSelect(ControllingPlayer, out playerIndex))
                     OnSelectEntry(selectedEntry, playerIndex);
 
-            // This one-argument call binds to an inherited OnCancel, not to the two-argument
-            // handler below, so any Cancelled raising here depends on that inherited method.
+            // Start and Back go through the two-argument handler below, so Cancelled is raised.
             if (input.IsNewButtonPress(Buttons.Start, ControllingPlayer, out playerIndex))
-                OnCancel(playerIndex);
+                OnCancel(this, new PlayerIndexEventArgs(playerIndex));
 
             if (input.IsNewButtonPress(Buttons.Back, ControllingPlayer, out playerIndex))
-                OnCancel(playerIndex);
+                OnCancel(this, new PlayerIndexEventArgs(playerIndex));
          }
 
         /// <summary>

@@ -422,5 +422,27 @@ namespace DarkAndLight.Tests
                 Assert.Equal(avant - 1, Humain.deck.Count);
             }
         }
+
+        [Fact]
+        public void BackOnTheCoinTossChoiceLetsTheComputerGoFirst()
+        {
+            using (TestGame game = TestGame.AtMainMenu(false))
+            {
+                game.Press(Keys.A);
+                for (int i = 0; i < 4; i++)
+                    game.Press(Keys.Down);
+                game.Press(Keys.A);
+                game.Frames(110);
+                int graine = 0;
+                while (new Random(graine).Next() % 2 == 0)
+                    graine++;
+                Utilities.random = new Random(graine);
+                game.Press(Keys.A);
+                Assert.NotNull(game.Top<MessageBoxScreenExt>());
+                game.Press(Keys.Back);
+                Attendre(game, () => Boucle.Phase_Courant == Type_Phase.Avant_Bataille);
+                Assert.False(Boucle.EquipeActif.isHuman);
+            }
+        }
     }
 }
