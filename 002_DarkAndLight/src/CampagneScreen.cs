@@ -316,10 +316,9 @@ namespace DarkAndLight
 
             ScreenManager.GraphicsDevice.SetRenderTarget(null);
             ScreenManager.GraphicsDevice.Clear(Color.White);
-            // The effect's first pass is applied before an Immediate batch, so it is used when the
-            // render target is copied to the screen.
-            PlatformerGame.effetNothing.CurrentTechnique.Passes[0].Apply();
-            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
+            // The effect is given to the Immediate batch, so it is used when the render target is
+            // copied to the screen.
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque, null, null, null, PlatformerGame.effetNothing);
             spriteBatch.Draw(PlatformerGame.mainRenderTarget, PlatformerGame.mainRenderRegion, Color.White);
             spriteBatch.End();
         }
