@@ -27,8 +27,8 @@ namespace DarkAndLight
 
         /// <summary>
         /// These fields are static, so the cursor and the page are shared by every instance and
-        /// kept between openings. The constructor always lays out the first 15 cards and does not
-        /// reset them.
+        /// kept between openings. The constructor always lays out the first 15 cards and sets the
+        /// page back to 1, but does not reset the cursor.
         /// </summary>
         private static int colonne = 0;
         private static int ligne = 0;
@@ -65,6 +65,7 @@ namespace DarkAndLight
             LstDemons = new List<Demon>();
 
             etape = etapeVar;
+            pageEcran = 1;
 
             tailleCarte.X = CardG.WidthFullHD;
             tailleCarte.Y = CardG.HeightFullHD;
@@ -105,15 +106,22 @@ namespace DarkAndLight
             //Tout d'abord on va placer toutes les cartes disponibles
             decalageHoriz = (int)((tailleEcran.X - tailleCarte.X * NombreDeColonne - espacementHoriz * (NombreDeColonne - 1))) / 2;
 
-            // This first layout fills the page-1 grid directly from LstDemons[0..14] and adds no
-            // dummies. It needs at least 15 cards, or the indexing throws.
+            // This first layout fills the page-1 grid from LstDemons[0..14]. Slots past the last
+            // card get a MenuEntryDummy, as on the other pages.
             for (int j = 0; j < NombreDeLigne - 1; j++)
             {
                 for (int i = 0; i < NombreDeColonne; i++)
                 {
-                    LstDemons[j * NombreDeColonne + i].carte_g.Position.X = i * (tailleCarte.X + espacementHoriz) + decalageHoriz;
-                    LstDemons[j * NombreDeColonne + i].carte_g.Position.Y = j * (tailleCarte.Y + ecartCarteDeck) + GameParameters.EcartV * 2;
-                    MenuEntries.Add(LstDemons[j * NombreDeColonne + i].carte_g);
+                    if (j * NombreDeColonne + i < LstDemons.Count)
+                    {
+                        LstDemons[j * NombreDeColonne + i].carte_g.Position.X = i * (tailleCarte.X + espacementHoriz) + decalageHoriz;
+                        LstDemons[j * NombreDeColonne + i].carte_g.Position.Y = j * (tailleCarte.Y + ecartCarteDeck) + GameParameters.EcartV * 2;
+                        MenuEntries.Add(LstDemons[j * NombreDeColonne + i].carte_g);
+                    }
+                    else
+                    {
+                        MenuEntries.Add(new MenuEntryDummy("", new Vector2(0)));
+                    }
                 }
             }
 
@@ -165,7 +173,8 @@ namespace DarkAndLight
         /// </summary>
         public override void LoadContent()
         {
-            content = new ContentManager(ScreenManager.Game.Services, "Content");
+            if (content == null)
+                content = new ContentManager(ScreenManager.Game.Services, "Content");
             blankTexture = content.Load<Texture2D>("Textures\\blank");
         }
         #endregion
@@ -569,10 +578,14 @@ namespace DarkAndLight
         {
             pageEcran++;
             // The page is clamped to NbrEcran. With no cards at all NbrEcran is 0, so the page
-            // would become 0.
+            // stays at 1.
             if (pageEcran > NbrEcran)
             {
                 pageEcran = NbrEcran;
+            }
+            if (pageEcran < 1)
+            {
+                pageEcran = 1;
             }
             colonne = 0;
             ligne = 0;
@@ -646,6 +659,10 @@ namespace DarkAndLight
             // The cursor returns to the top-left slot. On a last page with cards this is always a
             // card, because each page fills from slot 0.
             pageEcran = NbrEcran;
+            if (pageEcran < 1)
+            {
+                pageEcran = 1;
+            }
             colonne = 0;
             ligne = 0;
 

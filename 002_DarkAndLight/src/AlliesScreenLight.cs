@@ -18,7 +18,7 @@ namespace DarkAndLight
 		#region Variable
 			/// <summary>
 			/// Cursor and page are static, so they are shared by every instance of this screen and
-			/// survive between openings.
+			/// survive between openings. A new screen starts again on page 1.
 			/// </summary>
 			static int colonne = 0;
 			static int ligne = 0;
@@ -52,6 +52,7 @@ namespace DarkAndLight
         {
             LstAnges = new List<Ange>();
 			etape=etapeVar;
+			pageEcran=1;
 			tailleCarte.X=CardG.WidthFullHD;
 			tailleCarte.Y=CardG.HeightFullHD;	
 			tailleEcran.X=1920;
@@ -137,7 +138,8 @@ namespace DarkAndLight
 		
 		public override void LoadContent()
 		{
-	       	content = new ContentManager(ScreenManager.Game.Services, "Content");
+	       	if (content == null)
+	       		content = new ContentManager(ScreenManager.Game.Services, "Content");
 
       		blankTexture = content.Load<Texture2D>("Textures\\blank");
       	}
@@ -438,9 +440,12 @@ namespace DarkAndLight
 		void nextDeckMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
 			pageEcran++;
-			// The page is clamped to the last page rather than wrapping around.
+			// The page is clamped to the last page rather than wrapping around, and to 1 when
+			// there are no cards.
 			if (pageEcran>NbrEcran)
 				pageEcran=NbrEcran;
+			if (pageEcran<1)
+				pageEcran=1;
 
 			colonne=0;
 			ligne=0;
@@ -497,6 +502,8 @@ namespace DarkAndLight
         void endDeckMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
 			pageEcran=NbrEcran;
+			if (pageEcran<1)
+				pageEcran=1;
 			
 			colonne=0;
 			ligne=0;

@@ -278,5 +278,51 @@ namespace DarkAndLight.Tests
                 DeckConstructionScreen2.isDeck2Active = false;
             }
         }
+
+        [Fact]
+        public void DarkAlliesOpenWithFewDemonsAndReopenOnTheFirstPage()
+        {
+            using (TestGame game = TestGame.AtMainMenu(true))
+            {
+                Etape etape = TestGame.Champ<Etape>(game.Top<MainMenuScreen>(), "etape");
+                List<Carte> demons = PlatformerGame.jeu.gameData.cartesDemons;
+                demons.AddRange(demons.ToList());
+                AlliesScreenDark allies = new AlliesScreenDark(etape);
+                etape.jeu.jeu_G.screenManager.AddScreen(allies, GameParameters.humanPlayerIndex1);
+                game.Press(Keys.E);
+                Assert.Equal(2, TestGame.Champ<int>(allies, "pageEcran"));
+                game.Press(Keys.B);
+                game.Frames(20);
+                // The next battle's screen shows the first page again.
+                Assert.Equal(1, TestGame.Champ<int>(new AlliesScreenDark(etape), "pageEcran"));
+
+                demons.RemoveRange(3, demons.Count - 3);
+                allies = new AlliesScreenDark(etape);
+                etape.jeu.jeu_G.screenManager.AddScreen(allies, GameParameters.humanPlayerIndex1);
+                Assert.Equal(3, Entrees(allies).OfType<CardG>().Count());
+                demons.Clear();
+                allies = new AlliesScreenDark(etape);
+                etape.jeu.jeu_G.screenManager.AddScreen(allies, GameParameters.humanPlayerIndex1);
+                game.Press(Keys.E);
+                Assert.Equal(1, TestGame.Champ<int>(allies, "pageEcran"));
+            }
+        }
+
+        [Fact]
+        public void LightAlliesWithoutAngelsStayOnTheFirstPage()
+        {
+            using (TestGame game = TestGame.AtMainMenu(false))
+            {
+                Etape etape = TestGame.Champ<Etape>(game.Top<MainMenuScreen>(), "etape");
+                PlatformerGame.jeu.gameData.cartesAnges.Clear();
+                AlliesScreenLight allies = new AlliesScreenLight(etape);
+                etape.jeu.jeu_G.screenManager.AddScreen(allies, GameParameters.humanPlayerIndex1);
+                game.Press(Keys.E);
+                Assert.Equal(1, TestGame.Champ<int>(allies, "pageEcran"));
+                Vers(game, "Last");
+                game.Press(Keys.A);
+                Assert.Equal(1, TestGame.Champ<int>(allies, "pageEcran"));
+            }
+        }
     }
 }
