@@ -48,6 +48,7 @@ namespace DarkAndLight
         Vector2 tailleEcran = new Vector2();
 
         MessageBoxDarkenInfos msgBoxDarkenInfos;
+        ContentManager content;
         Texture2D blankTexture;
         SpriteFont fontMsgDarken;
         int decalageHoriz;
@@ -69,6 +70,9 @@ namespace DarkAndLight
             : base("Deck construction")
         {
             etape = etapeVar;
+            // A new game builds a new screen: its deck, object and spell screens are made anew.
+            bCreationDeckConstructionScreen2 = bCreationDeckConstructionScreen2b = false;
+            bCreationObjectEcran = bCreationSortilegeEcran = false;
 
             tailleCarte.X = CardG.WidthFullHD;
             tailleCarte.Y = CardG.HeightFullHD;
@@ -175,7 +179,8 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            if (content == null)
+                content = new ContentManager(ScreenManager.Game.Services, "Content");
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Info, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
         }
@@ -485,8 +490,8 @@ namespace DarkAndLight
         #region evenements
 
         /// <summary>
-        /// The deck screen is built on the first use only and reused afterwards. The static flag
-        /// and field let cardToDeckSelected add to the same instance.
+        /// The deck screen is built on the first use in this game only and reused afterwards. The
+        /// static flag and field let cardToDeckSelected add to the same instance.
         /// </summary>
         void switchMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {

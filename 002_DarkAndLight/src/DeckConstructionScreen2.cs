@@ -120,6 +120,7 @@ namespace DarkAndLight
         Vector2 tailleEcran = new Vector2();
 
         MessageBoxDarkenInfos msgBoxDarkenInfos;
+        ContentManager content;
         Texture2D blankTexture;
         SpriteFont fontMsgDarken;
 
@@ -283,12 +284,13 @@ namespace DarkAndLight
         #region LoadContent
 
         /// <summary>
-        /// The content manager is created here and not kept, so only the loaded texture stays
-        /// referenced.
+        /// The content manager is created on the first load and kept, so loading again reuses it
+        /// and the texture it already holds.
         /// </summary>
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
+            if (content == null)
+                content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
             fontMsgDarken = GameScreen.ScreenManager.FontNiv(TypeFont.MenuAjouterCarte, 0);
             blankTexture = content.Load<Texture2D>(@"Textures\blank");
         }
@@ -328,7 +330,9 @@ namespace DarkAndLight
                         }
                     }
                     if (bSortieVoulue) break;
-                    bas_mvt();
+                    // A row 0 of placeholders only, on an empty page, wraps to the bottom row.
+                    if (ligne == 0) ligne = (NombreDeLigne - 1);
+                    else bas_mvt();
                 }
             }
 
@@ -353,7 +357,9 @@ namespace DarkAndLight
                         }
                     }
                     if (bSortieVoulue) break;
-                    bas_mvt();
+                    // A row 0 of placeholders only, on an empty page, wraps to the bottom row.
+                    if (ligne == 0) ligne = (NombreDeLigne - 1);
+                    else bas_mvt();
                 }
             }
 
@@ -379,7 +385,9 @@ namespace DarkAndLight
                         }
                     }
                     if (bSortieVoulue) break;
-                    bas_mvt();
+                    // A row 0 of placeholders only, on an empty page, wraps to the bottom row.
+                    if (ligne == 0) ligne = (NombreDeLigne - 1);
+                    else bas_mvt();
                 }
             }
 
@@ -567,9 +575,10 @@ namespace DarkAndLight
             }
 
             // If the page has no cards, for example after the last card of the final page was sent
-            // back, Draw steps back one page and rebuilds the grid. This uses a null event
-            // argument, which previousDeckMenuEntrySelected never reads.
-            if (!bCartePasSelect)
+            // back, Draw steps back one page and rebuilds the grid. An empty deck is left as it is,
+            // so the cursor is not sent back to the top-left slot at each frame. This uses a null
+            // event argument, which previousDeckMenuEntrySelected never reads.
+            if (!bCartePasSelect && humanDeck.Count > 0)
                 previousDeckMenuEntrySelected(this, null);
 
             spriteBatch.End();
@@ -810,10 +819,10 @@ namespace DarkAndLight
             nombreDeCartesDansDeck = humanDeck.Count;
 
             pageDeck++;
-            // With an empty deck, NbrEcranDeck is 0, so pageDeck becomes 0. That makes the page
-            // offset negative, but every slot still becomes a placeholder because every index is
-            // below 0 or beyond the count.
+            // With an empty deck, NbrEcranDeck is 0, so pageDeck stays at 1 and every slot
+            // becomes a placeholder.
             if (pageDeck > NbrEcranDeck) pageDeck = NbrEcranDeck;
+            if (pageDeck < 1) pageDeck = 1;
 
             colonne = 0;
             ligne = 0;
@@ -1017,6 +1026,7 @@ namespace DarkAndLight
             nombreDeCartesDansDeck = humanDeck.Count;
 
             pageDeck = NbrEcranDeck;
+            if (pageDeck < 1) pageDeck = 1;
 
             colonne = 0;
             ligne = 0;

@@ -52,6 +52,7 @@ namespace DarkAndLight
         Vector2 tailleCarte = new Vector2();
         Vector2 tailleEcran = new Vector2();
         MessageBoxDarkenInfos msgBoxDarkenInfos;
+        ContentManager content;
         Texture2D blankTexture;
         SpriteFont fontMsgDarken;
         static DeckConstructionScreen3()
@@ -184,8 +185,9 @@ namespace DarkAndLight
         public override void LoadContent()
         {
             // Only the blank texture is loaded through this manager. It is the fill texture for
-            // the help boxes drawn in Draw.
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            // the help boxes drawn in Draw. The manager is made on the first load and kept.
+            if (content == null)
+                content = new ContentManager(ScreenManager.Game.Services, "Content");
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.NormalMoyen, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
         }
@@ -219,7 +221,15 @@ namespace DarkAndLight
                     {
                         break;
                     }
-                    bas_mvt();
+                    // A row 0 of placeholders only, on an empty page, wraps to the special row.
+                    if (ligne == 0)
+                    {
+                        ligne = NombreDeLigne - 1;
+                    }
+                    else
+                    {
+                        bas_mvt();
+                    }
                 }
             }
 
@@ -247,7 +257,15 @@ namespace DarkAndLight
                     {
                         break;
                     }
-                    bas_mvt();
+                    // A row 0 of placeholders only, on an empty page, wraps to the special row.
+                    if (ligne == 0)
+                    {
+                        ligne = NombreDeLigne - 1;
+                    }
+                    else
+                    {
+                        bas_mvt();
+                    }
                 }
             }
 
@@ -275,7 +293,15 @@ namespace DarkAndLight
                     {
                         break;
                     }
-                    bas_mvt();
+                    // A row 0 of placeholders only, on an empty page, wraps to the special row.
+                    if (ligne == 0)
+                    {
+                        ligne = NombreDeLigne - 1;
+                    }
+                    else
+                    {
+                        bas_mvt();
+                    }
                 }
             }
 
@@ -509,8 +535,9 @@ namespace DarkAndLight
             }
             // If no slot on the page holds a card, the page is rebuilt one page earlier. This
             // happens, for example, when the list has shrunk below the current page. On page 1 it
-            // is rebuilt in place.
-            if (isSelected == false)
+            // is rebuilt in place. An empty list is left as it is, so the cursor is not sent back
+            // to the top-left slot at each frame.
+            if (isSelected == false && cartesDeck.Count > 0)
             {
                 previousDeckMenuEntrySelected(this, null);
             }
@@ -618,8 +645,7 @@ namespace DarkAndLight
 
         /// <summary>
         /// Goes forward one page, stopping at NbrEcranDeck. With an empty list NbrEcranDeck is 0,
-        /// so pageDeck becomes 0 and the offset goes negative. Every index is then below the count
-        /// and only placeholders are added.
+        /// so pageDeck stays at 1 and only placeholders are added.
         /// </summary>
         void nextDeckMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
@@ -636,6 +662,10 @@ namespace DarkAndLight
             {
                 pageDeck = NbrEcranDeck;
 
+            }
+            if (pageDeck < 1)
+            {
+                pageDeck = 1;
             }
             colonne = 0;
             ligne = 0;
@@ -791,6 +821,10 @@ namespace DarkAndLight
             nombreDeCartesDansDeck = cartesDeck.Count;
 
             pageDeck = NbrEcranDeck;
+            if (pageDeck < 1)
+            {
+                pageDeck = 1;
+            }
             colonne = 0;
             ligne = 0;
             menuEntries.Clear();

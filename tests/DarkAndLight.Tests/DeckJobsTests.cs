@@ -139,9 +139,17 @@ namespace DarkAndLight.Tests
 
                     game.Press(Keys.B);
                     game.Frames(20);
+                    GameData.deckLight2.Clear();
                     Vers(game, "Deck 2");
                     game.Press(Keys.A);
-                    Assert.NotNull(game.Top<DeckConstructionScreen2>());
+                    DeckConstructionScreen2 deck2 = game.Top<DeckConstructionScreen2>();
+                    // An empty deck stays on page 1 and the cursor goes down to the buttons.
+                    game.Press(Keys.E);
+                    game.Press(Keys.Left);
+                    Assert.Equal(4, TestGame.Champ<int>(deck2, "ligne"));
+                    Vers(game, "Last");
+                    game.Press(Keys.A);
+                    Assert.Equal(1, TestGame.Champ<int>(deck2, "pageDeck"));
                     Vers(game, "Activate");
                     game.Press(Keys.A);
                     Assert.True(DeckConstructionScreen2.isDeck2Active);
@@ -194,6 +202,38 @@ namespace DarkAndLight.Tests
                     Vers(game, "Hery #2");
                     Assert.Equal("Hery #2 >>> deck#2", Message(game, Keys.Y));
                     Assert.Contains("Hery #2", Noms(GameData.deckLight2));
+
+                    // After a sign-out the new game's deck construction opens its own pages.
+                    SignedInGamer.SignOut(Microsoft.Xna.Framework.PlayerIndex.One);
+                    game.Frames(20);
+                    game.Frames(150, 0.05);
+                    game.Press(Keys.Right);
+                    game.Press(Keys.A);
+                    game.Frames(5);
+                    foreach (Keys k in new[] { Keys.Down, Keys.Down, Keys.A })
+                        game.Press(k);
+                    Vers(game, "Deck 1");
+                    game.Press(Keys.A);
+                    Assert.Same(GameData.deckLight, TestGame.Champ<List<Carte>>(game.Top<DeckConstructionScreen2>(), "humanDeck"));
+                    game.Press(Keys.B);
+                    game.Frames(20);
+                    Vers(game, "Objects");
+                    game.Press(Keys.A);
+                    Assert.NotNull(game.Top<DeckConstructionScreen3>());
+                    Vers(game, "All cards");
+                    game.Press(Keys.A);
+                    game.Frames(20);
+                    // An empty library list stays on page 1 and the cursor goes to the buttons.
+                    PlatformerGame.jeu.gameData.cartesSortileges.Clear();
+                    Vers(game, "Spells");
+                    game.Press(Keys.A);
+                    DeckConstructionScreen3 sorts = game.Top<DeckConstructionScreen3>();
+                    game.Press(Keys.E);
+                    game.Press(Keys.Up);
+                    Assert.Equal(4, TestGame.Champ<int>(sorts, "ligne"));
+                    Vers(game, "Last");
+                    game.Press(Keys.A);
+                    Assert.Equal(1, TestGame.Champ<int>(sorts, "pageDeck"));
                 }
             }
             finally
