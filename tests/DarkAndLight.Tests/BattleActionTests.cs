@@ -21,9 +21,10 @@ namespace DarkAndLight.Tests
 
         /// <summary>
         /// Play → Training, then the coin toss: the random source is seeded so that the human
-        /// chooses who goes first. Returns at the first player's Avant_Bataille phase.
+        /// chooses who goes first (the computer by Back when parRetour). Returns at the first
+        /// player's Avant_Bataille phase.
         /// </summary>
-        internal static TestGame Bataille(bool humainPremier)
+        internal static TestGame Bataille(bool humainPremier, bool parRetour = false)
         {
             TestGame game = TestGame.AtMainMenu(false);
             game.Press(Keys.A);
@@ -38,8 +39,9 @@ namespace DarkAndLight.Tests
             Utilities.random = new Random(graine);
             game.Press(Keys.A);
             if (!humainPremier)
-                game.Press(Keys.Right);
-            game.Press(Keys.A);
+                game.Press(parRetour ? Keys.Back : Keys.Right);
+            if (!parRetour)
+                game.Press(Keys.A);
             Attendre(game, () => Boucle.Phase_Courant == Type_Phase.Avant_Bataille);
             Assert.Equal(humainPremier, Boucle.EquipeActif.isHuman);
             return game;
@@ -426,23 +428,7 @@ namespace DarkAndLight.Tests
         [Fact]
         public void BackOnTheCoinTossChoiceLetsTheComputerGoFirst()
         {
-            using (TestGame game = TestGame.AtMainMenu(false))
-            {
-                game.Press(Keys.A);
-                for (int i = 0; i < 4; i++)
-                    game.Press(Keys.Down);
-                game.Press(Keys.A);
-                game.Frames(110);
-                int graine = 0;
-                while (new Random(graine).Next() % 2 == 0)
-                    graine++;
-                Utilities.random = new Random(graine);
-                game.Press(Keys.A);
-                Assert.NotNull(game.Top<MessageBoxScreenExt>());
-                game.Press(Keys.Back);
-                Attendre(game, () => Boucle.Phase_Courant == Type_Phase.Avant_Bataille);
-                Assert.False(Boucle.EquipeActif.isHuman);
-            }
+            Bataille(false, true).Dispose();
         }
     }
 }
