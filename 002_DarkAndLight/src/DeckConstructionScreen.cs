@@ -48,7 +48,6 @@ namespace DarkAndLight
         Vector2 tailleEcran = new Vector2();
 
         MessageBoxDarkenInfos msgBoxDarkenInfos;
-        ContentManager content;
         Texture2D blankTexture;
         SpriteFont fontMsgDarken;
         int decalageHoriz;
@@ -179,8 +178,7 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            if (content == null)
-                content = new ContentManager(ScreenManager.Game.Services, "Content");
+            ContentManager content = ScreenManager.Game.Content;
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Info, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
         }

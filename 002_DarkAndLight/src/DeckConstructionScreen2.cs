@@ -120,7 +120,6 @@ namespace DarkAndLight
         Vector2 tailleEcran = new Vector2();
 
         MessageBoxDarkenInfos msgBoxDarkenInfos;
-        ContentManager content;
         Texture2D blankTexture;
         SpriteFont fontMsgDarken;
 
@@ -284,13 +283,11 @@ namespace DarkAndLight
         #region LoadContent
 
         /// <summary>
-        /// The content manager is created on the first load and kept, so loading again reuses it
-        /// and the texture it already holds.
+        /// The texture comes from the game's shared content manager, so loading again reuses it.
         /// </summary>
         public override void LoadContent()
         {
-            if (content == null)
-                content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
+            ContentManager content = GameScreen.ScreenManager.Game.Content;
             fontMsgDarken = GameScreen.ScreenManager.FontNiv(TypeFont.MenuAjouterCarte, 0);
             blankTexture = content.Load<Texture2D>(@"Textures\blank");
         }

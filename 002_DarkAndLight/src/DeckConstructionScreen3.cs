@@ -52,7 +52,6 @@ namespace DarkAndLight
         Vector2 tailleCarte = new Vector2();
         Vector2 tailleEcran = new Vector2();
         MessageBoxDarkenInfos msgBoxDarkenInfos;
-        ContentManager content;
         Texture2D blankTexture;
         SpriteFont fontMsgDarken;
         static DeckConstructionScreen3()
@@ -185,9 +184,8 @@ namespace DarkAndLight
         public override void LoadContent()
         {
             // Only the blank texture is loaded through this manager. It is the fill texture for
-            // the help boxes drawn in Draw. The manager is made on the first load and kept.
-            if (content == null)
-                content = new ContentManager(ScreenManager.Game.Services, "Content");
+            // the help boxes drawn in Draw. It is the game's shared content manager.
+            ContentManager content = ScreenManager.Game.Content;
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.NormalMoyen, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
         }

@@ -17,7 +17,6 @@ namespace DarkAndLight
         Etape etape;
         MessageBoxDarkenInfos msgBoxDarkenInfos;
         Texture2D blankTexture;
-        ContentManager content;
         SpriteFont fontMsgDarken;
 
         public GameTypeChoiceScreen(Etape etapeVar)
@@ -62,15 +61,9 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            if (content == null)
-                content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
+            ContentManager content = GameScreen.ScreenManager.Game.Content;
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Lisible, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
-        }
-
-        public override void UnloadContent()
-        {
-            content.Unload();
         }
 
         public override void HandleInput(InputState input)

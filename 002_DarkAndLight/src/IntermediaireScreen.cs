@@ -17,7 +17,6 @@ namespace DarkAndLight
         private Etape etape;
         private MessageBoxDarkenInfos msgBoxDarkenInfos;
         private Texture2D blankTexture;
-        ContentManager content;
         private SpriteFont fontMsgDarken;
 
 
@@ -36,18 +35,12 @@ namespace DarkAndLight
 
         public override void LoadContent()
         {
-            if (content == null)
-                content = new ContentManager(ScreenManager.Game.Services, "Content");
+            ContentManager content = ScreenManager.Game.Content;
 
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Small);
 
 
             blankTexture = content.Load<Texture2D>(@"Textures\blank");
-        }
-
-        public override void UnloadContent()
-        {
-            content.Unload();
         }
 
         /// <summary>

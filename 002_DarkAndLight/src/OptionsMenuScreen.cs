@@ -47,7 +47,6 @@ namespace DarkAndLight
 
         private MessageBoxDarkenInfos msgBoxDarkenInfos;
         private Texture2D blankTexture, blackTexture;
-        ContentManager content;
         private SpriteFont fontMsgDarken;
         private const Int32 DimAvatar=64;
         Texture2D Image;
@@ -115,10 +114,8 @@ namespace DarkAndLight
         }
         public override void LoadContent()
         {
-            // A ContentManager of the screen's own, rooted at "Content"; textures loaded here are
-            // not shared with the game's main content manager.
-            if (content == null)
-                content = new ContentManager(ScreenManager.Game.Services, "Content");
+            // The game's shared content manager: opening the screen again loads nothing new.
+            ContentManager content = ScreenManager.Game.Content;
 
             fontMsgDarken = ScreenManager.FontNiv(TypeFont.Small);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
@@ -149,11 +146,6 @@ namespace DarkAndLight
             // A fighter already chosen keeps its portrait when the screen opens again.
             Image = new Texture2D[] { Image, Image1, Image2, Image3, Image4, Image5 }[(int)currentAvatar];
            
-        }
-
-        public override void UnloadContent()
-        {
-            content.Unload();
         }
 
         void SetMenuEntryText()

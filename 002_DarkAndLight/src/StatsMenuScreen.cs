@@ -27,7 +27,6 @@ namespace DarkAndLight
         public static bool haveChanged;
 
         Texture2D blankTexture;
-        ContentManager content;
         #endregion
 
         #region Initialization
@@ -53,14 +52,8 @@ namespace DarkAndLight
         /// </summary>
         public override void LoadContent()
         {
-            if (content == null)
-                content = new ContentManager(ScreenManager.Game.Services, "Content");
+            ContentManager content = ScreenManager.Game.Content;
             blankTexture = content.Load<Texture2D>(@"Textures\blank");
-        }
-
-        public override void UnloadContent()
-        {
-            content.Unload();
         }
         #endregion
 
