@@ -72,6 +72,21 @@ namespace DarkAndLight.Tests
             return texte;
         }
 
+        /// <summary>
+        /// On the top screen, opened on an empty list: Next keeps page 1, the arrow key takes the
+        /// cursor down to the buttons, and Last keeps page 1.
+        /// </summary>
+        static void ListeVide(TestGame game, Keys fleche)
+        {
+            GameScreen ecran = game.Screens.Last(s => !s.IsExiting);
+            game.Press(Keys.E);
+            game.Press(fleche);
+            Assert.Equal(4, TestGame.Champ<int>(ecran, "ligne"));
+            Vers(game, "Last");
+            game.Press(Keys.A);
+            Assert.Equal(1, TestGame.Champ<int>(ecran, "pageDeck"));
+        }
+
         [Fact]
         public void LibraryPagesViewAndAddToDecksWithTheRefusals()
         {
@@ -142,14 +157,9 @@ namespace DarkAndLight.Tests
                     GameData.deckLight2.Clear();
                     Vers(game, "Deck 2");
                     game.Press(Keys.A);
-                    DeckConstructionScreen2 deck2 = game.Top<DeckConstructionScreen2>();
+                    Assert.NotNull(game.Top<DeckConstructionScreen2>());
                     // An empty deck stays on page 1 and the cursor goes down to the buttons.
-                    game.Press(Keys.E);
-                    game.Press(Keys.Left);
-                    Assert.Equal(4, TestGame.Champ<int>(deck2, "ligne"));
-                    Vers(game, "Last");
-                    game.Press(Keys.A);
-                    Assert.Equal(1, TestGame.Champ<int>(deck2, "pageDeck"));
+                    ListeVide(game, Keys.Left);
                     Vers(game, "Activate");
                     game.Press(Keys.A);
                     Assert.True(DeckConstructionScreen2.isDeck2Active);
@@ -227,13 +237,8 @@ namespace DarkAndLight.Tests
                     PlatformerGame.jeu.gameData.cartesSortileges.Clear();
                     Vers(game, "Spells");
                     game.Press(Keys.A);
-                    DeckConstructionScreen3 sorts = game.Top<DeckConstructionScreen3>();
-                    game.Press(Keys.E);
-                    game.Press(Keys.Up);
-                    Assert.Equal(4, TestGame.Champ<int>(sorts, "ligne"));
-                    Vers(game, "Last");
-                    game.Press(Keys.A);
-                    Assert.Equal(1, TestGame.Champ<int>(sorts, "pageDeck"));
+                    Assert.NotNull(game.Top<DeckConstructionScreen3>());
+                    ListeVide(game, Keys.Up);
                 }
             }
             finally
