@@ -593,12 +593,9 @@ namespace DarkAndLight
 
             Carte_Vivant mCarte = null;
 
-            Carte_Vivant carteSelect2 = carteSelect;
-
-
-            if (carteSelect2.NiveauSpirituel <= niveauDeSpirit2)
+            if (carteSelect.NiveauSpirituel <= niveauDeSpirit2)
             {
-                mCarte = carteSelect2;
+                mCarte = carteSelect;
             }
 
             if (mCarte != null)
@@ -1563,10 +1560,8 @@ namespace DarkAndLight
 
         private static void VolSort(Objet selectedCarte)
         {
-            Objet mCarte = selectedCarte;
-
             Equipe eqDark = PlatformerGame.jeu.equipeDark;
-            Carte crt = eqDark.objets.isPresent(mCarte.Nom);
+            Carte crt = eqDark.objets.isPresent(selectedCarte.Nom);
             if (crt == null)
             {
                 eqDark = PlatformerGame.jeu.equipeLight;
@@ -1585,38 +1580,38 @@ namespace DarkAndLight
 
             switch (niveau)
             {
-                case 1 :if (mCarte.NiveauSpirituel <= 1)
+                case 1 :if (selectedCarte.NiveauSpirituel <= 1)
                 {
                     eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
-                case 2: if (mCarte.NiveauSpirituel <= 2)
+                case 2: if (selectedCarte.NiveauSpirituel <= 2)
                 {
                     eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
-                case 3: if (mCarte.NiveauSpirituel <= 3)
+                case 3: if (selectedCarte.NiveauSpirituel <= 3)
                 {
                     eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
-                case 4: if (mCarte.NiveauSpirituel <= 4)
+                case 4: if (selectedCarte.NiveauSpirituel <= 4)
                 {
                     eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
-                case 5: if (mCarte.NiveauSpirituel <= 5)
+                case 5: if (selectedCarte.NiveauSpirituel <= 5)
                 {
                     eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
-                case 6: if (mCarte.NiveauSpirituel <= 6)
+                case 6: if (selectedCarte.NiveauSpirituel <= 6)
                 {
                     eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
                 case 7:
-                    if (mCarte.NiveauSpirituel <= 7)
+                    if (selectedCarte.NiveauSpirituel <= 7)
                     {
                         eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                     }
@@ -2016,11 +2011,9 @@ namespace DarkAndLight
 
         private static void CorHeimdallProc(Carte_Vivant selectedCarte)
         {
-            Carte_Vivant cSelect = selectedCarte;
-
             Carte_Vivant c2Vivant = null;
 
-            if (cSelect is Dieu && ((Dieu)cSelect).Mythologie == Type_Mythologie.NORDIQUE) { c2Vivant = cSelect; }
+            if (selectedCarte is Dieu && ((Dieu)selectedCarte).Mythologie == Type_Mythologie.NORDIQUE) { c2Vivant = selectedCarte; }
 
             if (c2Vivant != null)
             {
@@ -2843,13 +2836,11 @@ namespace DarkAndLight
 
             int niveauDeSpirit2 = Int32.Parse(StrTmp2);
 
-            Carte_Vivant cSelect = selectedCarte;
-
             Carte_Vivant mCarte = null;
 
-            if (cSelect.NiveauSpirituel <= niveauDeSpirit2)
+            if (selectedCarte.NiveauSpirituel <= niveauDeSpirit2)
             {
-                mCarte = cSelect;
+                mCarte = selectedCarte;
             }
 
             if (mCarte != null)
@@ -2948,11 +2939,9 @@ namespace DarkAndLight
 
         private static void RevenirVie(Carte_Vivant selectedCarte)
         {
-            Carte_Vivant cSelect = selectedCarte;
-
             Carte_Vivant c2Vivant = null;
 
-            if (cSelect != null) { c2Vivant = cSelect; }
+            if (selectedCarte != null) { c2Vivant = selectedCarte; }
 
             if (c2Vivant != null)
             {
@@ -3281,13 +3270,11 @@ namespace DarkAndLight
 
             int niveauDeSpirit2 = Int32.Parse(StrTmp2);
 
-            Carte_Vivant cSelect = selectedCarte;
-
             Carte_Vivant mCarte = null;
 
-            if (cSelect.NiveauSpirituel <= niveauDeSpirit2)
+            if (selectedCarte.NiveauSpirituel <= niveauDeSpirit2)
             {
-                mCarte = cSelect;
+                mCarte = selectedCarte;
             }
 
             if (mCarte != null)
