@@ -1493,7 +1493,7 @@ namespace DarkAndLight
             if (joueur is JoueurIA)
             {
                 string strTmp = carteUlt.Nom;
-                Objet cartes = (Objet)carteUlt.carteParametre;
+                Objet objet = (Objet)carteUlt.carteParametre;
 
                 string strTmp2 = strTmp.Substring(strTmp.Length - 1, 1);
 
@@ -1501,39 +1501,39 @@ namespace DarkAndLight
 
                switch(niveau)
                {
-                   case 1 :if (cartes.NiveauSpirituel <= 1)
+                   case 1 :if (objet.NiveauSpirituel <= 1)
                    {
-                       eqTmp.JoueurActif().MettreCarteDansCimetiere(cartes);
+                       eqTmp.JoueurActif().MettreCarteDansCimetiere(objet);
                    }
                        break;
-                   case 2: if (cartes.NiveauSpirituel <= 2)
+                   case 2: if (objet.NiveauSpirituel <= 2)
                    {
-                       eqTmp.JoueurActif().MettreCarteDansCimetiere(cartes);
+                       eqTmp.JoueurActif().MettreCarteDansCimetiere(objet);
                    }
                        break;
-                   case 3: if (cartes.NiveauSpirituel <= 3)
+                   case 3: if (objet.NiveauSpirituel <= 3)
                    {
-                       eqTmp.JoueurActif().MettreCarteDansCimetiere(cartes);
+                       eqTmp.JoueurActif().MettreCarteDansCimetiere(objet);
                    }
                        break;
-                   case 4:if (cartes.NiveauSpirituel <= 4)
+                   case 4:if (objet.NiveauSpirituel <= 4)
                    {
-                       eqTmp.JoueurActif().MettreCarteDansCimetiere(cartes);
+                       eqTmp.JoueurActif().MettreCarteDansCimetiere(objet);
                    }
                        break;
-                   case 5: if (cartes.NiveauSpirituel <= 5)
+                   case 5: if (objet.NiveauSpirituel <= 5)
                    {
-                       eqTmp.JoueurActif().MettreCarteDansCimetiere(cartes);
+                       eqTmp.JoueurActif().MettreCarteDansCimetiere(objet);
                    }
                        break;
-                   case 6: if (cartes.NiveauSpirituel <= 6)
+                   case 6: if (objet.NiveauSpirituel <= 6)
                    {
-                       eqTmp.JoueurActif().MettreCarteDansCimetiere(cartes);
+                       eqTmp.JoueurActif().MettreCarteDansCimetiere(objet);
                    }
                        break;
-                   case 7:if (cartes.NiveauSpirituel <= 7)
+                   case 7:if (objet.NiveauSpirituel <= 7)
                    {
-                       eqTmp.JoueurActif().MettreCarteDansCimetiere(cartes);
+                       eqTmp.JoueurActif().MettreCarteDansCimetiere(objet);
                    }
                        break;
                }
@@ -1560,11 +1560,11 @@ namespace DarkAndLight
 
         private static void VolSort(Objet selectedCarte)
         {
-            Equipe eqDark = PlatformerGame.jeu.equipeDark;
-            Carte crt = eqDark.objets.isPresent(selectedCarte.Nom);
+            Equipe eqTmp = PlatformerGame.jeu.equipeDark;
+            Carte crt = eqTmp.objets.isPresent(selectedCarte.Nom);
             if (crt == null)
             {
-                eqDark = PlatformerGame.jeu.equipeLight;
+                eqTmp = PlatformerGame.jeu.equipeLight;
             }
 
             string strTmp = (string)MsgBoxScreenPopUp.dataObject;
@@ -1582,38 +1582,38 @@ namespace DarkAndLight
             {
                 case 1 :if (selectedCarte.NiveauSpirituel <= 1)
                 {
-                    eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
+                    eqTmp.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
                 case 2: if (selectedCarte.NiveauSpirituel <= 2)
                 {
-                    eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
+                    eqTmp.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
                 case 3: if (selectedCarte.NiveauSpirituel <= 3)
                 {
-                    eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
+                    eqTmp.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
                 case 4: if (selectedCarte.NiveauSpirituel <= 4)
                 {
-                    eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
+                    eqTmp.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
                 case 5: if (selectedCarte.NiveauSpirituel <= 5)
                 {
-                    eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
+                    eqTmp.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
                 case 6: if (selectedCarte.NiveauSpirituel <= 6)
                 {
-                    eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
+                    eqTmp.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                 }
                     break;
                 case 7:
                     if (selectedCarte.NiveauSpirituel <= 7)
                     {
-                        eqDark.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
+                        eqTmp.JoueurActif().MettreCarteDansCimetiere(selectedCarte);
                     }
                     break;
             }
@@ -2399,17 +2399,17 @@ namespace DarkAndLight
 
         public static void TabletteDestine(object sender, EventJoueurArgs e)
         {
-            Joueur eqTmp = e.LeJoueur;
+            Joueur joueurTmp = e.LeJoueur;
             List<Carte> alliesTmp = new List<Carte>();
 
-            for (int i = 0; i < eqTmp.equipe.allies.Count(); i++)
+            for (int i = 0; i < joueurTmp.equipe.allies.Count(); i++)
             {
-                alliesTmp.Add(eqTmp.equipe.allies.CarteAt(i));
+                alliesTmp.Add(joueurTmp.equipe.allies.CarteAt(i));
             }
 
             foreach (Carte crt in alliesTmp)
             {
-                eqTmp.MettreCarteDansCimetiere(crt);
+                joueurTmp.MettreCarteDansCimetiere(crt);
             }
         }
 
@@ -2451,9 +2451,9 @@ namespace DarkAndLight
 
         public static void CantAttack(object sender, EventJoueurArgs e)
         {
-            Joueur eqTmp = e.LeJoueur;
+            Joueur joueurTmp = e.LeJoueur;
 
-            eqTmp.AAttaquer = true;
+            joueurTmp.AAttaquer = true;
         }
 
         private static void AugmentationSpirituel(object sender, EventArgs e)
@@ -3465,9 +3465,9 @@ namespace DarkAndLight
                     {
                         List<Carte_Vivant> cardSelect = new List<Carte_Vivant>();
 
-                        Carte[] t = joueur.deck.ToArray();
+                        Carte[] cartesDeck = joueur.deck.ToArray();
 
-                        foreach (Carte crt in t)
+                        foreach (Carte crt in cartesDeck)
                         {
                             if (crt is Carte_Vivant)
                             {
@@ -4403,9 +4403,9 @@ namespace DarkAndLight
 
                         if (joueurTmp != null)
                         {
-                            string specialCount = splitVar[1];
+                            string typeJoueur = splitVar[1];
                             {
-                                switch (specialCount)
+                                switch (typeJoueur)
                                 {
                                     case "Warrior":
                                         joueurTmp.Type = Type_De_Joueur.Warrior;
