@@ -4212,7 +4212,7 @@ namespace DarkAndLight
                     break;
 
 
-                case 20 :
+                case Network.BonusIncreaseMana :
 
 
                     joueurTmp = null;
@@ -4235,7 +4235,7 @@ namespace DarkAndLight
 
                     break;
 
-                case 21 :
+                case Network.BonusDecreaseMana :
 
 
                      joueurTmp = null;
@@ -4257,7 +4257,7 @@ namespace DarkAndLight
 
                     break;
 
-                case 22 :
+                case Network.BonusDestroyCard :
 
 
                      strTmp = splitVar[0];
@@ -4285,7 +4285,7 @@ namespace DarkAndLight
 
                     break;
 
-                case 23:
+                case Network.BonusInvokeCard:
 
 
 
@@ -4314,7 +4314,7 @@ namespace DarkAndLight
 
                     break;
 
-                case 24 :
+                case Network.BonusCallCard :
 
                     strTmp = splitVar[0];
                     joueurTmp = null;
@@ -4384,7 +4384,7 @@ namespace DarkAndLight
                     break;
 
 
-                case 26 :
+                case Network.BonusSetType :
                      joueurTmp = null;
                         strTmp = splitVar[0];
 
