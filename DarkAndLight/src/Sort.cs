@@ -1180,7 +1180,7 @@ namespace DarkAndLight
             EventArgs4 span = (EventArgs4)e;
             int count = 0;
 
-            Carte[] crtsTmp = new Carte[8];
+            Carte[] crtsTmp = new Carte[Rules.MaxCardAllies];
             Equipe mEquipe = null;
 
             if (joueur.equipe.Type == Type_Equipe.Dark)
