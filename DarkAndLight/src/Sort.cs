@@ -357,28 +357,28 @@ namespace DarkAndLight
 
         private static void CardPlayed(object sender, EventArgs e)
         {
-            EventArgs5 span = (EventArgs5)e;
+            EventArgs5 args = (EventArgs5)e;
 
             Carte carteAppelee = null;
 
-            if (span.carte is Demon)
+            if (args.carte is Demon)
             {
-                carteAppelee = new Demon((Demon)span.carte);
+                carteAppelee = new Demon((Demon)args.carte);
             }
 
-            else if (span.carte is Ange)
+            else if (args.carte is Ange)
             {
-                carteAppelee = new Ange((Ange)span.carte);
+                carteAppelee = new Ange((Ange)args.carte);
             }
 
-            PlatformerGame.jeu.boucleDeJeu.gameplayScreen.LancerAppel(new PlayerIndexEventArgs(span.carte.joueur.pIndex), carteAppelee);
+            PlatformerGame.jeu.boucleDeJeu.gameplayScreen.LancerAppel(new PlayerIndexEventArgs(args.carte.joueur.pIndex), carteAppelee);
             
         }
 
         private static void CardPlayedIA(object sender, EventArgs e)
         {
-            EventArgs5 span = (EventArgs5)e;
-            span.carte.joueur.EnterBattleField(span.carte, span.carte.estCacher);
+            EventArgs5 args = (EventArgs5)e;
+            args.carte.joueur.EnterBattleField(args.carte, args.carte.estCacher);
         }
 
         private static void DummyProc(object sender, EventArgs e)
@@ -387,8 +387,8 @@ namespace DarkAndLight
 
         private static void UncallAllyProc(object sender, EventArgs e)
         {
-            EventArgs5 span = (EventArgs5)e;
-            span.carte.joueur.UncallAlly(span.carte);
+            EventArgs5 args = (EventArgs5)e;
+            args.carte.joueur.UncallAlly(args.carte);
         }
 
         private static void AvantPiochePhaseProc(object sender, EventArgs e)
@@ -428,29 +428,29 @@ namespace DarkAndLight
 
         private static void CardDestroied(object sender, EventArgs e)
         {
-            EventArgs4 span = (EventArgs4)e;
-            if (span.carte is Carte_Vivant && !Rules.Rules23((Carte_Vivant)span.carte))
+            EventArgs4 args = (EventArgs4)e;
+            if (args.carte is Carte_Vivant && !Rules.Rules23((Carte_Vivant)args.carte))
             {
                 return;
             }
 
-            span.carte.joueur.MettreCarteDansCimetiere(span.carte);
+            args.carte.joueur.MettreCarteDansCimetiere(args.carte);
         }
 
         private static void IllisibleKtiqueProc(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             if (joueur.equipe == PlatformerGame.jeu.equipeDark)
             {
                 PlatformerGame.jeu.equipeLight.JoueurActif().sortsVisuelAffectes.AddEvent(IllisibleKtiqueRealProc,
-                    ((Sort)span.carte).nombreDeTourActive);
+                    ((Sort)args.carte).nombreDeTourActive);
             }
             else
             {
                 PlatformerGame.jeu.equipeDark.JoueurActif().sortsVisuelAffectes.AddEvent(IllisibleKtiqueRealProc,
-                    ((Sort)span.carte).nombreDeTourActive);
+                    ((Sort)args.carte).nombreDeTourActive);
             }
         }
 
@@ -482,17 +482,17 @@ namespace DarkAndLight
         private static void VueFloueProc(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             if (joueur.equipe == PlatformerGame.jeu.equipeDark)
             {
                 PlatformerGame.jeu.equipeLight.JoueurActif().sortsVisuelAffectes.AddEvent(VueFloueRealProc,
-                    ((Sort)span.carte).nombreDeTourActive);
+                    ((Sort)args.carte).nombreDeTourActive);
             }
             else
             {
                 PlatformerGame.jeu.equipeDark.JoueurActif().sortsVisuelAffectes.AddEvent(VueFloueRealProc,
-                    ((Sort)span.carte).nombreDeTourActive);
+                    ((Sort)args.carte).nombreDeTourActive);
             }
         }
 
@@ -511,11 +511,11 @@ namespace DarkAndLight
         private static void Sort_De_Priere(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             if (!(joueur is JoueurIA))
             {
-                MsgBoxScreenPopUp.dataObject = span.carte.Nom;
+                MsgBoxScreenPopUp.dataObject = args.carte.Nom;
 
                 if (joueur.equipe.jeu.equipeDark.allies.Count() > 0)
                 {
@@ -524,7 +524,7 @@ namespace DarkAndLight
                         PlatformerGame.isNetworkMovingMsgBox = true;
                     }
 
-                    MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(span.carte.Name, joueur.equipe.jeu.equipeDark.allies, RenvoyerCard);
+                    MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(args.carte.Name, joueur.equipe.jeu.equipeDark.allies, RenvoyerCard);
                     joueur.equipe.jeu.jeu_G.screenManager.AddScreen(msg, joueur.pIndex);
 
                 }
@@ -548,7 +548,7 @@ namespace DarkAndLight
                 JoueurIA IA = (JoueurIA)joueur;
 
 
-                string StrTmp = span.carte.Nom;
+                string StrTmp = args.carte.Nom;
                 string StrTmp2 = StrTmp.Substring(StrTmp.Length - 1, 1);
 
                 int niveauDeSpirit2 = Int32.Parse(StrTmp2);
@@ -615,9 +615,9 @@ namespace DarkAndLight
         private static void Potion(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
-            string StrTmp = span.carte.Nom;
+            string StrTmp = args.carte.Nom;
             string StrTmp2 = StrTmp.Substring(StrTmp.Length - 1, 1);
 
             int vAImputer = Int32.Parse(StrTmp2);
@@ -630,7 +630,7 @@ namespace DarkAndLight
             if (PlatformerGame.jeu.boucleDeJeu.Phase_Courant == Type_Phase.Bataille) // bataille phase
             {
                 Joueur joueur = (Joueur)sender;
-                EventArgs4 span = (EventArgs4)e;
+                EventArgs4 args = (EventArgs4)e;
                 int[] numSorts = new int[8];
 
                 for (int j = 0; j < 8; j++)
@@ -654,7 +654,7 @@ namespace DarkAndLight
         private static void AppelAthena(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
             if (!(joueur is JoueurIA))
             {
                 if (joueur.equipe.allies.Count() > 0)
@@ -664,7 +664,7 @@ namespace DarkAndLight
                         PlatformerGame.isNetworkMovingMsgBox = true;
                     }
 
-                    MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(span.carte.Name, joueur.equipe.allies, AjouterPointCard);
+                    MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(args.carte.Name, joueur.equipe.allies, AjouterPointCard);
                     joueur.equipe.jeu.jeu_G.screenManager.AddScreen(msg, joueur.pIndex);
                 }
                 else
@@ -730,7 +730,7 @@ namespace DarkAndLight
         private static void AppelHero(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
 
             for (int i = 0; i < joueur.equipe.allies.Count(); i++)
@@ -746,7 +746,7 @@ namespace DarkAndLight
         private static void Hery1(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
 
             Carte crtTmp;
@@ -771,7 +771,7 @@ namespace DarkAndLight
             Joueur joueur = (Joueur)sender;
             if (!(joueur is JoueurIA))
             {
-                EventArgs4 span = (EventArgs4)e;
+                EventArgs4 args = (EventArgs4)e;
 
                 Carte[] cartesTmp = new Carte[2];
                 cartesTmp[0] = null;
@@ -810,7 +810,7 @@ namespace DarkAndLight
         private static void Hery2(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             for (int i = 0; i < joueur.equipe.allies.Count(); i++)
             {
@@ -828,7 +828,7 @@ namespace DarkAndLight
         private static void PoupeeVaudou(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             Equipe equipTmp = joueur.equipe.jeu.equipeLight;
 
@@ -917,7 +917,7 @@ namespace DarkAndLight
         private static void CoffreEnchante(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
 
             Equipe equipTmp;
@@ -992,7 +992,7 @@ namespace DarkAndLight
         private static void MetaMorphoseEnHomme(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             EnsembleDeCarte mCards = new EnsembleDeCarte(joueur.equipe.jeu.boucleDeJeu.EquipeActif.allies);
             for (int i = 0; i < joueur.equipe.jeu.boucleDeJeu.EquipeNonActif.allies.Count(); i++)
@@ -1101,7 +1101,7 @@ namespace DarkAndLight
         private static void Fatidra(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             EnsembleDeCarte mCards = new EnsembleDeCarte(joueur.equipe.allies);
 
@@ -1177,7 +1177,7 @@ namespace DarkAndLight
         private static void PoudreVeriteProc(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
             int count = 0;
 
             Carte[] crtsTmp = new Carte[Rules.MaxCardAllies];
@@ -2466,7 +2466,7 @@ namespace DarkAndLight
         private static void Endormissement(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             EnsembleDeCarte mCards = new EnsembleDeCarte(joueur.equipe.jeu.boucleDeJeu.EquipeActif.allies);
             int i;
@@ -2524,7 +2524,7 @@ namespace DarkAndLight
             Joueur joueur = PlatformerGame.jeu.boucleDeJeu.EquipeActif.JoueurActif();
             if (!(joueur is JoueurIA))
             {
-                EventArgs4 span = (EventArgs4)e;
+                EventArgs4 args = (EventArgs4)e;
 
                 Carte[] cartesTmp = new Carte[1];
                 if (joueur.deck.Count > 0)
@@ -2533,7 +2533,7 @@ namespace DarkAndLight
                     if (cartesTmp[0] != null)
                     {
                         EnsembleDeCarte selectionCarte = new EnsembleDeCarte(cartesTmp);
-                        MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(span.carte.Name, selectionCarte, voidFunction);
+                        MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(args.carte.Name, selectionCarte, voidFunction);
                         joueur.equipe.jeu.jeu_G.screenManager.AddScreen(msg, joueur.pIndex);
                         return;
                     }
@@ -2552,7 +2552,7 @@ namespace DarkAndLight
             Joueur joueur = PlatformerGame.jeu.boucleDeJeu.EquipeActif.JoueurActif();
             if (!(joueur is JoueurIA))
             {
-                EventArgs4 span = (EventArgs4)e;
+                EventArgs4 args = (EventArgs4)e;
 
                 Carte[] cartesTmp = new Carte[2];
                 if (joueur.deck.Count > 0)
@@ -2572,7 +2572,7 @@ namespace DarkAndLight
                     {
                         joueur.deck.Push(cartesTmp[0]);
                         EnsembleDeCarte selectionCarte = new EnsembleDeCarte(cartesTmp);
-                        MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(span.carte.Name, selectionCarte, voidFunction);
+                        MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(args.carte.Name, selectionCarte, voidFunction);
                         joueur.equipe.jeu.jeu_G.screenManager.AddScreen(msg, joueur.pIndex);
                         return;
                     }
@@ -2591,7 +2591,7 @@ namespace DarkAndLight
             Joueur joueur = PlatformerGame.jeu.boucleDeJeu.EquipeActif.JoueurActif();
             if (!(joueur is JoueurIA))
             {
-                EventArgs4 span = (EventArgs4)e;
+                EventArgs4 args = (EventArgs4)e;
 
                 Carte[] cartesTmp = new Carte[1];
 
@@ -2612,7 +2612,7 @@ namespace DarkAndLight
                     if (cartesTmp[0] != null)
                     {
                         EnsembleDeCarte selectionCarte = new EnsembleDeCarte(cartesTmp);
-                        MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(span.carte.Name, selectionCarte, voidFunction);
+                        MsgBoxScreenPopUp msg = new MsgBoxScreenPopUp(args.carte.Name, selectionCarte, voidFunction);
                         joueur.equipe.jeu.jeu_G.screenManager.AddScreen(msg, joueur.pIndex);
 
                         return;
@@ -2682,7 +2682,7 @@ namespace DarkAndLight
         private static void SonHarpes(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             Equipe eqTmp;
 
@@ -2707,7 +2707,7 @@ namespace DarkAndLight
         private static void SortilegeLachete(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             Equipe eqTmp;
 
@@ -2734,7 +2734,7 @@ namespace DarkAndLight
         private static void Fonoka(object sender, EventArgs e)
         {
             Joueur joueur = (Joueur)sender;
-            EventArgs4 span = (EventArgs4)e;
+            EventArgs4 args = (EventArgs4)e;
 
             Equipe eqTmp;
 
