@@ -140,7 +140,7 @@ public class GameplayScreen : MenuScreen
         // The board starts as 42 placeholder entries. Cards and players later replace single
         // cells, so the index arithmetic stays valid.
         this.MenuEntries.Clear();
-        for (int i = 0; i < 6 * 7; i++)
+        for (int i = 0; i < NombreDeColonne * NombreDeLigne; i++)
             this.MenuEntries.Add(new MenuEntryDummy("", posVector));
 
         #region Chargement Texture
