@@ -705,7 +705,7 @@ public class GameplayScreen : MenuScreen
                                 // when that echo arrives.
                                 PlatformerGame.jeu.packetWriter.Write(false);
                                 PlatformerGame.jeu.packetWriter.Write(SyncNumber);
-                                string parameters = ((Type_Phase)PlatformerGame.jeu.boucleDeJeu.Phase_Courant).ToString() + "|" + BoucleDeJeu.nombreDeTour.ToString();
+                                string parameters = PlatformerGame.jeu.boucleDeJeu.Phase_Courant.ToString() + "|" + BoucleDeJeu.nombreDeTour.ToString();
                                 PlatformerGame.jeu.packetWriter.Write(parameters);
                                 // Sending assumes exactly one local gamer and one remote gamer in
                                 // the session. An empty collection throws, and the catch clears
@@ -754,7 +754,7 @@ public class GameplayScreen : MenuScreen
                                 PlatformerGame.jeu.packetWriter.Write(colonne);
                                 PlatformerGame.jeu.packetWriter.Write(false);
                                 PlatformerGame.jeu.packetWriter.Write(SyncNumber);
-                                string parameters = ((Type_Phase)PlatformerGame.jeu.boucleDeJeu.Phase_Courant).ToString() + "|" + BoucleDeJeu.nombreDeTour.ToString();
+                                string parameters = PlatformerGame.jeu.boucleDeJeu.Phase_Courant.ToString() + "|" + BoucleDeJeu.nombreDeTour.ToString();
                                 PlatformerGame.jeu.packetWriter.Write(parameters);
                                 LocalNetworkGamer gamer = PlatformerGame.jeu.networkSession.LocalGamers[0];
                                 NetworkGamer gamerNet = PlatformerGame.jeu.networkSession.RemoteGamers[0];
