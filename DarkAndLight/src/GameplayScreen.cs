@@ -903,8 +903,7 @@ public class GameplayScreen : MenuScreen
         if (DroitePasIncrement > GameParameters.pasMvt)
         {
             DroitePasIncrement = 0;
-            int c1 = colonne;
-            for (int i = c1 + 1; i < NombreDeColonne; i++)
+            for (int i = colonne + 1; i < NombreDeColonne; i++)
             {
                 // Takes the first non-placeholder cell to the right in the same row.
                 if (!(menuEntries[ligne * NombreDeColonne + i] is MenuEntryDummy))
@@ -971,8 +970,7 @@ public class GameplayScreen : MenuScreen
         if (GauchePasIncrement > GameParameters.pasMvt)
         {
             GauchePasIncrement = 0;
-            int c1 = colonne;
-            for (int i = c1 - 1; i >= 0; i--)
+            for (int i = colonne - 1; i >= 0; i--)
             {
                 if (!(menuEntries[ligne * NombreDeColonne + i] is MenuEntryDummy))
                 {
@@ -1033,10 +1031,9 @@ public class GameplayScreen : MenuScreen
         if (HautPasIncrement > GameParameters.pasMvt)
         {
             HautPasIncrement = 0;
-            int c1 = ligne;
             // Vertical moves stay in the same column and skip placeholders. If no entry is found,
             // the cursor stays where it is.
-            for (int i = c1 - 1; i >= 0; i--)
+            for (int i = ligne - 1; i >= 0; i--)
             {
                 if (!(menuEntries[i * NombreDeColonne + colonne] is MenuEntryDummy))
                 {
@@ -1053,8 +1050,7 @@ public class GameplayScreen : MenuScreen
         if (BasPasIncrement > GameParameters.pasMvt)
         {
             BasPasIncrement = 0;
-            int c1 = ligne;
-            for (int i = c1 + 1; i < NombreDeLigne; i++)
+            for (int i = ligne + 1; i < NombreDeLigne; i++)
             {
                 if (!(menuEntries[i * NombreDeColonne + colonne] is MenuEntryDummy))
                 {
@@ -1568,9 +1564,7 @@ public class GameplayScreen : MenuScreen
                                     if (ligneVar == 0 || ligneVar == 6)
                                     {
                                         // Retournement de la droite
-                                        int c1 = colonneVar;
-
-                                        switch (c1)
+                                        switch (colonneVar)
                                         {
                                             case 0:
                                                 colonneVar = 5;
@@ -1594,9 +1588,7 @@ public class GameplayScreen : MenuScreen
                                     }
                                     else
                                     {
-                                        int c2 = colonneVar;
-
-                                        switch (c2)
+                                        switch (colonneVar)
                                         {
                                             case 0:
                                                 colonneVar = 5;
