@@ -2626,7 +2626,7 @@ public class GameplayScreen : MenuScreen
 
             #region Gestion de la position dans l'espace fixe de jeu de nos alliés
             // On cherche l'emplacement libre que l'on veut
-            Vector2 emplacementVegeterianLibre = new Vector2(0);
+            Vector2 emplacementLibre = new Vector2(0);
             bool bTrouve = false;
             // Human allies use rows 3 and 4, columns 1 to 4, in reading order. Because these rows
             // are never 0, X == 0 below means no free slot, and the card is not placed.
@@ -2636,22 +2636,22 @@ public class GameplayScreen : MenuScreen
                 {
                     if (menuEntries[ligne * NombreDeColonne + colonne] is MenuEntryDummy)
                     {
-                        emplacementVegeterianLibre.X = ligne;
-                        emplacementVegeterianLibre.Y = colonne;
+                        emplacementLibre.X = ligne;
+                        emplacementLibre.Y = colonne;
                         bTrouve = true;
                         break;
                     }
                 }
             }
             // Mise en place de la carte
-            if (emplacementVegeterianLibre.X != 0)
+            if (emplacementLibre.X != 0)
             {
-                int i = (int)(emplacementVegeterianLibre.X * NombreDeColonne + emplacementVegeterianLibre.Y);
+                int i = (int)(emplacementLibre.X * NombreDeColonne + emplacementLibre.Y);
 
                 menuEntries[i] = cardGVar;
-                menuEntries[i].Position.X = GameParameters.AlliesH.X + emplacementVegeterianLibre.Y * CardG.WidthFullHD;
+                menuEntries[i].Position.X = GameParameters.AlliesH.X + emplacementLibre.Y * CardG.WidthFullHD;
                 // Row 3 sits at AlliesH.Y and row 4 one card height lower.
-                menuEntries[i].Position.Y = GameParameters.AlliesH.Y + CardG.HeightFullHD * Math.Abs(3 - (int)emplacementVegeterianLibre.X);
+                menuEntries[i].Position.Y = GameParameters.AlliesH.Y + CardG.HeightFullHD * Math.Abs(3 - (int)emplacementLibre.X);
 
                 ((CardG)menuEntries[i]).SelectedA -= new EventHandler<PlayerIndexEventArgs>(cardInHandHSelected);
                 ((CardG)menuEntries[i]).SelectedX -= new EventHandler<PlayerIndexEventArgs>(cardInHandHSelectedHide);
@@ -2739,7 +2739,7 @@ public class GameplayScreen : MenuScreen
 
             #region Gestion de la position dans l'espace fixe de jeu de nos alliés
             // On cherche l'emplacement libre que l'on veut
-            Vector2 emplacementVegeterianLibre = new Vector2(0);
+            Vector2 emplacementLibre = new Vector2(0);
             bool bTrouve = false;
             // Opponent allies use rows 1 and 2. Row 1 is placed one card height above AlliesNH.Y,
             // and row 2 two heights above.
@@ -2749,21 +2749,21 @@ public class GameplayScreen : MenuScreen
                 {
                     if (menuEntries[ligne * NombreDeColonne + colonne] is MenuEntryDummy)
                     {
-                        emplacementVegeterianLibre.X = ligne;
-                        emplacementVegeterianLibre.Y = colonne;
+                        emplacementLibre.X = ligne;
+                        emplacementLibre.Y = colonne;
                         bTrouve = true;
                         break;
                     }
                 }
             }
             // Mise en place de la carte
-            if (emplacementVegeterianLibre.X != 0)
+            if (emplacementLibre.X != 0)
             {
-                int i = (int)(emplacementVegeterianLibre.X * NombreDeColonne + emplacementVegeterianLibre.Y);
+                int i = (int)(emplacementLibre.X * NombreDeColonne + emplacementLibre.Y);
 
                 menuEntries[i] = cardGVar;
-                menuEntries[i].Position.X = GameParameters.AlliesNH.X + emplacementVegeterianLibre.Y * CardG.WidthFullHD;
-                menuEntries[i].Position.Y = GameParameters.AlliesNH.Y - CardG.HeightFullHD * emplacementVegeterianLibre.X;
+                menuEntries[i].Position.X = GameParameters.AlliesNH.X + emplacementLibre.Y * CardG.WidthFullHD;
+                menuEntries[i].Position.Y = GameParameters.AlliesNH.Y - CardG.HeightFullHD * emplacementLibre.X;
 
                 if (PlatformerGame.jeu.gameParameters.typeDeJeu == TypeDeJeu.network)
                 {
