@@ -1820,7 +1820,7 @@ public class GameplayScreen : MenuScreen
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             SpriteFont font = ScreenManager.Font;
             
-            int edge = 0;
+            int indexSelection = 0;
             int iGrossissementfnt = PlatformerGame.iGrossissement;
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
@@ -1851,11 +1851,11 @@ public class GameplayScreen : MenuScreen
                 // Draw each menu entry in turn.
                 for (int i = 0; i < MenuEntries.Count; i++)
                 {
-                    // The selected cell is drawn highlighted, and its index is kept in edge for
+                    // The selected cell is drawn highlighted, and its index is kept in indexSelection for
                     // the hints below.
                     if (i == (ligne) * NombreDeColonne + colonne)
                     {
-                        edge = i;
+                        indexSelection = i;
                         MenuEntries[i].Draw(this, MenuEntries[i].Position, true, gameTime);
                         
                     }
@@ -1867,7 +1867,7 @@ public class GameplayScreen : MenuScreen
                 // The row of the selected cell chooses which button hints appear. Row 0 is the
                 // opponent's top row, rows 1 to 2 and 3 to 5 are board rows, and row 6 is the
                 // bottom row. Hints are skipped for column 0.
-                int iligneHand = edge / NombreDeColonne;
+                int iligneHand = indexSelection / NombreDeColonne;
                 #region Draw car infos
                 int ecart = 45;
                 int decalage = 320;
@@ -1877,10 +1877,10 @@ public class GameplayScreen : MenuScreen
                     {
                         #region Household
                         case 0:
-                            if (menuEntries[edge] is CardG)
+                            if (menuEntries[indexSelection] is CardG)
                             {
                                 CardG chouCard;
-                                chouCard = (CardG)menuEntries[edge];
+                                chouCard = (CardG)menuEntries[indexSelection];
                                 if (chouCard.carte is Carte_Vivant)
                                 {
                                     if (etape.Phase_Courant != Type_Phase.Bataille)
@@ -1919,10 +1919,10 @@ public class GameplayScreen : MenuScreen
                         #region Hand
                         case 6:
                             // On verifie si il n'est pas en phase de bataille
-                            if (menuEntries[edge] is CardG)
+                            if (menuEntries[indexSelection] is CardG)
                             {
                                 CardG chouCard;
-                                chouCard = (CardG)menuEntries[edge];
+                                chouCard = (CardG)menuEntries[indexSelection];
                                 if (chouCard.carte is Carte_Vivant)
                                 {
                                     infosMsgBox.Message = "Call";
@@ -1953,7 +1953,7 @@ public class GameplayScreen : MenuScreen
                                     infosMsgBox.Draw(spriteBatch, PlatformerGame.BBoutton, fontMsgDarken, blankTexture);
                                 }
                             }
-                            else if (menuEntries[edge] is Joueur)
+                            else if (menuEntries[indexSelection] is Joueur)
                             {
                                 if (etape.Phase_Courant == Type_Phase.Bataille)
                                 {
@@ -1989,10 +1989,10 @@ public class GameplayScreen : MenuScreen
                             if (colonne == 5)
                             {
                                 // Joueur Car ou Joueur Perso
-                                if (menuEntries[edge] is CardG)
+                                if (menuEntries[indexSelection] is CardG)
                                 {
                                     CardG chouCard;
-                                    chouCard = (CardG)menuEntries[edge];
+                                    chouCard = (CardG)menuEntries[indexSelection];
                                     if (chouCard.carte is Carte_Vivant)
                                     {
                                         infosMsgBox.Message = "Call";
@@ -2026,10 +2026,10 @@ public class GameplayScreen : MenuScreen
                             }
                             else
                             {
-                                if (menuEntries[edge] is CardG)
+                                if (menuEntries[indexSelection] is CardG)
                                 {
                                     CardG chouCard;
-                                    chouCard = (CardG)menuEntries[edge];
+                                    chouCard = (CardG)menuEntries[indexSelection];
                                     if (chouCard.carte is Carte_Vivant)
                                     {
                                         if (etape.Phase_Courant == Type_Phase.Bataille)
@@ -2060,10 +2060,10 @@ public class GameplayScreen : MenuScreen
                             if (colonne == 5)
                             {
                                 // Joueur Perso
-                                if (menuEntries[edge] is CardG)
+                                if (menuEntries[indexSelection] is CardG)
                                 {
                                     CardG chouCard;
-                                    chouCard = (CardG)menuEntries[edge];
+                                    chouCard = (CardG)menuEntries[indexSelection];
 
                                     if (chouCard.carte is Carte_Vivant)
                                     {
@@ -2099,10 +2099,10 @@ public class GameplayScreen : MenuScreen
                             else
                             {
                                 //Joueur Car
-                                if (menuEntries[edge] is CardG)
+                                if (menuEntries[indexSelection] is CardG)
                                 {
                                     CardG chouCard;
-                                    chouCard = (CardG)menuEntries[edge];
+                                    chouCard = (CardG)menuEntries[indexSelection];
                                     if (chouCard.carte is Carte_Vivant)
                                     {
                                         #region Attaques
@@ -2171,7 +2171,7 @@ public class GameplayScreen : MenuScreen
                 #endregion
 
                 // En dernier on redessine l'image du curseur pour qu'elle apparaisse au dessus de tout le reste
-                menuEntries[edge].Draw(this, menuEntries[edge].Position, true, gameTime);
+                menuEntries[indexSelection].Draw(this, menuEntries[indexSelection].Position, true, gameTime);
 
                 
                 if (etape.Phase_Courant == Type_Phase.Bataille)
@@ -2261,12 +2261,12 @@ public class GameplayScreen : MenuScreen
 
                 // Entries 40 (row 6, column 4) and 1 (row 0, column 1) are drawn again after the
                 // board image, so they appear on top.
-                if (edge == 40)
+                if (indexSelection == 40)
                     menuEntries[40].Draw(this, menuEntries[40].Position, true, gameTime);
                 else
                     menuEntries[40].Draw(this, menuEntries[40].Position, false, gameTime);
 
-                if (edge == 1)
+                if (indexSelection == 1)
                     menuEntries[1].Draw(this, menuEntries[1].Position, true, gameTime);
                 else
                     menuEntries[1].Draw(this, menuEntries[1].Position, false, gameTime);
