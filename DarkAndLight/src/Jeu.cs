@@ -508,9 +508,8 @@ namespace DarkAndLight
                     sortAugVie = (Sort)j.main.isPresent(nom);
                     if (sortAugVie != null && sortAugVie.Cout_De_Mana <= j.PointMana)//Si la carte existe on l'essaie
                     {
-                        Sort temp2 = (Sort)sortAugVie;
-                        temp2.carteParametre = c;
-                        j.InvoquerSort(temp2);
+                        sortAugVie.carteParametre = c;
+                        j.InvoquerSort(sortAugVie);
                     }
                 }
             }
@@ -671,10 +670,9 @@ namespace DarkAndLight
             if (obj is Carte_Vivant && PlatformerGame.jeu.boucleDeJeu.Phase_Courant == Type_Phase.Bataille)
             {
                 Joueur j = PlatformerGame.jeu.boucleDeJeu.EquipeActif.JoueurActif();
-                int pVieEnnemiRestante = j.Point_De_Vie;
                 // The card's hidden stats are unknown, so the attack happens only while the active
                 // player's own life is above 15.
-                if (!j.AAttaquer && pVieEnnemiRestante > 15)
+                if (!j.AAttaquer && j.Point_De_Vie > 15)
                     j.AttaquerCarte((Carte_Vivant)obj);
 
             }
