@@ -555,7 +555,7 @@ namespace DarkAndLight
                 {
                     foreach (ActionFunction fonction in this.ListeDesMethodesDetruireCarteVivant)//foreach method
                     {
-                        fonction((Carte_Vivant)carteV);
+                        fonction(carteV);
                     }
                 }
             }
@@ -587,7 +587,7 @@ namespace DarkAndLight
                 Joueur j = (Joueur)obj;
                 foreach (ActionFunction fonction in this.ListeDesMethodesDetruireJoueur)//foreach method
                 {
-                    fonction((Joueur)j);
+                    fonction(j);
                 }
             }
             this.ReturnToPhase();
@@ -600,7 +600,7 @@ namespace DarkAndLight
                 Objet objet = (Objet)obj;
                 foreach (ActionFunction fonction in this.ListeDesMethodesDetruireObjet)//foreach method
                 {
-                    fonction((Objet)objet);
+                    fonction(objet);
                 }
             }
             this.ReturnToPhase();
@@ -613,7 +613,7 @@ namespace DarkAndLight
                 Joueur joueur = (Joueur)obj;
                 foreach (ActionFunction fonction in this.ListeDesMethodesSauverJoueur)//foreach method
                 {
-                    fonction((Joueur)joueur);
+                    fonction(joueur);
                 }
             }
             this.ReturnToPhase();
@@ -630,7 +630,7 @@ namespace DarkAndLight
                 Joueur joueur = (Joueur)obj;
                 foreach (ActionFunction fonction in this.ListeDesMethodesSauverJoueurSpirituel)//foreach method
                 {
-                    fonction((Joueur)joueur);
+                    fonction(joueur);
                 }
             }
         }
@@ -642,7 +642,7 @@ namespace DarkAndLight
                 Carte_Vivant carteV = (Carte_Vivant)obj;
                 foreach (ActionFunction fonction in this.ListeDesMethodesSauverCarteVivant)//foreach method
                 {
-                    fonction((Carte_Vivant)carteV);
+                    fonction(carteV);
                 }
             }
             this.ReturnToPhase();
@@ -655,7 +655,7 @@ namespace DarkAndLight
                 Carte_Vivant carteV = (Carte_Vivant)obj;
                 foreach (ActionFunction fonction in this.ListeDesMethodesSauverCarteVivantSpirituel)//foreach method
                 {
-                    fonction((Carte_Vivant)carteV);
+                    fonction(carteV);
                 }
             }
             this.ReturnToPhase();
@@ -1202,7 +1202,7 @@ namespace DarkAndLight
         {
             // Exits the calling screen before the new stage is activated.
             this.Etape_Courant = typeEtape;
-            ((GameScreen)menuscreen).ExitScreen();
+            menuscreen.ExitScreen();
             this.getEtape(typeEtape).Activer();
         }
         /// <summary>
