@@ -348,9 +348,9 @@ namespace DarkAndLight
                         if (this.boucleDeJeu.EquipeActif.allies.CarteAt(i) is Carte_Vivant && !this.boucleDeJeu.EquipeActif.allies.CarteAt(i).AAttaquer)//On fait attaquer nos autres alliés sur cette carteV vulnérable
                             j.FaireAttaquerCarte(this.boucleDeJeu.EquipeActif.allies.CarteAt(i), ennemi);
 
-                // Uses the active player's own life, not the enemy's, despite the variable name.
-                int pVieEnnemiRestante = j.Point_De_Vie - ennemi.Point_Attaque_Physique;
-                if (!j.AAttaquer && pVieEnnemiRestante > 10) //On attaque avec notre carte Démon/Ange
+                // Uses the active player's own life, not the enemy's.
+                int pVieRestante = j.Point_De_Vie - ennemi.Point_Attaque_Physique;
+                if (!j.AAttaquer && pVieRestante > 10) //On attaque avec notre carte Démon/Ange
                     j.AttaquerCarte(ennemi);
             }
         }
@@ -481,14 +481,14 @@ namespace DarkAndLight
             {
                 Carte_Vivant carteVivant = (Carte_Vivant)obj;
                 Joueur j = this.boucleDeJeu.EquipeActif.JoueurActif();
-                Sort sortAugVie;
+                Sort sortRetirerCarte;
                 // Tries every prayer in the hand. Casting it targets nothing explicitly; the card
                 // is only used to choose this path.
                 foreach (string nom in listeSortsRetirerCarteAdverse)
                 {
-                    sortAugVie = (Sort)j.main.isPresent(nom);
-                    if (sortAugVie != null && sortAugVie.Cout_De_Mana <= j.PointMana)//Si la carte existe on l'essaie
-                        j.InvoquerSort(sortAugVie);
+                    sortRetirerCarte = (Sort)j.main.isPresent(nom);
+                    if (sortRetirerCarte != null && sortRetirerCarte.Cout_De_Mana <= j.PointMana)//Si la carte existe on l'essaie
+                        j.InvoquerSort(sortRetirerCarte);
                 }
             }
         }
