@@ -788,11 +788,11 @@ namespace DarkAndLight
                     }
                     else if (CarteARappeller is Objet && !equipe.jeu.boucleDeJeu.gameplayScreen.lstCartesEntrees.Contains(CarteARappeller))
                     {
-                        Objet objetVivanteVar = (Objet)CarteARappeller;
-                        objetVivanteVar.sortsAffectes.ClearAllEvent();
-						equipe.allies.Remove(objetVivanteVar);
-						equipe.objets.Remove(objetVivanteVar);
-                        equipe.cartesHorsJeu.Add(objetVivanteVar);
+                        Objet objetVar = (Objet)CarteARappeller;
+                        objetVar.sortsAffectes.ClearAllEvent();
+						equipe.allies.Remove(objetVar);
+						equipe.objets.Remove(objetVar);
+                        equipe.cartesHorsJeu.Add(objetVar);
 
                         CarteARappeller.carte_g.EnleverDuTerrain();
                     }
@@ -1081,32 +1081,32 @@ namespace DarkAndLight
 			if (equipe.jeu.boucleDeJeu.EquipeActif == equipe)
 			{
 				#region Équipe Actif on test Phase_Courant
-				string strNiveauVar;
+				string strPhase;
 				switch (equipe.jeu.boucleDeJeu.Phase_Courant)
 				{
 					case Type_Phase.Debut_Jeu:
 					case Type_Phase.Avant_Pioche:
 					case Type_Phase.Pioche:
-                        strNiveauVar = ((int)Jeu.langue == 0) ? "Pioche" : "Draw card";
+                        strPhase = ((int)Jeu.langue == 0) ? "Pioche" : "Draw card";
 						break;
 					case Type_Phase.Abandonner:
-                        strNiveauVar = ((int)Jeu.langue == 0) ? "Abandon" : "Resign";
+                        strPhase = ((int)Jeu.langue == 0) ? "Abandon" : "Resign";
 						break;
 					case Type_Phase.Apres_Bataille:
 					case Type_Phase.Fin_De_Tour:
-                        strNiveauVar = ((int)Jeu.langue == 0) ? "Après bataille" : "After Battle";
+                        strPhase = ((int)Jeu.langue == 0) ? "Après bataille" : "After Battle";
 						break;
 					case Type_Phase.Avant_Bataille:
-                        strNiveauVar = ((int)Jeu.langue == 0) ? "Avant bataille" : "Before Battle";
+                        strPhase = ((int)Jeu.langue == 0) ? "Avant bataille" : "Before Battle";
 						break;
 					case Type_Phase.Bataille:
-                        strNiveauVar = ((int)Jeu.langue == 0) ? "Bataille" : "Battle";
+                        strPhase = ((int)Jeu.langue == 0) ? "Bataille" : "Battle";
 						break;
 					default:
-						strNiveauVar = "";
+						strPhase = "";
 						break;
 				}
-				strMessage = strNiveauVar + " (" + BoucleDeJeu.nombreDeTour.ToString() + ")";
+				strMessage = strPhase + " (" + BoucleDeJeu.nombreDeTour.ToString() + ")";
 				dimention = screenManager.FontNiv(TypeFont.recto, iAgrandir).MeasureString(strMessage);
 				Vector2 tailleNom = screenManager.FontNiv(TypeFont.recto, iAgrandir).MeasureString("*" + Nom);
 				if (dimention.X < tailleNom.X) dimention = tailleNom;
