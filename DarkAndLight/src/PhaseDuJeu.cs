@@ -511,26 +511,26 @@ namespace DarkAndLight
                     }
                     GestionnaireEventCarte.EnleverDuTerrain();
                     gameplayScreen.ClearBattleField();
-                    bool equipeActifEpuineCarte = Rules.Rules14(EquipeActif);
-                    bool equipeNonActifEpuineCarte = Rules.Rules14(EquipeNonActif);
+                    bool equipeActifSansVie = Rules.Rules14(EquipeActif);
+                    bool equipeNonActifSansVie = Rules.Rules14(EquipeNonActif);
 
-                    // Exhausted decks end the game immediately and skip XP, turn counting and the
+                    // A player out of life ends the game immediately and skips XP, turn counting and the
                     // team swap; the pending spells are cleared so none resolve after the result
                     // screen is chosen.
-                    if (equipeActifEpuineCarte || equipeNonActifEpuineCarte)
+                    if (equipeActifSansVie || equipeNonActifSansVie)
                     {
                         jeu.gestionnaireSorts.ClearSort();
-                        if (equipeActifEpuineCarte)
+                        if (equipeActifSansVie)
                         {
                             EquipeActif.equipeGagne = false;
                             EquipeNonActif.equipeGagne = true;
                         }
-                        if (equipeNonActifEpuineCarte)
+                        if (equipeNonActifSansVie)
                         {
                             EquipeActif.equipeGagne = true;
                             EquipeNonActif.equipeGagne = false;
                         }
-                        if (equipeActifEpuineCarte && equipeNonActifEpuineCarte)
+                        if (equipeActifSansVie && equipeNonActifSansVie)
                         {
                             EquipeActif.equipeGagne = false;
                             EquipeNonActif.equipeGagne = false;
