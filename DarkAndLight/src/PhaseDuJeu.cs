@@ -475,9 +475,6 @@ namespace DarkAndLight
                     }
 
                     gameplayScreen.ClearBattleField();
-                    // Both teams' decks are checked after the battlefield is cleared, so a draw is
-                    // possible: when both are exhausted, the third test overrides the first two
-                    // and neither team wins.
                     break;
 
                 case Type_Phase.Fin_De_Tour:
