@@ -184,8 +184,6 @@ namespace DarkAndLight
                             case 0: reflexeMe = "X"; break;
                             case 1: reflexeMe = "Y"; break;
                             case 2: reflexeMe = "A"; break;
-                            // NombreAleatoire(0, 4) can return 4, which maps to B, so B comes up
-                            // more often.
                             default:
                             case 3: reflexeMe = "B"; break;
                         }
