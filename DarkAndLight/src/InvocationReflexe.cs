@@ -385,13 +385,13 @@ namespace DarkAndLight
             // Darkens the screen behind the popup to two thirds of the transition alpha.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            Rectangle fullscreen = new Rectangle(0, viewport.Height * 3 / 4, viewport.Width, ecartMax );
-            Rectangle fullscreen2 = new Rectangle(0, viewport.Height * 3 / 4 + 5, viewport.Width, ecartMax - 5);
+            Rectangle bandeNoire = new Rectangle(0, viewport.Height * 3 / 4, viewport.Width, ecartMax );
+            Rectangle bandeBlanche = new Rectangle(0, viewport.Height * 3 / 4 + 5, viewport.Width, ecartMax - 5);
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(blackTexture, fullscreen, Color.White);
-            spriteBatch.Draw(blankTexture, fullscreen2, Color.White);
+            spriteBatch.Draw(blackTexture, bandeNoire, Color.White);
+            spriteBatch.Draw(blankTexture, bandeBlanche, Color.White);
             Rectangle dest = new Rectangle();
             dest.Width = ecartMax;
             dest.Height = ecartMax;
