@@ -131,8 +131,7 @@ namespace DarkAndLight
             DiminuationXP[6] = 70;
             DiminuationXP[7] = 100;
 
-            var ScreenMgr = GameScreen.ScreenManager;
-            ContentManager content = new ContentManager(ScreenMgr.Game.Services, "Content");
+            ContentManager content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
             deckLightBiblio = content.Load<deckBiblio[]>("XML/deckLight");
             deckLightBiblio2 = content.Load<deckBiblio[]>("XML/deckLight2");
             deckDarkBiblio = content.Load<deckBiblio[]>("XML/deckDark");
@@ -161,8 +160,7 @@ namespace DarkAndLight
             cartesSortileges = new List<Carte>(500);
 	 
 	 
-            var ScreenMgr = GameScreen.ScreenManager;
-            ContentManager content = new ContentManager(ScreenMgr.Game.Services, "Content");
+            ContentManager content = new ContentManager(GameScreen.ScreenManager.Game.Services, "Content");
             // Stored in the static cardData, so every new GameData replaces what earlier instances
             // saw.
             cardData = content.Load<CardData[]>("XML/hero");
