@@ -319,22 +319,22 @@ namespace DarkAndLight
 
             // The cast throws if a name is missing or the card is not a Carte_Vivant, so a renamed
             // card in the content stops loading.
-            Carte_Vivant zazavavindrano = (Carte_Vivant)allCards.isPresent("Zazavavindrano #1");
-            zazavavindrano.AddFavorAction(Sort.AugmenterPointDeManaDeDeux);
+            Carte_Vivant carteFaveur = (Carte_Vivant)allCards.isPresent("Zazavavindrano #1");
+            carteFaveur.AddFavorAction(Sort.AugmenterPointDeManaDeDeux);
 
-            zazavavindrano = (Carte_Vivant)allCards.isPresent("Zazavavindrano #2");
-            zazavavindrano.AddFavorAction(Sort.AugmenterPointDeVieManaUn);
-            zazavavindrano = (Carte_Vivant)allCards.isPresent("Zazavavindrano #3");
-            zazavavindrano.AddFavorAction(Sort.AugmenterPointDeVieDeDeux);
+            carteFaveur = (Carte_Vivant)allCards.isPresent("Zazavavindrano #2");
+            carteFaveur.AddFavorAction(Sort.AugmenterPointDeVieManaUn);
+            carteFaveur = (Carte_Vivant)allCards.isPresent("Zazavavindrano #3");
+            carteFaveur.AddFavorAction(Sort.AugmenterPointDeVieDeDeux);
            
-            zazavavindrano = (Carte_Vivant)allCards.isPresent("Ishtar");
-            zazavavindrano.AddFavorAction(Sort.AugmenterPointsAttaqueTous);
-            zazavavindrano = (Carte_Vivant)allCards.isPresent("L'ange déchu");
-            zazavavindrano.AddFavorAction(Sort.ReduireAZero);
-            zazavavindrano = (Carte_Vivant)allCards.isPresent("Abaddon le destructeur");
-            zazavavindrano.AddFavorAction(Sort.DetruireAlliesAdvaInf4);
-            zazavavindrano = (Carte_Vivant)allCards.isPresent("Gabriel");
-            zazavavindrano.AddFavorAction(Sort.RestaurerVie);
+            carteFaveur = (Carte_Vivant)allCards.isPresent("Ishtar");
+            carteFaveur.AddFavorAction(Sort.AugmenterPointsAttaqueTous);
+            carteFaveur = (Carte_Vivant)allCards.isPresent("L'ange déchu");
+            carteFaveur.AddFavorAction(Sort.ReduireAZero);
+            carteFaveur = (Carte_Vivant)allCards.isPresent("Abaddon le destructeur");
+            carteFaveur.AddFavorAction(Sort.DetruireAlliesAdvaInf4);
+            carteFaveur = (Carte_Vivant)allCards.isPresent("Gabriel");
+            carteFaveur.AddFavorAction(Sort.RestaurerVie);
             
 
                     // ------------- CHARGEMENT DES BONUS -----------
