@@ -340,26 +340,26 @@ namespace DarkAndLight
                     // ------------- CHARGEMENT DES BONUS -----------
             bonus[] bonusTab = content.Load<bonus[]>("XML/bonus");
             bonusList = new List<bonusMenu>();
-            foreach (bonus thebonusList in bonusTab)
+            foreach (bonus theBonus in bonusTab)
             {
-                bonusList.Add(new bonusMenu(thebonusList));
+                bonusList.Add(new bonusMenu(theBonus));
             }
             
 
                     // ------------- CHARGEMENT DES ENEMY -----------
             enemy[] enemyDarkTab = content.Load<enemy[]>("XML/enemyDark");
             enemyDarkList = new List<enemyMenu>();
-            foreach (enemy thebonusDarkList in enemyDarkTab)
+            foreach (enemy theEnemy in enemyDarkTab)
             {
-                enemyDarkList.Add(new enemyMenu(thebonusDarkList));
+                enemyDarkList.Add(new enemyMenu(theEnemy));
             }
             
 
             enemy[] enemyLightTab = content.Load<enemy[]>("XML/enemyLight");
             enemyLightList = new List<enemyMenu>();
-            foreach (enemy thebonusLightList in enemyLightTab)
+            foreach (enemy theEnemy in enemyLightTab)
             {
-                enemyLightList.Add(new enemyMenu(thebonusLightList));
+                enemyLightList.Add(new enemyMenu(theEnemy));
             }
 
             // Chargement du Deck du tuto Dark
