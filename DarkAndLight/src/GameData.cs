@@ -404,9 +404,9 @@ namespace DarkAndLight
         //crée une collection de Cartes correspondant aux bibliothèques
         private void getDeckFromBiblio(deckBiblio[] deckBiblioTabVar, List<Carte> lstCartesVar)
         {
-            foreach (deckBiblio BiblioLight in deckBiblioTabVar)
+            foreach (deckBiblio biblio in deckBiblioTabVar)
             {
-                lstCartesVar.Add(CreerCarte2(BiblioLight.name));
+                lstCartesVar.Add(CreerCarte2(biblio.name));
             }
         }
 
@@ -505,9 +505,9 @@ namespace DarkAndLight
         /// </summary>
         public static void getDeckFromBiblioExt(deckBiblio[] deckBiblioTabVar, List<Carte> lstCartesVar, EnsembleDeCarte ensCartesVar)
         {
-            foreach (deckBiblio BiblioLight in deckBiblioTabVar)
+            foreach (deckBiblio biblio in deckBiblioTabVar)
             {
-                lstCartesVar.Add(CreerCarte2Ext(BiblioLight.name, ensCartesVar));
+                lstCartesVar.Add(CreerCarte2Ext(biblio.name, ensCartesVar));
             }
         }
 
