@@ -492,9 +492,9 @@ namespace DarkAndLight
         {
             // Returns the shared instance from allCards rather than a new card, so a deck listing
             // a name twice gets the same object twice.
-            Carte strCarte = allCards.isPresent(strVar);
-            if (strCarte != null)
-             	return strCarte;   
+            Carte laCarte = allCards.isPresent(strVar);
+            if (laCarte != null)
+             	return laCarte;   
            
             throw new Exception("Carte introuvable : "+ strVar);
         }
@@ -513,9 +513,9 @@ namespace DarkAndLight
 
         public static Carte CreerCarte2Ext(string strVar, EnsembleDeCarte ensCarteVar)
         {
-            Carte strCarte = ensCarteVar.isPresent(strVar);
-            if (strCarte != null)
-            	return strCarte;
+            Carte laCarte = ensCarteVar.isPresent(strVar);
+            if (laCarte != null)
+            	return laCarte;
                
             
             throw new Exception("Carte introuvable : "+ strVar);
