@@ -144,10 +144,10 @@ namespace DarkAndLight
                         if (lG.IsHost)
                         {
                             bDeckReceived = false;
-                            NetworkGamer gamerr = PlatformerGame.jeu.networkSession.RemoteGamers[0];
+                            NetworkGamer adversaire = PlatformerGame.jeu.networkSession.RemoteGamers[0];
                             PlatformerGame.jeu.packetWriter.Flush();
                             PlatformerGame.jeu.packetWriter.Write(true);
-                            lG.SendData(PlatformerGame.jeu.packetWriter, SendDataOptions.ReliableInOrder, gamerr);
+                            lG.SendData(PlatformerGame.jeu.packetWriter, SendDataOptions.ReliableInOrder, adversaire);
                             // Leftover packets are drained before switching screens so the game
                             // loop does not read lobby data.
                             while (lG.IsDataAvailable)
