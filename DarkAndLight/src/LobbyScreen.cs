@@ -164,11 +164,11 @@ namespace DarkAndLight
                                 lG.ReceiveData(PlatformerGame.jeu.packetReader, out gamer0);
                                 if (!gamer0.IsLocal)
                                 {
-                                    bool sscc = false;
-                                    sscc = PlatformerGame.jeu.packetReader.ReadBoolean();
+                                    bool bSignalDepart = false;
+                                    bSignalDepart = PlatformerGame.jeu.packetReader.ReadBoolean();
                                     // A false value is ignored, and the client keeps waiting for a
                                     // true.
-                                    if (sscc == true)
+                                    if (bSignalDepart == true)
                                     {
                                         while (lG.IsDataAvailable)
                                         {
