@@ -499,11 +499,11 @@ namespace DarkAndLight
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             SpriteFont font = ScreenManager.Font;
 
-            Vector2 starSize = new Vector2(34, 0);
-            Vector2 iconSize = new Vector2(0, 12);
+            Vector2 iconWidth = new Vector2(34, 0);
+            Vector2 iconOffset = new Vector2(0, 12);
 
             // Draw an icon indicating gamer state (ready, has voice, etc.)
-            Vector2 iconPosition = position + iconSize;
+            Vector2 iconPosition = position + iconOffset;
 
             if (gamer.IsReady)
             {
@@ -512,7 +512,7 @@ namespace DarkAndLight
                                  FadeAlphaDuringTransition(Color.Lime));
             }
 
-            iconPosition += starSize;
+            iconPosition += iconWidth;
 
             if (gamer.IsMutedByLocalUser)
             {
@@ -538,7 +538,7 @@ namespace DarkAndLight
             Color gamertagColor = Color.Red;
 
             // The gamertag starts 68 pixels right, past both the ready icon and the voice icon.
-            spriteBatch.DrawString(font, gamertag, position + (starSize * 2),
+            spriteBatch.DrawString(font, gamertag, position + (iconWidth * 2),
                                     FadeAlphaDuringTransition(gamertagColor));
 
         }
