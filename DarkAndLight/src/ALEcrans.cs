@@ -13,10 +13,6 @@ namespace DarkAndLight
     /// </summary>
     class BonusScreen : MenuScreen
     {
-        /// <summary>
-        /// The literal 4 in ligne*4+colonne, droite_mvt and gauche_mvt assumes this value; changing
-        /// it alone would desynchronise the cursor from the entries.
-        /// </summary>
         private const int NombreDeColonne = 4;
         /// <summary>
         /// The last row is reserved for the Back entry, so only NombreDeLigne-1 rows receive cards;
@@ -144,7 +140,7 @@ namespace DarkAndLight
                 {
                     for (int i = colonne; i >= 0; i--)
                     {
-                        if (!(menuEntries[ligne * 4 + i] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + i] is MenuEntryDummy))
                         {
                             colonne = i;
                             otherLigne = true;
@@ -169,7 +165,7 @@ namespace DarkAndLight
                     for (int i = colonne; i < colonne + NombreDeColonne; i++)
                     {
                         int i2 = i % NombreDeColonne;
-                        if (!(menuEntries[ligne * 4 + i2] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + i2] is MenuEntryDummy))
                         {
                             colonne = i2;
                             otherLigne = true;
@@ -194,7 +190,7 @@ namespace DarkAndLight
                     for (int i = colonne; i < colonne + NombreDeColonne; i++)
                     {
                         int i2 = i % NombreDeColonne;
-                        if (!(menuEntries[ligne * 4 + i2] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + i2] is MenuEntryDummy))
                         {
                             colonne = i2;
                             otherLigne = true;
@@ -216,7 +212,7 @@ namespace DarkAndLight
                     for (int i = colonne; i < colonne + NombreDeColonne; i++)
                     {
                         int i2 = i % NombreDeColonne;
-                        if (!(menuEntries[ligne * 4 + i2] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + i2] is MenuEntryDummy))
                         {
                             colonne = i2;
                             otherLigne = true;
@@ -240,7 +236,7 @@ namespace DarkAndLight
             {
                 // Selecting a dummy calls its own OnSelectEntry; the cursor search above keeps the
                 // cursor off dummies.
-                menuEntries[ligne * 4 + colonne].OnSelectEntry(playerIndex);
+                menuEntries[ligne * NombreDeColonne + colonne].OnSelectEntry(playerIndex);
             }
 
             if (input.IsNewButtonPress(Buttons.B, ControllingPlayer, out playerIndex))
@@ -257,13 +253,13 @@ namespace DarkAndLight
         private void droite_mvt()
         {
             colonne++;
-            colonne %= 4;
+            colonne %= NombreDeColonne;
         }
 
         private void gauche_mvt()
         {
             colonne--;
-            if (colonne < 0) { colonne = 3; }
+            if (colonne < 0) { colonne = NombreDeColonne - 1; }
         }
         private void haut_mvt()
         {
@@ -297,7 +293,7 @@ namespace DarkAndLight
             {
                 for (int i = 0; i < menuEntries.Count; i++)
                 {
-                    if (i == ligne * 4 + colonne)
+                    if (i == ligne * NombreDeColonne + colonne)
                     {
                         if (menuEntries[i] is bonusMenu)
                         {
