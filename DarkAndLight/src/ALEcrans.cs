@@ -298,7 +298,6 @@ namespace DarkAndLight
                         if (menuEntries[i] is bonusMenu)
                         {
                             //faire un encadré pour le FullHD en fonction de la longueur de la chaine
-                            bonusMenu bm = (bonusMenu)menuEntries[i];
                             String chaine = menuEntries[i].Text;
                             Vector2 vectCadre = font.MeasureString(chaine);
                             // Centres the caption under the card; the card height is taken as 9/16
@@ -329,7 +328,6 @@ namespace DarkAndLight
                         menuEntries[i].Draw(this, menuEntries[i].Position, false, gameTime);
                         if (menuEntries[i] is bonusMenu)
                         {
-                            bonusMenu bm = (bonusMenu)menuEntries[i];
                             String chaine = menuEntries[i].Text;
 
 
