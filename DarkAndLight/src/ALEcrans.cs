@@ -39,8 +39,8 @@ namespace DarkAndLight
             etape = etapeVar;
             int bonusInterval = 50; //On choisit la taille de l'intervale entre chaque carte et cela donne le reste (voir plus bas) 
             int Coté_du_menu = bonusMenu.WidthFullHD; //On teste la longueur des côtés d'un bonusMenu
-            tailleEcran.X = 1920.0f;
-            tailleEcran.Y = 1080.0f;
+            tailleEcran.X = GameParameters.WidthFullHD;
+            tailleEcran.Y = GameParameters.HeightFullHD;
             // Centres four cards and three gaps on a 1920 wide screen; for example a card width of
             // 300 gives (1920 - (1200 + 150)) / 2 = 285 pixels on each side.
             int marge = (int)((tailleEcran.X - (Coté_du_menu * 4 + bonusInterval * 3)) / 2.0f); //Calcul du coté de la marge
@@ -289,7 +289,7 @@ namespace DarkAndLight
             GameScreen.ScreenManager.GraphicsDevice.SetRenderTarget(PlatformerGame.mainRenderTarget);
             GameScreen.ScreenManager.GraphicsDevice.Clear(Color.White);
             spriteBatch.Begin();
-            spriteBatch.Draw(MainMenuScreen.fondEcran, new Rectangle(0, 0, 1920, 1080), Color.White);
+            spriteBatch.Draw(MainMenuScreen.fondEcran, new Rectangle(0, 0, GameParameters.WidthFullHD, GameParameters.HeightFullHD), Color.White);
             {
                 for (int i = 0; i < menuEntries.Count; i++)
                 {
@@ -435,11 +435,11 @@ namespace DarkAndLight
                 chaine = "No winner !";
             }
             // Centres the message horizontally on the 1920 wide virtual screen.
-            posMsg.X = (1920.0f - fontMsgDarken.MeasureString(chaine).X) / 2.0f;
+            posMsg.X = (GameParameters.WidthFullHD - fontMsgDarken.MeasureString(chaine).X) / 2.0f;
             posMsg.Y = 540.0f;
 
             spriteBatch.Begin();
-            spriteBatch.Draw(MainMenuScreen.fondEcran, new Rectangle(0, 0, 1920, 1080), Color.White);
+            spriteBatch.Draw(MainMenuScreen.fondEcran, new Rectangle(0, 0, GameParameters.WidthFullHD, GameParameters.HeightFullHD), Color.White);
 
             msgBoxDarkenInfos.Message = chaine;
             msgBoxDarkenInfos.vectBoxPosition.X = posMsg.X;

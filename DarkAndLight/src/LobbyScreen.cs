@@ -397,7 +397,7 @@ namespace DarkAndLight
                 spriteBatch.Begin();
 
                 spriteBatch.Draw(MainMenuScreen.fondEcran,
-                    new Rectangle(0, 0, 1920, 1080),
+                    new Rectangle(0, 0, GameParameters.WidthFullHD, GameParameters.HeightFullHD),
                     Color.White);
 
                 // The Ready and Back hints are shown only until the local gamer is ready.

@@ -318,7 +318,7 @@ namespace DarkAndLight
             spriteBatch.Begin();
             // The background is drawn at a fixed 1920x1080, which is the size of the render
             // target.
-            spriteBatch.Draw(MainMenuScreen.fondEcran, new Rectangle(0, 0, 1920, 1080), Color.White);
+            spriteBatch.Draw(MainMenuScreen.fondEcran, new Rectangle(0, 0, GameParameters.WidthFullHD, GameParameters.HeightFullHD), Color.White);
             spriteBatch.End();
 
             

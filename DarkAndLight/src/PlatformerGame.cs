@@ -133,7 +133,7 @@ namespace DarkAndLight
             GameParameters.EcartH = 92;
             GameParameters.EcartV = 120;
             // Layout is worked out in 1920x1080 coordinates whatever the real mode is.
-            GameParameters.Screen = new Vector2(1920, 1080);
+            GameParameters.Screen = new Vector2(GameParameters.WidthFullHD, GameParameters.HeightFullHD);
             GameParameters.MenuEntryPosition.X = graphics.GraphicsDevice.Viewport.TitleSafeArea.X;
             GameParameters.MenuEntryPosition.Y = graphics.GraphicsDevice.Viewport.TitleSafeArea.Y;
             GameParameters.infosPosition.X = graphics.GraphicsDevice.Viewport.TitleSafeArea.X;
@@ -157,9 +157,9 @@ namespace DarkAndLight
             // Right hand: 1920 minus one card width minus the 92 margin.
             GameParameters.MainHX = GameParameters.Screen.X - CardG.WidthFullHD - GameParameters.EcartH;
             // Centres the player panel horizontally in 1920.
-            GameParameters.humanPlayerPosition.X = (1920 - Joueur.Width) / 2;
-            GameParameters.humanPlayerPosition.Y = 1080 - Joueur.Height - GameParameters.EcartV;
-            GameParameters.opponentPlayerPosition.X = (1920 - Joueur.Width) / 2;
+            GameParameters.humanPlayerPosition.X = (GameParameters.WidthFullHD - Joueur.Width) / 2;
+            GameParameters.humanPlayerPosition.Y = GameParameters.HeightFullHD - Joueur.Height - GameParameters.EcartV;
+            GameParameters.opponentPlayerPosition.X = (GameParameters.WidthFullHD - Joueur.Width) / 2;
             GameParameters.opponentPlayerPosition.Y = GameParameters.EcartV;
 
             // CRÉATION DES SERVICES
@@ -259,7 +259,7 @@ namespace DarkAndLight
             effetBlur = Content.Load<Effect>("Effects\\Blur");
 
             // The target is always 1920x1080, independent of the back buffer size.
-            mainRenderTarget = new RenderTarget2D(graphics.GraphicsDevice, 1920, 1080, false,
+            mainRenderTarget = new RenderTarget2D(graphics.GraphicsDevice, GameParameters.WidthFullHD, GameParameters.HeightFullHD, false,
               graphics.GraphicsDevice.DisplayMode.Format, graphics.GraphicsDevice.PresentationParameters.DepthStencilFormat,
               graphics.GraphicsDevice.PresentationParameters.MultiSampleCount,
               graphics.GraphicsDevice.PresentationParameters.RenderTargetUsage);
