@@ -53,48 +53,48 @@ namespace DarkAndLight
             titlePosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(menuTitle).X) / 2, (viewport.Height - screenHeight) / 2 + alpha
                             );
 
-            String str1 = "Destroy one enemy";
+            String entryText = "Destroy one enemy";
 
             // Each entry is centred on its own measured width, and entries step down 50 pixels, so
             // the first entry sits 50 below the title.
-            Vector2 vectPosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(str1).X) / 2, (viewport.Height - screenHeight) / 2 + alpha + 50);
+            Vector2 vectPosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2, (viewport.Height - screenHeight) / 2 + alpha + 50);
 
-            MenuEntry menuEntry1 = new MenuEntry(str1, vectPosition);
-
-            vectPosition.Y += 50;
-            str1 = "Invoque one ally";
-            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(str1).X) / 2;
-            MenuEntry menuEntry2 = new MenuEntry(str1, vectPosition);
+            MenuEntry menuEntry1 = new MenuEntry(entryText, vectPosition);
 
             vectPosition.Y += 50;
+            entryText = "Invoque one ally";
+            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2;
+            MenuEntry menuEntry2 = new MenuEntry(entryText, vectPosition);
 
-            str1 = "Call one ally in deck";
-            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(str1).X) / 2;
-            MenuEntry menuEntry3 = new MenuEntry(str1, vectPosition);
+            vectPosition.Y += 50;
+
+            entryText = "Call one ally in deck";
+            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2;
+            MenuEntry menuEntry3 = new MenuEntry(entryText, vectPosition);
 
             
             vectPosition.Y += 50;
 
-            str1 = "Know enemy hand";
-            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(str1).X) / 2;
-            MenuEntry menuEntry4 = new MenuEntry(str1, vectPosition);
+            entryText = "Know enemy hand";
+            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2;
+            MenuEntry menuEntry4 = new MenuEntry(entryText, vectPosition);
 
             vectPosition.Y += 50;
 
-            str1 = "Increase mana +10";
-            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(str1).X) / 2;
-            MenuEntry menuEntry5 = new MenuEntry(str1, vectPosition);
+            entryText = "Increase mana +10";
+            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2;
+            MenuEntry menuEntry5 = new MenuEntry(entryText, vectPosition);
 
 
             vectPosition.Y += 50;
-            str1 = "Change type";
-            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(str1).X) / 2;
-            MenuEntry menuEntry6 = new MenuEntry(str1, vectPosition);
+            entryText = "Change type";
+            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2;
+            MenuEntry menuEntry6 = new MenuEntry(entryText, vectPosition);
 
             vectPosition.Y += 50;
-            str1 = "Ok";
-            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(str1).X) / 2;
-            MenuEntry menuEntry7 = new MenuEntry(str1, vectPosition);
+            entryText = "Ok";
+            vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2;
+            MenuEntry menuEntry7 = new MenuEntry(entryText, vectPosition);
 
             // Entry order here decides both the on-screen order and the index used for selection
             // in Draw.
