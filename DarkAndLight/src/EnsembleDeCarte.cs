@@ -473,12 +473,12 @@ namespace DarkAndLight
 		/// <summary>
 		/// Returns the stored instance itself, the first with that name, or null if none.
 		/// </summary>
-		public Carte isPresent(string strSortName) 
+		public Carte isPresent(string strNomCarte) 
 		{
 			lock (Cartes) {
 				foreach (Carte cartevar in Cartes)
 				{
-					if (cartevar.Nom == strSortName)
+					if (cartevar.Nom == strNomCarte)
 						return cartevar;
 				}
 				return null;
@@ -489,12 +489,12 @@ namespace DarkAndLight
 		/// Like isPresent, but returns a fresh copy of the first match. The copy keeps no owner
 		/// from this method, and an unknown Type gives null.
 		/// </summary>
-		public Carte isPresentCopy(string strSortName) 
+		public Carte isPresentCopy(string strNomCarte) 
 		{
 			lock (Cartes) {
 				foreach (Carte cartevar in Cartes)
 				{
-					if (cartevar.Nom == strSortName)
+					if (cartevar.Nom == strNomCarte)
 					{
 						switch (cartevar.Type)
 						{
