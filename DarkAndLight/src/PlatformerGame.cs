@@ -138,7 +138,7 @@ namespace DarkAndLight
             GameParameters.MenuEntryPosition.Y = graphics.GraphicsDevice.Viewport.TitleSafeArea.Y;
             GameParameters.infosPosition.X = graphics.GraphicsDevice.Viewport.TitleSafeArea.X;
             // Places the info area below seven card heights: 120 + 7 × HeightFullHD + 10.
-            GameParameters.infosPosition.Y = GameParameters.EcartV + GameplayScreen.NombreDeLigne * CardG.HeightFullHD + 10f;
+            GameParameters.infosPosition.Y = GameParameters.EcartV + 7 * CardG.HeightFullHD + 10f;
 
             GameParameters.menuEnBasPosition.X = graphics.GraphicsDevice.Viewport.TitleSafeArea.X;
             GameParameters.menuEnBasPosition.Y = GameParameters.infosPosition.Y - 75f;
