@@ -94,7 +94,7 @@ namespace DarkAndLight
         public override void LoadContent()
         {
             ContentManager content = ScreenManager.Game.Content;
-            fontMsgDarken = ScreenManager.FontNiv((TypeFont)3, 0);
+            fontMsgDarken = ScreenManager.FontNiv(TypeFont.MenuAjouterCarte, 0);
             blankTexture = content.Load<Texture2D>("Textures\\blank");
         }
 
