@@ -14,7 +14,7 @@ namespace DarkAndLight
 			Type = Type_De_Carte.Esprit;
 		}
 
-		public Esprit(Esprit carteVar) : base((Carte_Vivant)carteVar)
+		public Esprit(Esprit carteVar) : base(carteVar)
 		{
 			Type = Type_De_Carte.Esprit;
 		}
@@ -33,7 +33,7 @@ namespace DarkAndLight
 		/// <summary>
 		/// Copies do not carry over the active flag; every copy starts inactive.
 		/// </summary>
-		public Demon(Demon carteVar) : base((Esprit)carteVar)
+		public Demon(Demon carteVar) : base(carteVar)
 		{
 			Type = Type_De_Carte.Demon;
 			active = false;
