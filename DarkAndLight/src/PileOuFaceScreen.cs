@@ -245,7 +245,7 @@ namespace DarkAndLight
             graphicsDevice.Clear(Color.White);
             PlatformerGame.effetNothing.CurrentTechnique.Passes[0].Apply();
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
-            spriteBatch.Draw((Texture2D)PlatformerGame.mainRenderTarget, PlatformerGame.mainRenderRegion, Color.White);
+            spriteBatch.Draw(PlatformerGame.mainRenderTarget, PlatformerGame.mainRenderRegion, Color.White);
             spriteBatch.End();   
         }
 
