@@ -107,7 +107,7 @@ namespace DarkAndLight
             {
                 sizeString = ScreenManager.Font.MeasureString(menuEntries[i].Text);
 
-                menuEntries[i].Position.X =(float)(r.X+(screenWitdh-sizeString.X) /2);
+                menuEntries[i].Position.X =r.X+(screenWitdh-sizeString.X) /2;
                 menuEntries[i].Position.Y = r.Y + 50 + 50 * i;
 
             }
