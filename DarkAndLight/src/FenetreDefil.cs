@@ -207,12 +207,11 @@ namespace DarkAndLight
                 try
                 {
                     myFont = GameScreen.ScreenManager.FontNiv(TypeFont.Intuitive,lvl);
-                    SpriteFont fonte = myFont;
                     numLigne = 0;
                     numLigneObject = numLigne;
                     messageLine = new String[MAXLIGNE];
-                    Vector2 v2Dimension = fonte.MeasureString(message);
-                    hauteurLigne = (int)fonte.MeasureString("A").Y + espacement;
+                    Vector2 v2Dimension = myFont.MeasureString(message);
+                    hauteurLigne = (int)myFont.MeasureString("A").Y + espacement;
                     nbrLignesMax = (int)Math.Floor((Dimension.Y / hauteurLigne)) - 1;
 
                     String chaine = "";
