@@ -69,9 +69,9 @@ namespace DarkAndLight
                 // so it stays centred on the same point: 410 by 235 at X - 5, Y - 5.
                 image = new Rectangle((int)(position.X - scale / 2), (int)(position.Y - scale / 2), WidthFullHD + scale, WidthFullHD * 9 / 16 + scale);
 
-                // The selected frame uses the red mask for theme value 0 and the blue mask
+                // The selected frame uses the red mask for the Dark theme and the blue mask
                 // otherwise, drawn 8 pixels wider than the picture on every side.
-                spriteBatch.Draw((int)PlatformerGame.jeu.Theme == 0 ? MaskRed : MaskBlue, new Rectangle(image.X - lRegledor, image.Y - lRegledor, image.Width + lRegledor * 2, image.Height + lRegledor * 2), Color.White);              
+                spriteBatch.Draw(PlatformerGame.jeu.Theme == ThemeDeJeu.Dark ? MaskRed : MaskBlue, new Rectangle(image.X - lRegledor, image.Y - lRegledor, image.Width + lRegledor * 2, image.Height + lRegledor * 2), Color.White);              
                 spriteBatch.Draw(Image, image, Color.White);
             }
             else
