@@ -54,15 +54,15 @@ namespace DarkAndLight
             // Builds one entry for each of the first three enum values, in enum order.
             for (int i = 0; i < 3; i++)
             {
-                Type_De_Joueur str = (Type_De_Joueur)i;
+                Type_De_Joueur typeJoueur = (Type_De_Joueur)i;
                 // Entry text is the enum name, and AffecterType matches on that same text, so
                 // renaming an enum value changes what the switch sees.
-                string str1 = str.ToString();
+                string texte = typeJoueur.ToString();
                     
 
-                    vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(str1).X) / 2;
+                    vectPosition.X = (viewport.Width - ScreenManager.Font.MeasureString(texte).X) / 2;
 
-                    MenuEntry menuEntry1 = new MenuEntry(str1, vectPosition);
+                    MenuEntry menuEntry1 = new MenuEntry(texte, vectPosition);
 
                     // The handler reads the text back from the sender rather than capturing the
                     // loop variable.
