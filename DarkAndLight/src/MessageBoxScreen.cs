@@ -228,20 +228,20 @@ namespace DarkAndLight
                 spriteBatch.Begin();
                 spriteBatch.Draw(PlatformerGame.BlackTexture, rectBlack, Color.White);
                 spriteBatch.Draw(PlatformerGame.WhiteTexture, rectWhite, Color.White);
-                string sLanguage;
+                string sExplication;
                 // The scroll window is rebuilt only when missing or when the language has changed.
                 // Otherwise its scroll position is kept between frames.
                 if ((fenDefilTutorial == null) ||  (fenDefilTutorial.Language != Jeu.langue) )
                 {
                     if (Jeu.langue == Langue.en)
                     {
-                        sLanguage = theBonusMenu.leBonus.explication_EN;
+                        sExplication = theBonusMenu.leBonus.explication_EN;
                     }
                     else
                     {
-                        sLanguage = theBonusMenu.leBonus.explication_FR;
+                        sExplication = theBonusMenu.leBonus.explication_FR;
                     }
-                    fenDefilTutorial = new FenetreDefil(textPosition, textSize, sLanguage, font, Jeu.langue);
+                    fenDefilTutorial = new FenetreDefil(textPosition, textSize, sExplication, font, Jeu.langue);
                 }
                 // Scroll indicator is pinned to the bottom-right corner of the white panel.
                 spriteBatch.Draw(PlatformerGame.DefilTexture, new Rectangle(rectWhite.X + rectWhite.Width - PlatformerGame.DefilTexture.Width, rectWhite.Y + rectWhite.Height - PlatformerGame.DefilTexture.Height, PlatformerGame.DefilTexture.Width, PlatformerGame.DefilTexture.Height), Color.White);
