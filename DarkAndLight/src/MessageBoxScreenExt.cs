@@ -46,8 +46,8 @@ namespace DarkAndLight
             Choix = bChoix;
             // Entry positions are recomputed in Draw every frame, so the starting position here
             // does not matter.
-            Vector2 temp = new Vector2();
-             MenuEntryOk = new MenuEntry(strLib1, temp);
+            Vector2 pos = new Vector2();
+             MenuEntryOk = new MenuEntry(strLib1, pos);
             MenuEntryOk.Selected += new EventHandler<PlayerIndexEventArgs>(OnOk);
             MenuEntries.Add(MenuEntryOk);
 
@@ -55,7 +55,7 @@ namespace DarkAndLight
             // before touching MenuEntryCancel, which stays null otherwise.
             if (Choix)
             {
-                MenuEntryCancel = new MenuEntry(strLib2, temp);
+                MenuEntryCancel = new MenuEntry(strLib2, pos);
                 MenuEntryCancel.Selected += new EventHandler<PlayerIndexEventArgs>(OnCancel);
                 MenuEntries.Add(MenuEntryCancel);
             }
