@@ -79,7 +79,7 @@ namespace DarkAndLight
         /// </summary>
         public override void HandleInput(InputState input)
         {
-            // Next menu is released
+            // Previous menu is released
             if (input.IsMenuLeft(ControllingPlayer))
             {
                 // Left and right wrap around. With two entries, left from 0 gives 1; with one
@@ -92,7 +92,7 @@ namespace DarkAndLight
                 }
             }
 
-            // Previous menu entry is released
+            // Next menu entry is released
             if (input.IsMenuRight(ControllingPlayer))
             {
                 selectedEntry++;
