@@ -42,14 +42,14 @@ namespace DarkAndLight
 
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
-            int alpha = 5;
+            int spaceDown = 5;
 
-            titlePosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(menuTitle).X) / 2, (viewport.Height - screenHeight) / 2 + alpha
+            titlePosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(menuTitle).X) / 2, (viewport.Height - screenHeight) / 2 + spaceDown
                             );
 
             // Start position is centred on the title width, but X is recomputed per entry in the
             // loop below.
-            Vector2 vectPosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(menuTitle).X) / 2, (viewport.Height - screenHeight) / 2 + alpha + 50);
+            Vector2 vectPosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(menuTitle).X) / 2, (viewport.Height - screenHeight) / 2 + spaceDown + 50);
 
             // Builds one entry for each of the first three enum values, in enum order.
             for (int i = 0; i < 3; i++)
