@@ -8,7 +8,6 @@ namespace XELibrary
         Info = 0,
         Intuitive = 1,
         Lisible = 2,
-        // CampagneScreen asks for (TypeFont)3 for its hint boxes: this member.
         MenuAjouterCarte = 3,
         menuentryselected = 4,
         messageBoxDarken2 = 5,
