@@ -46,18 +46,18 @@ namespace DarkAndLight
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
             // Small top margin in pixels between the box edge and the title.
-            int topMargin = 5;
+            int spaceDown = 5;
 
             // Title is centred horizontally and sits 5 pixels below the box top; with a 1080-high
             // viewport that is (1080 - 500) / 2 + 5 = 295.
-            titlePosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(menuTitle).X) / 2, (viewport.Height - screenHeight) / 2 + topMargin
+            titlePosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(menuTitle).X) / 2, (viewport.Height - screenHeight) / 2 + spaceDown
                             );
 
             String entryText = "Destroy one enemy";
 
             // Each entry is centred on its own measured width, and entries step down 50 pixels, so
             // the first entry sits 50 below the title.
-            Vector2 vectPosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2, (viewport.Height - screenHeight) / 2 + topMargin + 50);
+            Vector2 vectPosition = new Vector2((viewport.Width - ScreenManager.Font.MeasureString(entryText).X) / 2, (viewport.Height - screenHeight) / 2 + spaceDown + 50);
 
             MenuEntry menuEntry1 = new MenuEntry(entryText, vectPosition);
 
