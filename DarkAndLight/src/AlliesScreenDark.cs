@@ -74,9 +74,9 @@ namespace DarkAndLight
             tailleEcran.Y = 1080;
 
             // On calcule le nombre d'écrans nécessaires
-            double nbrEcranReel = (double)(etape.jeu.gameData.cartesDemons.Count / (double)15.0);
+            double nbrEcranReel = etape.jeu.gameData.cartesDemons.Count / 15.0;
             NbrEcran = (int)Math.Floor(nbrEcranReel);
-            if ((double)NbrEcran - nbrEcranReel != (double)0.0) { NbrEcran++; }
+            if (NbrEcran - nbrEcranReel != 0.0) { NbrEcran++; }
 
             //On remplie la liste avec les cartes du joueur dark
             for (int i = 0; i < etape.jeu.gameData.cartesDemons.Count; i++)
@@ -483,7 +483,7 @@ namespace DarkAndLight
 
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
 
-            spriteBatch.Draw((Texture2D)PlatformerGame.mainRenderTarget, PlatformerGame.mainRenderRegion, Color.White);
+            spriteBatch.Draw(PlatformerGame.mainRenderTarget, PlatformerGame.mainRenderRegion, Color.White);
 
             spriteBatch.End();
         }
