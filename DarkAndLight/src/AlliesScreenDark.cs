@@ -596,13 +596,11 @@ namespace DarkAndLight
             int i, j;
             int numeroCarte;
 
-            // The literals 3 and 5 here must stay equal to NombreDeLigne - 1 and NombreDeColonne
-            // used elsewhere.
-            for (j = 0; j < 3; j++)
+            for (j = 0; j < (NombreDeLigne - 1); j++)
             {
-                for (i = 0; i < 5; i++)
+                for (i = 0; i < NombreDeColonne; i++)
                 {
-                    numeroCarte = j * 5 + i + (pageEcran - 1) * 5 * 3;
+                    numeroCarte = j * NombreDeColonne + i + (pageEcran - 1) * NombreDeColonne * (NombreDeLigne - 1);
 
                     if (numeroCarte < LstDemons.Count)
                     {
@@ -672,11 +670,11 @@ namespace DarkAndLight
             int i, j;
             int numeroCarte;
 
-            for (j = 0; j < 3; j++)
+            for (j = 0; j < (NombreDeLigne - 1); j++)
             {
-                for (i = 0; i < 5; i++)
+                for (i = 0; i < NombreDeColonne; i++)
                 {
-                    numeroCarte = j * 5 + i + (pageEcran - 1) * 5 * 3;
+                    numeroCarte = j * NombreDeColonne + i + (pageEcran - 1) * NombreDeColonne * (NombreDeLigne - 1);
 
                     if (numeroCarte < LstDemons.Count)
                     {
