@@ -117,14 +117,11 @@ namespace DarkAndLight
             for (i = 0; i < NombreDeLigne - nombreLigneNonCartes; i++)
             {
 
-                // The literal 5 here and in every ligne * 5 + colonne index stands for
-                // NombreDeColonne. They must stay equal, or grid positions no longer match
-                // menuEntries indexes.
-                for (k = 0; k < 5; k++)
+                for (k = 0; k < NombreDeColonne; k++)
                 {
                     // Grid slots fill row by row. Slot index = row * 5 + column, so slots 0 to 19
                     // are cards and slots 20 to 24 are the special row.
-                    index = i * 5 + k;
+                    index = i * NombreDeColonne + k;
                     if (index < nombreDeCartesDansDeck)
                     {
                         cartesDeck[index].carte_g.Position.X = k * (tailleCarte.X + espacementHoriz) + decalageHoriz;
@@ -207,7 +204,7 @@ namespace DarkAndLight
                     int j;
                     for (j = colonne; j >= 0; j--)
                     {
-                        if (!(menuEntries[ligne * 5 + j] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + j] is MenuEntryDummy))
                         {
                             colonne = j;
                             tourner = true;
@@ -240,10 +237,10 @@ namespace DarkAndLight
                 while (tourner == false)
                 {
                     int j, t;
-                    for (j = colonne; j < colonne + 5; j++)
+                    for (j = colonne; j < colonne + NombreDeColonne; j++)
                     {
-                        t = j % 5;
-                        if (!(menuEntries[ligne * 5 + t] is MenuEntryDummy))
+                        t = j % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + t] is MenuEntryDummy))
                         {
                             colonne = t;
                             tourner = true;
@@ -276,10 +273,10 @@ namespace DarkAndLight
                 while (tourner == false)
                 {
                     int j, t;
-                    for (j = colonne; j < colonne + 5; j++)
+                    for (j = colonne; j < colonne + NombreDeColonne; j++)
                     {
-                        t = j % 5;
-                        if (!(menuEntries[ligne * 5 + t] is MenuEntryDummy))
+                        t = j % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + t] is MenuEntryDummy))
                         {
                             colonne = t;
                             tourner = true;
@@ -312,10 +309,10 @@ namespace DarkAndLight
                 while (tourner == false)
                 {
                     int j, t;
-                    for (j = colonne; j < colonne + 5; j++)
+                    for (j = colonne; j < colonne + NombreDeColonne; j++)
                     {
-                        t = j % 5;
-                        if (!(menuEntries[ligne * 5 + t] is MenuEntryDummy))
+                        t = j % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + t] is MenuEntryDummy))
                         {
                             colonne = t;
                             tourner = true;
@@ -349,28 +346,28 @@ namespace DarkAndLight
 
             // A, X and Y act only while a card is under the cursor. On a special entry, A triggers
             // its Selected handler instead.
-            if (menuEntries[ligne * 5 + colonne] is CardG)
+            if (menuEntries[ligne * NombreDeColonne + colonne] is CardG)
             {
                 if (input.IsNewButtonPress(Buttons.A, ControllingPlayer, out playerIndex))
                 {
                     // A raises Selected, which cardMenuEntrySelected handles by opening the
                     // enlarged view.
-                    menuEntries[ligne * 5 + colonne].OnSelectEntry(playerIndex);
+                    menuEntries[ligne * NombreDeColonne + colonne].OnSelectEntry(playerIndex);
                 }
                 if (input.IsNewButtonPress(Buttons.X, ControllingPlayer, out playerIndex))
                 {
-                    ((CardG)menuEntries[ligne * 5 + colonne]).OnSelectX(playerIndex);
+                    ((CardG)menuEntries[ligne * NombreDeColonne + colonne]).OnSelectX(playerIndex);
                 }
                 if (input.IsNewButtonPress(Buttons.Y, ControllingPlayer, out playerIndex))
                 {
-                    ((CardG)menuEntries[ligne * 5 + colonne]).OnSelectY(playerIndex);
+                    ((CardG)menuEntries[ligne * NombreDeColonne + colonne]).OnSelectY(playerIndex);
 
                 }
             }
             else
                if (input.IsNewButtonPress(Buttons.A, ControllingPlayer, out playerIndex))
                 {
-                    menuEntries[ligne * 5 + colonne].OnSelectEntry(playerIndex);
+                    menuEntries[ligne * NombreDeColonne + colonne].OnSelectEntry(playerIndex);
                 }
 
             if (input.IsNewButtonPress(Buttons.Back, ControllingPlayer, out playerIndex))
@@ -461,7 +458,7 @@ namespace DarkAndLight
                     // The card under the cursor is not drawn in the normal grid pass. It is kept
                     // in carteEnGrand and drawn through DrawInDeckConstruction as the enlarged
                     // card.
-                    if (i == ligne * 5 + colonne)
+                    if (i == ligne * NombreDeColonne + colonne)
                     {
                         carteEnGrand = (CardG)menuEntries[i];
 
@@ -474,7 +471,7 @@ namespace DarkAndLight
                 }
                 else
                 {
-                    if (i == ligne * 5 + colonne)
+                    if (i == ligne * NombreDeColonne + colonne)
                     {
                         // Non-card entries take the highlighted flag only when the cursor is on
                         // them.
@@ -587,12 +584,12 @@ namespace DarkAndLight
             for (i = 0; i < NombreDeLigne - nombreLigneNonCartes; i++)
             {
 
-                for (k = 0; k < 5; k++)
+                for (k = 0; k < NombreDeColonne; k++)
                 {
 
                     // Adds the page offset. For example, on page 3 at row 1, column 2, the index
                     // is 1 * 5 + 2 + 2 * 20 = 47.
-                    index = i * 5 + k + (pageDeck - 1) * 5 * (NombreDeLigne - nombreLigneNonCartes);
+                    index = i * NombreDeColonne + k + (pageDeck - 1) * NombreDeColonne * (NombreDeLigne - nombreLigneNonCartes);
                     if (index < nombreDeCartesDansDeck)
                     {
                         cartesDeck[index].carte_g.Position.X = k * (tailleCarte.X + espacementHoriz) + decalageHoriz;
@@ -675,10 +672,10 @@ namespace DarkAndLight
             for (i = 0; i < NombreDeLigne - nombreLigneNonCartes; i++)
             {
 
-                for (k = 0; k < 5; k++)
+                for (k = 0; k < NombreDeColonne; k++)
                 {
 
-                    index = i * 5 + k + (pageDeck - 1) * 5 * (NombreDeLigne - nombreLigneNonCartes);
+                    index = i * NombreDeColonne + k + (pageDeck - 1) * NombreDeColonne * (NombreDeLigne - nombreLigneNonCartes);
                     if (index < nombreDeCartesDansDeck)
                     {
                         cartesDeck[index].carte_g.Position.X = k * (tailleCarte.X + espacementHoriz) + decalageHoriz;
@@ -753,10 +750,10 @@ namespace DarkAndLight
             for (i = 0; i < NombreDeLigne - nombreLigneNonCartes; i++)
             {
 
-                for (k = 0; k < 5; k++)
+                for (k = 0; k < NombreDeColonne; k++)
                 {
 
-                    index = i * 5 + k + (pageDeck - 1) * 5 * (NombreDeLigne - nombreLigneNonCartes);
+                    index = i * NombreDeColonne + k + (pageDeck - 1) * NombreDeColonne * (NombreDeLigne - nombreLigneNonCartes);
                     if (index < nombreDeCartesDansDeck)
                     {
                         cartesDeck[index].carte_g.Position.X = k * (tailleCarte.X + espacementHoriz) + decalageHoriz;
@@ -833,10 +830,10 @@ namespace DarkAndLight
             for (i = 0; i < NombreDeLigne - nombreLigneNonCartes; i++)
             {
 
-                for (k = 0; k < 5; k++)
+                for (k = 0; k < NombreDeColonne; k++)
                 {
 
-                    index = i * 5 + k + (pageDeck - 1) * 5 * (NombreDeLigne - nombreLigneNonCartes);
+                    index = i * NombreDeColonne + k + (pageDeck - 1) * NombreDeColonne * (NombreDeLigne - nombreLigneNonCartes);
                     if (index < nombreDeCartesDansDeck)
                     {
                         cartesDeck[index].carte_g.Position.X = k * (tailleCarte.X + espacementHoriz) + decalageHoriz;
