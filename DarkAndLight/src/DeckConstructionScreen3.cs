@@ -198,8 +198,8 @@ namespace DarkAndLight
             if (input.IsMenuLeft(ControllingPlayer))
             {
                 gauche_mvt();
-                bool tourner = false;
-                while (tourner == false)
+                bool trouve = false;
+                while (trouve == false)
                 {
                     int j;
                     for (j = colonne; j >= 0; j--)
@@ -207,12 +207,12 @@ namespace DarkAndLight
                         if (!(menuEntries[ligne * NombreDeColonne + j] is MenuEntryDummy))
                         {
                             colonne = j;
-                            tourner = true;
+                            trouve = true;
                             break;
                         }
 
                     }
-                    if (tourner == true)
+                    if (trouve == true)
                     {
                         break;
                     }
@@ -233,8 +233,8 @@ namespace DarkAndLight
             if (input.IsMenuRight(ControllingPlayer))
             {
                 droite_mvt();
-                bool tourner = false;
-                while (tourner == false)
+                bool trouve = false;
+                while (trouve == false)
                 {
                     int j, t;
                     for (j = colonne; j < colonne + NombreDeColonne; j++)
@@ -243,12 +243,12 @@ namespace DarkAndLight
                         if (!(menuEntries[ligne * NombreDeColonne + t] is MenuEntryDummy))
                         {
                             colonne = t;
-                            tourner = true;
+                            trouve = true;
                             break;
                         }
 
                     }
-                    if (tourner == true)
+                    if (trouve == true)
                     {
                         break;
                     }
@@ -269,8 +269,8 @@ namespace DarkAndLight
             if (input.IsMenuUp(ControllingPlayer))
             {
                 bas_mvt();
-                bool tourner = false;
-                while (tourner == false)
+                bool trouve = false;
+                while (trouve == false)
                 {
                     int j, t;
                     for (j = colonne; j < colonne + NombreDeColonne; j++)
@@ -279,12 +279,12 @@ namespace DarkAndLight
                         if (!(menuEntries[ligne * NombreDeColonne + t] is MenuEntryDummy))
                         {
                             colonne = t;
-                            tourner = true;
+                            trouve = true;
                             break;
                         }
 
                     }
-                    if (tourner == true)
+                    if (trouve == true)
                     {
                         break;
                     }
@@ -305,8 +305,8 @@ namespace DarkAndLight
             if (input.IsMenuDown(ControllingPlayer))
             {
                 haut_mvt();
-                bool tourner = false;
-                while (tourner == false)
+                bool trouve = false;
+                while (trouve == false)
                 {
                     int j, t;
                     for (j = colonne; j < colonne + NombreDeColonne; j++)
@@ -315,12 +315,12 @@ namespace DarkAndLight
                         if (!(menuEntries[ligne * NombreDeColonne + t] is MenuEntryDummy))
                         {
                             colonne = t;
-                            tourner = true;
+                            trouve = true;
                             break;
                         }
 
                     }
-                    if (tourner == true)
+                    if (trouve == true)
                     {
                         break;
                     }
@@ -436,18 +436,18 @@ namespace DarkAndLight
 
             // Page indicator, for example "2/3", centered horizontally near the top.
             string titre = pageDeck.ToString() + "/" + NbrEcranDeck.ToString();
-            Vector2 stringTaille = new Vector2(0, font.LineSpacing + 5);
+            Vector2 positionTitre = new Vector2(0, font.LineSpacing + 5);
 
-            stringTaille.X = (1920 - font.MeasureString(titre).X) / 2;
+            positionTitre.X = (1920 - font.MeasureString(titre).X) / 2;
 
 
-            bool isSelected = false;
+            bool isCartePresente = false;
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             spriteBatch.Draw(MainMenuScreen.fondEcran, new Rectangle(0, 0, 1920, 1080),
                     Color.White);
 
             // The text color follows the theme: blue for Light, red otherwise.
-            spriteBatch.DrawString(font, titre, stringTaille, PlatformerGame.jeu.Theme == ThemeDeJeu.Light ? Color.Blue : Color.Red);
+            spriteBatch.DrawString(font, titre, positionTitre, PlatformerGame.jeu.Theme == ThemeDeJeu.Light ? Color.Blue : Color.Red);
             CardG carteEnGrand = null;
 
             int i;
@@ -525,14 +525,14 @@ namespace DarkAndLight
                 // Records whether at least one card is on this page.
                 if (menuEntries[i] is CardG)
                 {
-                    isSelected = true;
+                    isCartePresente = true;
                 }
             }
             // If no slot on the page holds a card, the page is rebuilt one page earlier. This
             // happens, for example, when the list has shrunk below the current page. On page 1 it
             // is rebuilt in place. An empty list is left as it is, so the cursor is not sent back
             // to the top-left slot at each frame.
-            if (isSelected == false && cartesDeck.Count > 0)
+            if (isCartePresente == false && cartesDeck.Count > 0)
             {
                 previousDeckMenuEntrySelected(this, null);
             }
@@ -695,30 +695,30 @@ namespace DarkAndLight
 
 
             // les entrees de menu special
-            Vector2 positionInitial2 = new Vector2(GameParameters.menuEnBasPosition.X, GameParameters.menuEnBasPosition.Y);
-            positionInitial2.X = decalageHoriz;
-            positionInitial2.Y = (NombreDeLigne - nombreLigneNonCartes) * (tailleCarte.Y + ecartCarteDeck) + GameParameters.EcartV;
-            switchMenuEntry = new MenuEntry("All cards", positionInitial2);
+            Vector2 positionInitial = new Vector2(GameParameters.menuEnBasPosition.X, GameParameters.menuEnBasPosition.Y);
+            positionInitial.X = decalageHoriz;
+            positionInitial.Y = (NombreDeLigne - nombreLigneNonCartes) * (tailleCarte.Y + ecartCarteDeck) + GameParameters.EcartV;
+            switchMenuEntry = new MenuEntry("All cards", positionInitial);
             switchMenuEntry.Selected += OnCancel;
             MenuEntries.Add(switchMenuEntry);
 
-            positionInitial2.X += ecartMenu;
-            firstMenuEntry = new MenuEntry("First", positionInitial2);
+            positionInitial.X += ecartMenu;
+            firstMenuEntry = new MenuEntry("First", positionInitial);
             firstMenuEntry.Selected += firstDeckMenuEntrySelected;
             MenuEntries.Add(firstMenuEntry);
 
-            positionInitial2.X += ecartMenu;
-            endMenuEntry = new MenuEntry("Last", positionInitial2);
+            positionInitial.X += ecartMenu;
+            endMenuEntry = new MenuEntry("Last", positionInitial);
             endMenuEntry.Selected += endDeckMenuEntrySelected;
             MenuEntries.Add(endMenuEntry);
 
-            positionInitial2.X += ecartMenu;
-            previousMenuEntry = new MenuEntry("Previous", positionInitial2);
+            positionInitial.X += ecartMenu;
+            previousMenuEntry = new MenuEntry("Previous", positionInitial);
             previousMenuEntry.Selected += previousDeckMenuEntrySelected;
             MenuEntries.Add(previousMenuEntry);
 
-            positionInitial2.X += ecartMenu;
-            nextMenuEntry = new MenuEntry("Next", positionInitial2);
+            positionInitial.X += ecartMenu;
+            nextMenuEntry = new MenuEntry("Next", positionInitial);
             nextMenuEntry.Selected += nextDeckMenuEntrySelected;
             MenuEntries.Add(nextMenuEntry);
 
