@@ -518,7 +518,7 @@ namespace DarkAndLight
 
             // Covers exactly the 25 grid entries. This relies on every rebuild producing 15 + 5 +
             // 5 entries.
-            for (int x = 0; x < 25; x++)
+            for (int x = 0; x < NombreDeLigne * NombreDeColonne; x++)
             {
                 if (menuEntries[x] is CardG)
                 {
