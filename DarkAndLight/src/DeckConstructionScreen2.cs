@@ -509,7 +509,7 @@ namespace DarkAndLight
 
             // This becomes true if any card is present in the 25 entries. If it stays false, the
             // current page has no cards left.
-            bool bCartePasSelect = false;
+            bool bCartePresente = false;
 
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             spriteBatch.Draw(MainMenuScreen.fondEcran, new Rectangle(0, 0, (int)tailleEcran.X, (int)tailleEcran.Y), Color.White);
@@ -568,14 +568,14 @@ namespace DarkAndLight
                 }
 
                 if (menuEntries[x] is CardG)
-                    bCartePasSelect = true;
+                    bCartePresente = true;
             }
 
             // If the page has no cards, for example after the last card of the final page was sent
             // back, Draw steps back one page and rebuilds the grid. An empty deck is left as it is,
             // so the cursor is not sent back to the top-left slot at each frame. This uses a null
             // event argument, which previousDeckMenuEntrySelected never reads.
-            if (!bCartePasSelect && humanDeck.Count > 0)
+            if (!bCartePresente && humanDeck.Count > 0)
                 previousDeckMenuEntrySelected(this, null);
 
             spriteBatch.End();
@@ -1128,7 +1128,7 @@ namespace DarkAndLight
             try
             {
                 // Slot of the card in the current grid. It is -1 if the card is not on this page.
-                int last_colonne = menuEntries.IndexOf((CardG)sender);
+                int indiceEntree = menuEntries.IndexOf((CardG)sender);
 
                 if (humanDeck.Count > Rules.Rules1())
                 {
@@ -1140,7 +1140,7 @@ namespace DarkAndLight
 
                     // The slot is overwritten, but the grid is cleared and rebuilt a few lines
                     // below.
-                    menuEntries[last_colonne] = new MenuEntryDummy("", new Vector2(0));
+                    menuEntries[indiceEntree] = new MenuEntryDummy("", new Vector2(0));
 
                     double d_NbrEcranDeck = humanDeck.Count / ((double)(NombreDeColonne * (NombreDeLigne - 2)));
                     NbrEcranDeck = (int)(Math.Floor(d_NbrEcranDeck));
