@@ -99,23 +99,23 @@ namespace DarkAndLight
 
             // Left margin that centres five cards and four 20-pixel gaps on the 1920-wide screen.
             // The result is (1920 - (5 * width + 80)) / 2.
-            decalageHoriz = (int)(tailleEcran.X - (tailleCarte.X * 5 + espacementHoriz * 4)) / 2;
+            decalageHoriz = (int)(tailleEcran.X - (tailleCarte.X * NombreDeColonne + espacementHoriz * (NombreDeColonne - 1))) / 2;
 
             pageEcran = 1;
             // The grid is always filled to 25 entries: 15 card slots in rows 0 to 2, padded with
             // dummies past the end of the list, then 4 buttons plus 1 dummy in row 3, then 5
             // buttons in row 4. HandleInput and Draw address entries as ligne * 5 + colonne, so
             // this count and order must not change.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < NombreDeLigne - 2; i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < NombreDeColonne; j++)
                 {
-                    int index = i * 5 + j + ((pageEcran - 1) * 5 * 5);
+                    int index = i * NombreDeColonne + j + ((pageEcran - 1) * NombreDeColonne * NombreDeLigne);
                     if (index < etape.jeu.gameData.cartesSansAD.Count)
                     {
-                        etape.jeu.gameData.cartesSansAD[i * 5 + j].carte_g.Position.X = j * (tailleCarte.X + espacementHoriz) + decalageHoriz;
-                        etape.jeu.gameData.cartesSansAD[i * 5 + j].carte_g.Position.Y = i * (tailleCarte.Y + ecartCarteDeck) + GameParameters.EcartV;
-                        MenuEntries.Add(etape.jeu.gameData.cartesSansAD[i * 5 + j].carte_g);
+                        etape.jeu.gameData.cartesSansAD[i * NombreDeColonne + j].carte_g.Position.X = j * (tailleCarte.X + espacementHoriz) + decalageHoriz;
+                        etape.jeu.gameData.cartesSansAD[i * NombreDeColonne + j].carte_g.Position.Y = i * (tailleCarte.Y + ecartCarteDeck) + GameParameters.EcartV;
+                        MenuEntries.Add(etape.jeu.gameData.cartesSansAD[i * NombreDeColonne + j].carte_g);
                     }
                     else
                     {
@@ -547,13 +547,13 @@ namespace DarkAndLight
             DeckConstructionScreen.ligne = 0;
 
             menuEntries.Clear();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < NombreDeLigne - 2; i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < NombreDeColonne; j++)
                 {
                     // Page p starts at index (p - 1) * 15. For example, page 3 shows cards 30 to
                     // 44, and slots past the end of the list become dummies.
-                    int index = i * 5 + j + ((pageEcran - 1) * 5 * 3);
+                    int index = i * NombreDeColonne + j + ((pageEcran - 1) * NombreDeColonne * (NombreDeLigne - 2));
                     if (index < etape.jeu.gameData.cartesSansAD.Count)
                     {
                         etape.jeu.gameData.cartesSansAD[index].carte_g.Position.X = j * (tailleCarte.X + espacementHoriz) + decalageHoriz;
@@ -626,11 +626,11 @@ namespace DarkAndLight
             DeckConstructionScreen.ligne = 0;
 
             menuEntries.Clear();
-            for(int i=0;i<3;i++)
+            for(int i=0;i<NombreDeLigne - 2;i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < NombreDeColonne; j++)
                 {
-                    int index = i * 5 + j + ((pageEcran - 1) * 5 * 3);
+                    int index = i * NombreDeColonne + j + ((pageEcran - 1) * NombreDeColonne * (NombreDeLigne - 2));
                     if (index < etape.jeu.gameData.cartesSansAD.Count)
                     {
                         etape.jeu.gameData.cartesSansAD[index].carte_g.Position.X = j * (tailleCarte.X + espacementHoriz) + decalageHoriz;
@@ -701,11 +701,11 @@ namespace DarkAndLight
             DeckConstructionScreen.ligne = 0;
 
             menuEntries.Clear();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < NombreDeLigne - 2; i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < NombreDeColonne; j++)
                 {
-                    int index = i * 5 + j + ((pageEcran - 1) * 5 * 3);
+                    int index = i * NombreDeColonne + j + ((pageEcran - 1) * NombreDeColonne * (NombreDeLigne - 2));
                     if (index < etape.jeu.gameData.cartesSansAD.Count)
                     {
                         etape.jeu.gameData.cartesSansAD[index].carte_g.Position.X = j * (tailleCarte.X + espacementHoriz) + decalageHoriz;
@@ -777,11 +777,11 @@ namespace DarkAndLight
             DeckConstructionScreen.ligne = 0;
 
             menuEntries.Clear();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < NombreDeLigne - 2; i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < NombreDeColonne; j++)
                 {
-                    int index = i * 5 + j + ((pageEcran - 1) * 5 * 3);
+                    int index = i * NombreDeColonne + j + ((pageEcran - 1) * NombreDeColonne * (NombreDeLigne - 2));
                     if (index < etape.jeu.gameData.cartesSansAD.Count)
                     {
                         etape.jeu.gameData.cartesSansAD[index].carte_g.Position.X = j * (tailleCarte.X + espacementHoriz) + decalageHoriz;
