@@ -110,7 +110,7 @@ namespace DarkAndLight
             {
                 for (int j = 0; j < NombreDeColonne; j++)
                 {
-                    int index = i * NombreDeColonne + j + ((pageEcran - 1) * NombreDeColonne * NombreDeLigne);
+                    int index = i * NombreDeColonne + j + ((pageEcran - 1) * NombreDeColonne * (NombreDeLigne - 2));
                     if (index < etape.jeu.gameData.cartesSansAD.Count)
                     {
                         etape.jeu.gameData.cartesSansAD[i * NombreDeColonne + j].carte_g.Position.X = j * (tailleCarte.X + espacementHoriz) + decalageHoriz;
