@@ -658,13 +658,13 @@ namespace DarkAndLight
         {
 			if (Rules.Rules4(leSort.NiveauSpirituel, Niveau_Spirituel))
 			{
-				if (Rules.Rules3(leSort.GetCountDeMana(), leSort.joueur))
+				if (Rules.Rules3(leSort.GetCoutDeMana(), leSort.joueur))
 				{
 					if (Rules.Rules18(leSort.CoutPointDeVie, Point_De_Vie))
 					{
 						equipe.jeu.gestionnaireSorts.AddSort(leSort);
 
-						PointMana -= leSort.GetCountDeMana();
+						PointMana -= leSort.GetCoutDeMana();
 						Point_De_Vie -= leSort.CoutPointDeVie;
 						
 						equipe.AjouterCimetiere(leSort);

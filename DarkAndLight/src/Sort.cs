@@ -3586,7 +3586,7 @@ namespace DarkAndLight
             return this.numeroDuSort;
         }
 
-        public int GetCountDeMana()
+        public int GetCoutDeMana()
         {
             return Cout_De_Mana;
         }
