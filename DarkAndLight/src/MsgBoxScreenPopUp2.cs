@@ -23,8 +23,7 @@ namespace DarkAndLight
     class MsgBoxScreenPopUp2 : MenuScreen
     {
         /// <summary>
-        /// Three columns match the three card slots per page. AddMenus and the layout code also
-        /// hard-code the 3.
+        /// Three columns match the three card slots per page.
         /// </summary>
         private const int NombreDeColonne = 3;
         /// <summary>
@@ -180,12 +179,12 @@ namespace DarkAndLight
                 {
                     // On the last page only the remainder is placed: with 7 cards, page 2 gets 7 -
                     // 6 = 1 card. On full pages nbrCartesAAfficher stays 3.
-                    nbrCartesAAfficher = ensCartesVar.Count() - i * 3;
+                    nbrCartesAAfficher = ensCartesVar.Count() - i * NombreDeColonne;
                 }
 
-                for (int j = i * 3; j < i * 3 + nbrCartesAAfficher; j++)
+                for (int j = i * NombreDeColonne; j < i * NombreDeColonne + nbrCartesAAfficher; j++)
                 {
-                    if (j == i * 3)
+                    if (j == i * NombreDeColonne)
                     {
                         ensCartesAAfficher.CarteAt(j).carte_g.Position.X = distance_x;
                     }
@@ -194,7 +193,7 @@ namespace DarkAndLight
                         // Each column sits one card width plus the 140 pixel frame plus the wDecal
                         // gap to the right of the previous one. Cards on every page share these x
                         // positions, because only one page is shown at a time.
-                        ensCartesAAfficher.CarteAt(j).carte_g.Position.X = (j - i * 3) * (dimCarte.X + 140 + wDecal) + distance_x;
+                        ensCartesAAfficher.CarteAt(j).carte_g.Position.X = (j - i * NombreDeColonne) * (dimCarte.X + 140 + wDecal) + distance_x;
                     }
                     ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = (viewport.Height - screenHeight) / 2 + hDecal;
                 }
@@ -281,18 +280,18 @@ namespace DarkAndLight
                 //Dernier écran avec nombre de carte < 3
                 if (nbrCartesAAfficher + i * NombreDeColonne > ensCartesVar.Count())
                 {
-                    nbrCartesAAfficher = ensCartesVar.Count() - i * 3;
+                    nbrCartesAAfficher = ensCartesVar.Count() - i * NombreDeColonne;
                 }
 
-                for (int j = i * 3; j < i * 3 + nbrCartesAAfficher; j++)
+                for (int j = i * NombreDeColonne; j < i * NombreDeColonne + nbrCartesAAfficher; j++)
                 {
-                    if (j == i * 3)
+                    if (j == i * NombreDeColonne)
                     {
                         ensCartesAAfficher.CarteAt(j).carte_g.Position.X = distance_x;
                     }
                     else
                     {
-                        ensCartesAAfficher.CarteAt(j).carte_g.Position.X = (j - i * 3) * (dimCarte.X + 140 + wDecal) + distance_x;
+                        ensCartesAAfficher.CarteAt(j).carte_g.Position.X = (j - i * NombreDeColonne) * (dimCarte.X + 140 + wDecal) + distance_x;
                     }
                     ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = (viewport.Height - screenHeight) / 2 + hDecal;
                 }
@@ -376,18 +375,18 @@ namespace DarkAndLight
                 //Dernier écran avec nombre de carte < 3
                 if (nbrCartesAAfficher + i * NombreDeColonne > ensCartesVar.Count())
                 {
-                    nbrCartesAAfficher = ensCartesVar.Count() - i * 3;
+                    nbrCartesAAfficher = ensCartesVar.Count() - i * NombreDeColonne;
                 }
 
-                for (int j = i * 3; j < i * 3 + nbrCartesAAfficher; j++)
+                for (int j = i * NombreDeColonne; j < i * NombreDeColonne + nbrCartesAAfficher; j++)
                 {
-                    if (j == i * 3)
+                    if (j == i * NombreDeColonne)
                     {
                         ensCartesAAfficher.CarteAt(j).carte_g.Position.X = distance_x;
                     }
                     else
                     {
-                        ensCartesAAfficher.CarteAt(j).carte_g.Position.X = (j - i * 3) * (dimCarte.X + 140 + wDecal) + distance_x;
+                        ensCartesAAfficher.CarteAt(j).carte_g.Position.X = (j - i * NombreDeColonne) * (dimCarte.X + 140 + wDecal) + distance_x;
                     }
                     ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = (viewport.Height - screenHeight) / 2 + hDecal;
                 }
@@ -418,9 +417,9 @@ namespace DarkAndLight
             //Clear du menu avant d'ajouter les nouveaux éléments
             this.MenuEntries.Clear();
             // The menu always holds exactly six entries: three card slots, then Previous, Ok and
-            // Next. HandleInput and Draw find an entry as ligne * 3 + colonne, so row 0 is the
+            // Next. HandleInput and Draw find an entry as ligne * NombreDeColonne + colonne, so row 0 is the
             // cards and row 1 is the buttons.
-            for (int i = EcranVisualisationActif * 3; i < (EcranVisualisationActif + 1) * 3; i++)
+            for (int i = EcranVisualisationActif * NombreDeColonne; i < (EcranVisualisationActif + 1) * NombreDeColonne; i++)
             {
                 if (i < ensCartesAAfficher.Count())
                 {
@@ -528,9 +527,9 @@ namespace DarkAndLight
 
                 if (menuEntry is CardG)
                 {
-                    // The highlighted entry is found with the same ligne * 3 + colonne index that
+                    // The highlighted entry is found with the same ligne * NombreDeColonne + colonne index that
                     // A uses.
-                    if (i == (ligne * 3 + colonne))
+                    if (i == (ligne * NombreDeColonne + colonne))
                     {
                         ((CardG)menuEntry).DrawAffiche(this, AgarTextPosition, gameTime,
                     (int)(dimCarte.X + 140), (int)(dimCarte.Y + 140), true);
@@ -543,7 +542,7 @@ namespace DarkAndLight
                 }
                 else
                 {
-                    if (i == (ligne * 3 + colonne))
+                    if (i == (ligne * NombreDeColonne + colonne))
                     {
                         menuEntry.Draw(this, menuEntry.Position, true, gameTime);
                     }
@@ -651,7 +650,7 @@ namespace DarkAndLight
                 {
                     for (int l = colonne; l >= 0; l--)
                     {
-                        if (!(menuEntries[ligne * 3 + l] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + l] is MenuEntryDummy))
                         {
                             colonne = l;
                             t = true;
@@ -676,10 +675,10 @@ namespace DarkAndLight
                 while (!t)
                 {
                     // The scan wraps with modulo 3. Starting at column 2, it checks 2, 0, 1.
-                    for (int l = colonne; l < colonne + 3; l++)
+                    for (int l = colonne; l < colonne + NombreDeColonne; l++)
                     {
-                        int nouvLig = l % 3;
-                        if (!(menuEntries[ligne * 3 + nouvLig] is MenuEntryDummy))
+                        int nouvLig = l % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvLig] is MenuEntryDummy))
                         {
                             colonne = nouvLig;
                             t = true;
@@ -707,10 +706,10 @@ namespace DarkAndLight
                 // Otherwise it takes the next real one to the right, wrapping around.
                 while (!t)
                 {
-                    for (int l = colonne; l < colonne + 3; l++)
+                    for (int l = colonne; l < colonne + NombreDeColonne; l++)
                     {
-                        int nouvLig = l % 3;
-                        if (!(menuEntries[ligne * 3 + nouvLig] is MenuEntryDummy))
+                        int nouvLig = l % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvLig] is MenuEntryDummy))
                         {
                             colonne = nouvLig;
                             t = true;
@@ -734,10 +733,10 @@ namespace DarkAndLight
 
                 while (!t)
                 {
-                    for (int l = colonne; l < colonne + 3; l++)
+                    for (int l = colonne; l < colonne + NombreDeColonne; l++)
                     {
-                        int nouvLig = l % 3;
-                        if (!(menuEntries[ligne * 3 + nouvLig] is MenuEntryDummy))
+                        int nouvLig = l % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvLig] is MenuEntryDummy))
                         {
                             colonne = nouvLig;
                             t = true;
@@ -760,7 +759,7 @@ namespace DarkAndLight
             if (input.IsNewButtonPress(Buttons.A, ControllingPlayer, out playerA))
             {
                 //On appel l'event correspondant(A,B);
-                menuEntries[ligne * 3 + colonne].OnSelectEntry(playerA);
+                menuEntries[ligne * NombreDeColonne + colonne].OnSelectEntry(playerA);
             }
 
             //---------------------------------------------
