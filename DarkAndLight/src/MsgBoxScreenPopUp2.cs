@@ -677,10 +677,10 @@ namespace DarkAndLight
                     // The scan wraps with modulo 3. Starting at column 2, it checks 2, 0, 1.
                     for (int l = colonne; l < colonne + NombreDeColonne; l++)
                     {
-                        int nouvLig = l % NombreDeColonne;
-                        if (!(menuEntries[ligne * NombreDeColonne + nouvLig] is MenuEntryDummy))
+                        int nouvCol = l % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvCol] is MenuEntryDummy))
                         {
-                            colonne = nouvLig;
+                            colonne = nouvCol;
                             t = true;
                             break;
                         }
@@ -708,10 +708,10 @@ namespace DarkAndLight
                 {
                     for (int l = colonne; l < colonne + NombreDeColonne; l++)
                     {
-                        int nouvLig = l % NombreDeColonne;
-                        if (!(menuEntries[ligne * NombreDeColonne + nouvLig] is MenuEntryDummy))
+                        int nouvCol = l % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvCol] is MenuEntryDummy))
                         {
-                            colonne = nouvLig;
+                            colonne = nouvCol;
                             t = true;
                             break;
                         }
@@ -735,10 +735,10 @@ namespace DarkAndLight
                 {
                     for (int l = colonne; l < colonne + NombreDeColonne; l++)
                     {
-                        int nouvLig = l % NombreDeColonne;
-                        if (!(menuEntries[ligne * NombreDeColonne + nouvLig] is MenuEntryDummy))
+                        int nouvCol = l % NombreDeColonne;
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvCol] is MenuEntryDummy))
                         {
-                            colonne = nouvLig;
+                            colonne = nouvCol;
                             t = true;
                             break;
                         }
