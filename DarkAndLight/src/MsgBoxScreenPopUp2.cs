@@ -616,7 +616,7 @@ namespace DarkAndLight
                         ScreenManager.RemoveScreen(this);
                         actCarte.carte_g.ReinitialiseDrawAffiche();
                         //On appel l'action associée
-                        ActionProc3((Carte_Vivant)tempCarteVivant, (Carte_Vivant)actCarte);
+                        ActionProc3(tempCarteVivant, (Carte_Vivant)actCarte);
                         PlatformerGame.isNetworkMovingMsgBox = false;
                         return;
                     }
