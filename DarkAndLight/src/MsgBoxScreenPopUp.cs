@@ -115,21 +115,21 @@ namespace DarkAndLight
             // constructor uses 100 instead.
             const int nextScreenDecall =200;
 
-            TitlePos = new Vector2(viewport.Width / 2 - nextScreenDecall, (int)(viewport.Height - screenHeight) / 2 +5 );
+            TitlePos = new Vector2(viewport.Width / 2 - nextScreenDecall, (viewport.Height - screenHeight) / 2 +5 );
 
 
             // All three buttons share one baseline, 124 below the bottom of the card row.
-            Vector2 entryPosition = new Vector2(viewport.Width / 2 - nextScreenDecall, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            Vector2 entryPosition = new Vector2(viewport.Width / 2 - nextScreenDecall, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             precMenuEntry = new XELibrary.MenuEntry("Previous", entryPosition);
 
 
-            entryPosition = new Vector2(viewport.Width / 2, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            entryPosition = new Vector2(viewport.Width / 2, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             okMenuEntry = new XELibrary.MenuEntry("Ok", entryPosition);
 
 
-            entryPosition = new Vector2(viewport.Width / 2 + nextScreenDecall, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            entryPosition = new Vector2(viewport.Width / 2 + nextScreenDecall, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             nextMenuEntry = new XELibrary.MenuEntry("Next", entryPosition);
 
@@ -166,7 +166,7 @@ namespace DarkAndLight
             // Left edge of the first card, chosen so that three slots are centred. At 1280 a slot
             // is 200 + 140 + 45 = 385, giving (1280 - 1155) / 2 + 45 = 107. At 1920 it is (1920 -
             // 1515) / 2 + 45 = 247.
-            int avant = (int)((screenWitdh - (int)(dimCarte.X + 140 + wDecal) * nbrCartesAAfficher) / 2 + wDecal);
+            int avant = (screenWitdh - (int)(dimCarte.X + 140 + wDecal) * nbrCartesAAfficher) / 2 + wDecal;
 
             for (int i = 0; i < nbrEcranVisualisation; i++)
             {
@@ -188,7 +188,7 @@ namespace DarkAndLight
                         ensCartesAAfficher.CarteAt(j).carte_g.Position.X = ((j - i * NombreDeColonne) * (int)(dimCarte.X + 140 + wDecal)) + avant;
                     }
 
-                    ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = ((int)(viewport.Height - screenHeight) / 2 + hDecal);
+                    ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = ((viewport.Height - screenHeight) / 2 + hDecal);
                 }
             }
 
@@ -229,20 +229,20 @@ namespace DarkAndLight
 
             const int nextScreenDecall = 100;
 
-            TitlePos = new Vector2(viewport.Width / 2 - nextScreenDecall, (int)(viewport.Height - screenHeight) / 2+5);
+            TitlePos = new Vector2(viewport.Width / 2 - nextScreenDecall, (viewport.Height - screenHeight) / 2+5);
 
 
-            Vector2 entryPosition = new Vector2(viewport.Width / 2 - nextScreenDecall, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            Vector2 entryPosition = new Vector2(viewport.Width / 2 - nextScreenDecall, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             precMenuEntry = new XELibrary.MenuEntry("Previous", entryPosition);
 
 
-            entryPosition = new Vector2(viewport.Width / 2, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            entryPosition = new Vector2(viewport.Width / 2, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             okMenuEntry = new XELibrary.MenuEntry("Ok", entryPosition);
 
 
-            entryPosition = new Vector2(viewport.Width / 2 + nextScreenDecall, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            entryPosition = new Vector2(viewport.Width / 2 + nextScreenDecall, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             nextMenuEntry = new XELibrary.MenuEntry("Next", entryPosition);
 
@@ -272,7 +272,7 @@ namespace DarkAndLight
                 nbrEcranVisualisation++;
             }
 
-            int avant = (int)((screenWitdh - (int)(dimCarte.X + 140 + wDecal) * nbrCartesAAfficher) / 2 + wDecal);
+            int avant = (screenWitdh - (int)(dimCarte.X + 140 + wDecal) * nbrCartesAAfficher) / 2 + wDecal;
 
             for (int i = 0; i < nbrEcranVisualisation; i++)
             {
@@ -292,7 +292,7 @@ namespace DarkAndLight
                         ensCartesAAfficher.CarteAt(j).carte_g.Position.X = ((j - i * NombreDeColonne) * (int)(dimCarte.X + 140 + wDecal)) + avant;
                     }
 
-                    ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = ((int)(viewport.Height - screenHeight) / 2 + hDecal);
+                    ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = ((viewport.Height - screenHeight) / 2 + hDecal);
                 }
             }
 
@@ -333,19 +333,19 @@ namespace DarkAndLight
 
             const int nextScreenDecall = 200;
 
-            TitlePos = new Vector2(viewport.Width / 2 - nextScreenDecall, (int)(viewport.Height - screenHeight) / 2+5 );
+            TitlePos = new Vector2(viewport.Width / 2 - nextScreenDecall, (viewport.Height - screenHeight) / 2+5 );
 
-            Vector2 entryPosition = new Vector2(viewport.Width / 2 - nextScreenDecall, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            Vector2 entryPosition = new Vector2(viewport.Width / 2 - nextScreenDecall, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             precMenuEntry = new XELibrary.MenuEntry("Previous", entryPosition);
 
 
-            entryPosition = new Vector2(viewport.Width / 2, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            entryPosition = new Vector2(viewport.Width / 2, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             okMenuEntry = new XELibrary.MenuEntry("Ok", entryPosition);
 
 
-            entryPosition = new Vector2(viewport.Width / 2 + nextScreenDecall, (int)(viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
+            entryPosition = new Vector2(viewport.Width / 2 + nextScreenDecall, (viewport.Height - screenHeight) / 2 + hDecal + dimCarte.Y + 124);
 
             nextMenuEntry = new XELibrary.MenuEntry("Next", entryPosition);
 
@@ -375,7 +375,7 @@ namespace DarkAndLight
                 nbrEcranVisualisation++;
             }
 
-            int avant = (int)((screenWitdh - (int)(dimCarte.X + 140 + wDecal) * nbrCartesAAfficher) / 2 + wDecal);
+            int avant = (screenWitdh - (int)(dimCarte.X + 140 + wDecal) * nbrCartesAAfficher) / 2 + wDecal;
 
             for (int i = 0; i < nbrEcranVisualisation; i++)
             {
@@ -395,7 +395,7 @@ namespace DarkAndLight
                         ensCartesAAfficher.CarteAt(j).carte_g.Position.X = ((j - i * NombreDeColonne) * (int)(dimCarte.X + 140 + wDecal)) +avant;
                     }
                    
-                    ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = ((int)(viewport.Height - screenHeight) / 2 + hDecal);
+                    ensCartesAAfficher.CarteAt(j).carte_g.Position.Y = ((viewport.Height - screenHeight) / 2 + hDecal);
                 }
             }
 
@@ -510,7 +510,7 @@ namespace DarkAndLight
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            Rectangle titleSafeArea = new Rectangle(0, (int)(viewport.Height - screenHeight ) / 2, screenWitdh, screenHeight);
+            Rectangle titleSafeArea = new Rectangle(0, (viewport.Height - screenHeight ) / 2, screenWitdh, screenHeight);
             Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             spriteBatch.Begin();
