@@ -680,11 +680,11 @@ namespace DarkAndLight
                 {
                     for (int i = colonne; i < colonne + NombreDeColonne; i++)
                     {
-                        int ivar = i % NombreDeColonne;
+                        int nouvCol = i % NombreDeColonne;
 
-                        if (!(menuEntries[ligne * NombreDeColonne + ivar] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvCol] is MenuEntryDummy))
                         {
-                            colonne = ivar;
+                            colonne = nouvCol;
                             flag = true;
                             break;
                         }
@@ -709,11 +709,11 @@ namespace DarkAndLight
                 {
                     for (int i = colonne; i < colonne + NombreDeColonne; i++)
                     {
-                        int ivar = i % NombreDeColonne;
+                        int nouvCol = i % NombreDeColonne;
 
-                        if (!(menuEntries[ligne * NombreDeColonne + ivar] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvCol] is MenuEntryDummy))
                         {
-                            colonne = ivar;
+                            colonne = nouvCol;
                             flag = true;
                             break;
                         }
@@ -736,11 +736,11 @@ namespace DarkAndLight
                 {
                     for (int i = colonne; i < colonne + NombreDeColonne; i++)
                     {
-                        int ivar = i % NombreDeColonne;
+                        int nouvCol = i % NombreDeColonne;
 
-                        if (!(menuEntries[ligne * NombreDeColonne + ivar] is MenuEntryDummy))
+                        if (!(menuEntries[ligne * NombreDeColonne + nouvCol] is MenuEntryDummy))
                         {
-                            colonne = ivar;
+                            colonne = nouvCol;
                             flag = true;
                             break;
                         }
