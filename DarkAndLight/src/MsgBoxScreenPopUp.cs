@@ -510,11 +510,11 @@ namespace DarkAndLight
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            Rectangle titleSafeArea = new Rectangle(0, (viewport.Height - screenHeight ) / 2, screenWitdh, screenHeight);
+            Rectangle background = new Rectangle(0, (viewport.Height - screenHeight ) / 2, screenWitdh, screenHeight);
             Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             spriteBatch.Begin();
-            spriteBatch.Draw(gradientTexture, titleSafeArea, color);
+            spriteBatch.Draw(gradientTexture, background, color);
 
             Vector2 position = new Vector2();
 
@@ -525,8 +525,8 @@ namespace DarkAndLight
             {
                 if (PlatformerGame.isNetworkMovingMsgBox)
                 {
-                    int i = (int)(NetworkSessionComponent.msgBoxIntervalReset - NetworkSessionComponent.TotalElapsedTimeMsgBox);
-                    spriteBatch.DrawString(spriteFont, menuTitle + "(" + i + ")", TitlePos, Color.White);
+                    int secondesRestantes = (int)(NetworkSessionComponent.msgBoxIntervalReset - NetworkSessionComponent.TotalElapsedTimeMsgBox);
+                    spriteBatch.DrawString(spriteFont, menuTitle + "(" + secondesRestantes + ")", TitlePos, Color.White);
                 }
                 else
                 {
