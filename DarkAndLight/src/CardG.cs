@@ -183,7 +183,6 @@ namespace DarkAndLight
             : base(imageVar, Vector2.Zero)
         {
             this.carte = carteVar;
-            XELibrary.ScreenManager screenManager = XELibrary.GameScreen.ScreenManager;
         }
 
         public void DrawAffiche(XELibrary.MenuScreen screen, Microsoft.Xna.Framework.Vector2 position, GameTime gameTime, int widthVar, int heightVar)
@@ -552,7 +551,6 @@ namespace DarkAndLight
             SpriteBatch spriteBatch = screenManager.SpriteBatch;
             SpriteFont spriteFont = screenManager.Font;
             SpriteFont richTextFont = screenManager.FontNiv(XELibrary.TypeFont.Texte, font);
-            float y = richTextFont.MeasureString("A").Y;
 
             try
             {
