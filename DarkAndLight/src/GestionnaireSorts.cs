@@ -531,14 +531,14 @@ namespace DarkAndLight
                     {
                         // Each listed spell takes a 60-pixel row below Position. For example, the
                         // third listed spell is drawn 120 pixels down.
-                        MessageBoxDarken test = new MessageBoxDarken(tmp.Value.Name, (int)Position.X, (int)(Position.Y + offset * (nombreSort)));
-                        test.Draw(spritebatch, spritefont, blankTexture);
+                        MessageBoxDarken msgBox = new MessageBoxDarken(tmp.Value.Name, (int)Position.X, (int)(Position.Y + offset * (nombreSort)));
+                        msgBox.Draw(spritebatch, spritefont, blankTexture);
                         nombreSort++;
                     }
                     else if ((tmp.Value.GetNumSort() < 24) || (tmp.Value.GetNumSort() > 30))
                     {
-                        MessageBoxDarken test = new MessageBoxDarken(tmp.Value.Name, (int)Position.X, (int)(Position.Y + offset * (nombreSort)));
-                        test.Draw(spritebatch, spritefont, blankTexture);
+                        MessageBoxDarken msgBox = new MessageBoxDarken(tmp.Value.Name, (int)Position.X, (int)(Position.Y + offset * (nombreSort)));
+                        msgBox.Draw(spritebatch, spritefont, blankTexture);
                         nombreSort++;
                     }
                 }
