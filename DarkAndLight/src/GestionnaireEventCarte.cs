@@ -75,16 +75,16 @@ namespace DarkAndLight
         public void Delete(EventHandler<EventArgs4> target)
         {
             // Matching indices are collected first, then removed in a second pass.
-            List<int> i = new List<int>();
+            List<int> lstIndices = new List<int>();
             for (int j = 0; j < Events.Count(); j++)
             {
                 var item = Events.ElementAt(j);
                 if (item.Key.Method.Name == target.Method.Name)
                 {
-                    i.Add(j);
+                    lstIndices.Add(j);
                 }
             }
-            foreach (var item in i)
+            foreach (var item in lstIndices)
             {
                 Events.RemoveAt(item);
             }
