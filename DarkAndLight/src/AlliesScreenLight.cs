@@ -91,14 +91,14 @@ namespace DarkAndLight
 			// cards take indexes 15 to 19 and form the fourth row (NombreDeLigne = 4).
 			for(int i=0;i<3;i++)
 			{
-		    	for(int j=0;j<5;j++)
+		    	for(int j=0;j<NombreDeColonne;j++)
 				{
-					if(i*5+j<LstAnges.Count)
+					if(i*NombreDeColonne+j<LstAnges.Count)
 					{
-						LstAnges[i*5+j].carte_g.Position.X=j*(tailleCarte.X+espacementHoriz)+decalageHoriz;
-                        LstAnges[i*5+j].carte_g.Position.Y=i*(tailleCarte.Y+ecartCarteDeck)+GameParameters.EcartV*2 ;
+						LstAnges[i*NombreDeColonne+j].carte_g.Position.X=j*(tailleCarte.X+espacementHoriz)+decalageHoriz;
+                        LstAnges[i*NombreDeColonne+j].carte_g.Position.Y=i*(tailleCarte.Y+ecartCarteDeck)+GameParameters.EcartV*2 ;
                     
-						MenuEntries.Add(LstAnges[i*5+j].carte_g);
+						MenuEntries.Add(LstAnges[i*NombreDeColonne+j].carte_g);
 					}
 					else
 					{
@@ -390,11 +390,11 @@ namespace DarkAndLight
 			int k;
 			for(int i=0;i<3;i++)
 			{
-		    	for(int j=0;j<5;j++)
+		    	for(int j=0;j<NombreDeColonne;j++)
 				{
 					// The first card on a page sits at index (pageEcran - 1) * 15. For example,
 					// page 3 starts at card 30.
-					k=i*5+j+(pageEcran-1)*5*3;
+					k=i*NombreDeColonne+j+(pageEcran-1)*NombreDeColonne*3;
 					if(k<LstAnges.Count)
                     {
 						LstAnges[k].carte_g.Position.X=j*(tailleCarte.X+espacementHoriz)+decalageHoriz;
@@ -454,9 +454,9 @@ namespace DarkAndLight
 			int k;
 			for(int i=0;i<3;i++)
 			{
-		    	for(int j=0;j<5;j++)
+		    	for(int j=0;j<NombreDeColonne;j++)
 				{
-					k=i*5+j+(pageEcran-1)*5*3;
+					k=i*NombreDeColonne+j+(pageEcran-1)*NombreDeColonne*3;
 					if(k<LstAnges.Count)
                     {
 						LstAnges[k].carte_g.Position.X=j*(tailleCarte.X+espacementHoriz)+decalageHoriz;
@@ -570,9 +570,9 @@ namespace DarkAndLight
 			int k;
 			for(int i=0;i<3;i++)
 			{
-		    	for(int j=0;j<5;j++)
+		    	for(int j=0;j<NombreDeColonne;j++)
 				{
-					k=i*5+j+(pageEcran-1)*5*3;
+					k=i*NombreDeColonne+j+(pageEcran-1)*NombreDeColonne*3;
 					if(k<LstAnges.Count)
                     {
 					    LstAnges[k].carte_g.Position.X=j*(tailleCarte.X+espacementHoriz)+decalageHoriz;
