@@ -317,7 +317,7 @@ namespace DarkAndLight
             Rectangle rec = new Rectangle((int)position.X + widthVar - 32 - top, (int)position.Y + top, 32, 32);
             // Alignment is compared as an int: 0 is dark, 1 is light, and every other value falls
             // to the neutral icon.
-            switch ((int)carte.DoL)
+            switch (carte.DoL)
             {
                 case 0:
                     spriteBatch.Draw(PlatformerGame.DarkTexture, rec, Color.White);
@@ -476,7 +476,7 @@ namespace DarkAndLight
             }
             fenDefilMythP.DrawString(spriteBatch, Color.Black);
             Rectangle rec = new Rectangle((int)position.X + widthVar - 32 - top, (int)position.Y + top, 32, 32);
-            switch ((int)carte.DoL)
+            switch (carte.DoL)
             {
                 case 0:
                     spriteBatch.Draw(PlatformerGame.DarkTexture, rec, Color.White);
@@ -589,7 +589,7 @@ namespace DarkAndLight
                     // The icon's right edge is at X + width + scale/2 - 2*top. With 280, 10 and 5,
                     // that is X + 275, so the 20-pixel icon starts at X + 255.
                     Rectangle rec = new Rectangle((int)position.X + widthVar + CardG.scale / 2 - top * 2 - 20, (int)position.Y + top, 20, 20);
-                    switch ((int)carte.DoL)
+                    switch (carte.DoL)
                     {
                         case 0:
                             spriteBatch.Draw(PlatformerGame.DarkTexture, rec, Color.White);
@@ -627,7 +627,7 @@ namespace DarkAndLight
                     // Unselected: the icon spans X + 255 to X + 275 and sits 10 pixels down from
                     // the top.
                     Rectangle rec = new Rectangle((int)position.X + widthVar - top - 20, (int)position.Y + top * 2, 20, 20);
-                    switch ((int)carte.DoL)
+                    switch (carte.DoL)
                     {
                         case 0:
                             spriteBatch.Draw(PlatformerGame.DarkTexture, rec, Color.White);
@@ -682,7 +682,7 @@ namespace DarkAndLight
             // The icon's left edge is X + top + width - 2*top - 25. For 280 and 5, that is X +
             // 250, and it is drawn 10 pixels down.
             Rectangle rec = new Rectangle((int)position.X + top + widthVar - top * 2 - 25, (int)position.Y + top + 5, 20, 20);
-            switch ((int)carte.DoL)
+            switch (carte.DoL)
             {
                 case 0:
                     spriteBatch.Draw(PlatformerGame.DarkTexture, rec, Color.White);
@@ -748,7 +748,7 @@ namespace DarkAndLight
             int top = 5;
             spriteBatch.Draw(CardG.MaskWhite, new Rectangle((int)position.X + top, (int)position.Y + top, widthVar - top * 2, heightVar - top * 2), Color.White);
             Rectangle rec = new Rectangle((int)position.X + top + widthVar - top * 2 - 25, (int)position.Y + top + 5, 20, 20);
-            switch ((int)carte.DoL)
+            switch (carte.DoL)
             {
                 case 0:
                     spriteBatch.Draw(PlatformerGame.DarkTexture, rec, Color.White);
