@@ -1087,20 +1087,20 @@ namespace DarkAndLight
 					case Type_Phase.Debut_Jeu:
 					case Type_Phase.Avant_Pioche:
 					case Type_Phase.Pioche:
-                        strPhase = ((int)Jeu.langue == 0) ? "Pioche" : "Draw card";
+                        strPhase = (Jeu.langue == Langue.fr) ? "Pioche" : "Draw card";
 						break;
 					case Type_Phase.Abandonner:
-                        strPhase = ((int)Jeu.langue == 0) ? "Abandon" : "Resign";
+                        strPhase = (Jeu.langue == Langue.fr) ? "Abandon" : "Resign";
 						break;
 					case Type_Phase.Apres_Bataille:
 					case Type_Phase.Fin_De_Tour:
-                        strPhase = ((int)Jeu.langue == 0) ? "Après bataille" : "After Battle";
+                        strPhase = (Jeu.langue == Langue.fr) ? "Après bataille" : "After Battle";
 						break;
 					case Type_Phase.Avant_Bataille:
-                        strPhase = ((int)Jeu.langue == 0) ? "Avant bataille" : "Before Battle";
+                        strPhase = (Jeu.langue == Langue.fr) ? "Avant bataille" : "Before Battle";
 						break;
 					case Type_Phase.Bataille:
-                        strPhase = ((int)Jeu.langue == 0) ? "Bataille" : "Battle";
+                        strPhase = (Jeu.langue == Langue.fr) ? "Bataille" : "Battle";
 						break;
 					default:
 						strPhase = "";
