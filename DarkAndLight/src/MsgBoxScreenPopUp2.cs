@@ -161,7 +161,7 @@ namespace DarkAndLight
             // floored to 2, plus 1 for the remainder, so 3 pages; 6 cards give exactly 2; an empty
             // set gives 0 pages, and no card is positioned.
             nbrCartesAAfficher = NombreDeColonne;
-            double div = (double)ensCartesVar.Count()/ (double)nbrCartesAAfficher;
+            double div = (double)ensCartesVar.Count() / nbrCartesAAfficher;
             nbrEcranVisualisation = (int)Math.Floor(div);
             if (nbrEcranVisualisation - div != 0)
             {
@@ -264,7 +264,7 @@ namespace DarkAndLight
             //On initialise le tout
             EcranVisualisationActif = 0;
             nbrCartesAAfficher = NombreDeColonne;
-            double div = (double)ensCartesVar.Count() / (double)nbrCartesAAfficher;
+            double div = (double)ensCartesVar.Count() / nbrCartesAAfficher;
             nbrEcranVisualisation = (int)Math.Floor(div);
             if (nbrEcranVisualisation - div != 0)
             {
@@ -359,7 +359,7 @@ namespace DarkAndLight
             //On initialise le tout
             EcranVisualisationActif = 0;
             nbrCartesAAfficher = NombreDeColonne;
-            double div = (double)ensCartesVar.Count() / (double)nbrCartesAAfficher;
+            double div = (double)ensCartesVar.Count() / nbrCartesAAfficher;
             nbrEcranVisualisation = (int)Math.Floor(div);
             if (nbrEcranVisualisation - div != 0)
             {
