@@ -119,7 +119,7 @@ namespace DarkAndLight
 
             sizeString = ScreenManager.Font.MeasureString(menuTitle);
 
-            titlePosition = new Vector2((viewport.Width - sizeString.X) / 2,(float)((viewport.Height - screenHeight) / 2 + spaceDown));
+            titlePosition = new Vector2((viewport.Width - sizeString.X) / 2,(viewport.Height - screenHeight) / 2 + spaceDown);
 
 
         }
