@@ -327,9 +327,7 @@ namespace DarkAndLight
                         }
                     }
                     if (bSortieVoulue) break;
-                    // A row 0 of placeholders only, on an empty page, wraps to the bottom row.
-                    if (ligne == 0) ligne = (NombreDeLigne - 1);
-                    else bas_mvt();
+                    bas_mvt_boucle();
                 }
             }
 
@@ -354,9 +352,7 @@ namespace DarkAndLight
                         }
                     }
                     if (bSortieVoulue) break;
-                    // A row 0 of placeholders only, on an empty page, wraps to the bottom row.
-                    if (ligne == 0) ligne = (NombreDeLigne - 1);
-                    else bas_mvt();
+                    bas_mvt_boucle();
                 }
             }
 
@@ -382,9 +378,7 @@ namespace DarkAndLight
                         }
                     }
                     if (bSortieVoulue) break;
-                    // A row 0 of placeholders only, on an empty page, wraps to the bottom row.
-                    if (ligne == 0) ligne = (NombreDeLigne - 1);
-                    else bas_mvt();
+                    bas_mvt_boucle();
                 }
             }
 
@@ -481,6 +475,16 @@ namespace DarkAndLight
         {
             ligne--;
             if (ligne < 0) ligne = 0;
+        }
+
+        /// <summary>
+        /// Row step of the Left, Right and Up scans: a row 0 of placeholders only, on an empty
+        /// page, wraps to the bottom row.
+        /// </summary>
+        private void bas_mvt_boucle()
+        {
+            if (ligne == 0) ligne = (NombreDeLigne - 1);
+            else bas_mvt();
         }
 
 

@@ -216,15 +216,7 @@ namespace DarkAndLight
                     {
                         break;
                     }
-                    // A row 0 of placeholders only, on an empty page, wraps to the special row.
-                    if (ligne == 0)
-                    {
-                        ligne = NombreDeLigne - 1;
-                    }
-                    else
-                    {
-                        bas_mvt();
-                    }
+                    bas_mvt_boucle();
                 }
             }
 
@@ -252,15 +244,7 @@ namespace DarkAndLight
                     {
                         break;
                     }
-                    // A row 0 of placeholders only, on an empty page, wraps to the special row.
-                    if (ligne == 0)
-                    {
-                        ligne = NombreDeLigne - 1;
-                    }
-                    else
-                    {
-                        bas_mvt();
-                    }
+                    bas_mvt_boucle();
                 }
             }
 
@@ -288,15 +272,7 @@ namespace DarkAndLight
                     {
                         break;
                     }
-                    // A row 0 of placeholders only, on an empty page, wraps to the special row.
-                    if (ligne == 0)
-                    {
-                        ligne = NombreDeLigne - 1;
-                    }
-                    else
-                    {
-                        bas_mvt();
-                    }
+                    bas_mvt_boucle();
                 }
             }
 
@@ -420,6 +396,21 @@ namespace DarkAndLight
             }
 
 
+        }
+        /// <summary>
+        /// Row step of the Left, Right and Up scans: a row 0 of placeholders only, on an empty
+        /// page, wraps to the special row.
+        /// </summary>
+        void bas_mvt_boucle()
+        {
+            if (ligne == 0)
+            {
+                ligne = NombreDeLigne - 1;
+            }
+            else
+            {
+                bas_mvt();
+            }
         }
 
 
